@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class HeartCollectPfxSoundBehavior : MonoBehaviour {
+
+	void Start(){
+		Management.instance.GetSoundManager().PlayHeartCollect();
+	}
+}

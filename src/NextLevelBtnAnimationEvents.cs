@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class NextLevelBtnAnimationEvents : MonoBehaviour {
+
+	public GameObject resultsMenu;
+
+	Animator thisAnimator;
+
+	// Use this for initialization
+	void Start () {
+		thisAnimator = this.gameObject.GetComponent<Animator> ();	
+	}
+
+	void OnEnable() {
+	
+	}	
+
+	public void StartofAnimation() {
+		
+	}
+
+	public void PlayAnimation() {
+		this.thisAnimator.SetTrigger ("Press");
+	}
+
+	public void EndOfAnimation() {
+		this.thisAnimator.SetTrigger ("End");
+		Management.instance.GetActivationManager ().Deactivate (this.resultsMenu);
+		Management.instance.GetLevelManager ().NextLevelClicked ();
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SliderStarScoreBehavior : MonoBehaviour {
+	
+	void OnDisable()
+	{
+		Destroy(gameObject);
+	}
+}

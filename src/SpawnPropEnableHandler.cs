@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SpawnPropEnableHandler : MonoBehaviour
+{
+	
+	public SpawnPropEnableHandler()
+	{
+		
+	}
+}

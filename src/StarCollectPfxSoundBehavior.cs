@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class StarCollectPfxSoundBehavior : MonoBehaviour {
+
+	void OnEnable()
+	{
+		Management.instance.GetSoundManager().PlayStarCollect();
+	}
+}
