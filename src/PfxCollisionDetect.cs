@@ -193,7 +193,7 @@ public class PfxCollisionDetect : MonoBehaviour
 			}
 			bool isFirePopBoost = popCol.gameObject.GetComponent<PopplerFireBehavior>().isBoost;
 			if (isFirePopBoost == false) {
-				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, (Vector2)Management.instance.GetLevelManager().firePopPoint, "Fire", false);
+				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, Management.instance.GetLevelManager().firePopPoint, "Fire", false);
 			}
 			PoolMaster.Despawn (popCol.gameObject);
 			Management.instance.GetPlayerManager().isPopping = true;
@@ -203,7 +203,7 @@ public class PfxCollisionDetect : MonoBehaviour
 			Management.instance.GetSoundManager().PlayPop();
 			bool isZapPopBoost = popCol.gameObject.GetComponent<PopplerZapBehavior>().isBoost;
 			if (isZapPopBoost == false) {
-				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, (Vector2)Management.instance.GetLevelManager().zapPopPoint, "Zap", false);
+				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, Management.instance.GetLevelManager().zapPopPoint, "Zap", false);
 			}
 			Vector3 posOne = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
 			GameObject popZapPfx = PoolMaster.SpawnReference("SpecialPopPfx", "PopZapPfx", posOne);
@@ -221,7 +221,7 @@ public class PfxCollisionDetect : MonoBehaviour
 		if (popCol.gameObject.tag == "PopplerPush") {
 			bool isPushBoost = popCol.gameObject.GetComponent<PopplerPushPullBehavior>().isBoost;
 			if (isPushBoost == false) {
-				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, (Vector2)Management.instance.GetLevelManager().pushPopPoint, "Push", false);
+				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, Management.instance.GetLevelManager().pushPopPoint, "Push", false);
 			}
 			Vector3 posOne = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
 			GameObject popPushPfx = PoolMaster.SpawnReference("SpecialPopPfx", "PopPushPfx", posOne);
@@ -238,7 +238,7 @@ public class PfxCollisionDetect : MonoBehaviour
 		if (popCol.gameObject.tag == "PopplerPull") {
 			bool isPullBoost = popCol.gameObject.GetComponent<PopplerPushPullBehavior>().isBoost;
 			if (isPullBoost == false) {
-				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, (Vector2)Management.instance.GetLevelManager().pullPopPoint, "Pull", false);
+				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, Management.instance.GetLevelManager().pullPopPoint, "Pull", false);
 			}
 			Vector3 posOne = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
 			GameObject popPullPfx = PoolMaster.SpawnReference("SpecialPopPfx", "PopPullPfx", posOne);

@@ -168,6 +168,7 @@ public class PlayerHandler : MonoBehaviour {
                 timeHolder = addHeartTime;
 
                 //get and set the players heart total when app launched
+                startHeartTotal = PlayerPrefs.GetInt("StartHeartTotal", 3);
                 GetPlayerHeartScore();
                 Management.instance.GetTimeManager().StartGAHeartCountTimer();
 

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DistortionHandler : MonoBehaviour {
+
+	public GameObject zapDistort;
+
+	public void ToggleZapDistort (bool on) {
+		zapDistort.SetActive (on);
+	}
+}

@@ -1,0 +1,4 @@
+public interface IRateMeCompatible {
+	bool DidUserRateAppYet ();
+	void OnUserRatedPreventFurtherRating ();
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SettingsHandler : MonoBehaviour {
+
+	public GameObject gameSettingsPanel;
+}

@@ -1,0 +1,136 @@
+// Stand-in for the Unity engine (UnityEngine): assets, renderers, Animator, AudioSource, ParticleSystem, kept as state. Not Unity's code.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+	// Assets the host makes by name.
+	public class Sprite : Object { public Sprite() { } public Sprite(string name) { this.name = name; } }
+	public class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
+	public class RuntimeAnimatorController : Object { public RuntimeAnimatorController() { } public RuntimeAnimatorController(string name) { this.name = name; } }
+	public class TextAsset : Object {
+		readonly string content;
+		public TextAsset() : this("") { }
+		public TextAsset(string text) { content = text; name = ""; }
+		public string text => content;
+		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(content);
+		public override string ToString() => content;
+	}
+	public sealed class AudioClip : Object {
+		public float length { get; private set; }
+		// Host API: a clip of the given length in seconds.
+		public static AudioClip Make(string name, float length) => new AudioClip { name = name, length = length };
+		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => Make(name, (float)lengthSamples / frequency);
+	}
+
+	public class Camera : Behaviour { }
+
+	public class Renderer : Component {
+		public bool enabled = true;
+		public int sortingLayerID, sortingOrder;
+	}
+	public class SpriteRenderer : Renderer {
+		public Sprite sprite;
+		public Color color = Color.white;
+	}
+
+	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+
+	// Plays no clip: it records what the scripts ask of it; animation events are called by the host.
+	public class Animator : Behaviour {
+		[NonSerialized] public List<string> triggers = new List<string>();
+		[NonSerialized] readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
+		public AnimatorUpdateMode updateMode;
+		public RuntimeAnimatorController runtimeAnimatorController;
+		public float speed = 1f;
+		public void SetTrigger(string name) => triggers.Add(name);
+		public void ResetTrigger(string name) => triggers.RemoveAll(t => t == name);
+		public void SetBool(string name, bool value) => bools[name] = value;
+		public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
+	}
+
+	public class AudioSource : Behaviour {
+		public AudioClip clip;
+		public float volume = 1f, pitch = 1f;
+		public bool loop, mute;
+		[NonSerialized] bool playing;
+		[NonSerialized] public float time;
+		public bool isPlaying => playing;
+		public void Play() { playing = true; time = 0f; }
+		public void Stop() { playing = false; time = 0f; }
+		public void Pause() { playing = false; }
+		public void UnPause() { if (clip != null) playing = true; }
+		internal override void EngineUpdate() {
+			if (!playing || !enabled) return;
+			if (clip == null) { playing = false; return; }
+			time += Time.unscaledDeltaTime * Math.Abs(pitch);
+			if (time >= clip.length) { if (loop && clip.length > 0f) time %= clip.length; else { playing = false; time = 0f; } }
+		}
+	}
+
+	public class ParticleSystem : Component {
+		public struct Particle {
+			public Vector3 position, velocity;
+			public float size, lifetime, startLifetime, rotation;
+			public Color32 color;
+		}
+		public float duration = 5f;
+		public bool loop = true;
+		public int maxParticles = 10;
+		public Color startColor = Color.white;
+		public float startSize = 1f, startLifetime = 5f, startSpeed = 5f;
+		[NonSerialized] bool playing, paused;
+		[NonSerialized] float elapsed;
+		[NonSerialized] Particle[] particles = new Particle[0];
+		[NonSerialized] int count;
+
+		public bool isPlaying => playing;
+		public bool isPaused => paused;
+		public bool isStopped => !playing && !paused;
+		public bool isEmitting => playing;
+		public float time { get => elapsed; set => elapsed = value; }
+		public int particleCount => count;
+
+		ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+		public void Play() => Play(true);
+		public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) p.Begin(); }
+		public void Stop() => Stop(true);
+		public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) { p.playing = p.paused = false; p.count = 0; } }
+		public void Pause() => Pause(true);
+		public void Pause(bool withChildren) { foreach (var p in Systems(withChildren)) if (p.playing) { p.playing = false; p.paused = true; } }
+		public void Clear() => Clear(true);
+		public void Clear(bool withChildren) { foreach (var p in Systems(withChildren)) p.count = 0; }
+		public void Simulate(float t) => Simulate(t, true, true);
+		public void Simulate(float t, bool withChildren) => Simulate(t, withChildren, true);
+		public void Simulate(float t, bool withChildren, bool restart) {
+			foreach (var p in Systems(withChildren)) {
+				if (restart) { p.elapsed = 0f; p.count = 0; }
+				p.elapsed += t;
+				p.playing = false; p.paused = true;
+				if (t > 0f && (p.loop || p.elapsed < p.duration)) p.Fill(); else if (!p.loop && p.elapsed >= p.duration) p.count = 0;
+			}
+		}
+		public int GetParticles(Particle[] buffer) { int n = Math.Min(count, buffer.Length); Array.Copy(particles, buffer, n); return n; }
+		public void SetParticles(Particle[] buffer, int size) {
+			size = Math.Min(size, buffer.Length);
+			if (particles.Length < size) particles = new Particle[size];
+			Array.Copy(buffer, particles, size); count = size;
+		}
+
+		void Begin() {
+			if (paused) { paused = false; playing = true; return; }
+			if (playing) return;
+			elapsed = 0f; playing = true; Fill();
+		}
+		void Fill() {
+			if (particles.Length < maxParticles) particles = new Particle[maxParticles];
+			for (int i = 0; i < maxParticles; i++)
+				particles[i] = new Particle { size = startSize, color = startColor, lifetime = startLifetime, startLifetime = startLifetime };
+			count = maxParticles;
+		}
+		internal override void EngineUpdate() {
+			if (!playing) return;
+			elapsed += Time.deltaTime;
+			if (!loop && elapsed >= duration) { playing = false; count = 0; }
+		}
+	}
+}

@@ -1,0 +1,39 @@
+// Test helpers: a fresh launch of the game through the example's boot and scene, and the log it writes.
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public static class Game {
+	public static List<string> log = new List<string> ();
+
+	static Game () {
+		Debug.writeToConsole = false;
+		Application.logMessageReceived += (message, type) => log.Add (message);
+	}
+
+	// a new engine; empty PlayerPrefs unless keepPrefs (a restart of the app); boots to the map
+	public static Management Launch (bool keepPrefs = false) {
+		PlayerLoop.Reset ();
+		PoolMaster.Clear ();
+		if (!keepPrefs) {
+			PlayerPrefs.path = null;
+			PlayerPrefs.DeleteAll ();
+		}
+		log.Clear ();
+		Assert.True (GameScene.Boot ());
+		GameScene.PlayLevelGroupMoves ();
+		PlayerLoop.Step ();
+		return GameScene.management;
+	}
+
+	// picks the level on the map and presses Play
+	public static Management Play (int level) {
+		Assert.True (GameScene.ClickLevel (level));
+		Assert.True (GameScene.Press (GameScene.playButton));
+		return GameScene.management;
+	}
+
+	public static bool Logged (string text) {
+		return log.Exists (l => l.Contains (text));
+	}
+}
