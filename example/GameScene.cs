@@ -240,7 +240,7 @@ public static class GameScene {
 
 		// the points bar: score, star sliders, candy slider, bottle, the multiplier slot
 		GameObject bar = Obj ("PointsBar", canvas);
-		bar.AddComponent<PointsBarBehavior> ();
+		bar.AddComponent<PointsBarBehavior> ().speedToMove = 150;	// slides to the multiplier slot in under a second
 		bar.transform.localPosition = new Vector3 (-97, 25, 0);
 		state.pointsBar = bar;
 		player.gamePointsSlider = Obj ("GamePointsSlider", bar.transform).AddComponent<Slider> ();
@@ -451,7 +451,12 @@ public static class GameScene {
 		ftue.pfxUIHolderGame = score.pfxHolderGame;
 		GameObject gift = Obj ("FTUECandyGift", ftue.FTUEGameHolder.transform, false);
 		ftue.ftueCandyGift = gift.AddComponent<FTUECandyGift> ();
+		gift.transform.localPosition = new Vector3 (200, 450, 0);
 		ftue.ftueCandyGift.playerCandy = Label ("PlayerCandy", gift.transform);
+		// the lesson's tap to continue: off until the lesson lets the player go on
+		ftue.tapToContinueText = Obj ("TapToContinueText", ftue.FTUEGameHolder.transform, false);
+		ftue.tapToContinueButton = Obj ("TapToContinueButton", ftue.FTUEGameHolder.transform).AddComponent<Button> ();
+		ftue.tapToContinueButton.interactable = false;
 		player.FTUEGame = Obj ("FTUEGame", canvas, false);
 	}
 
@@ -646,6 +651,7 @@ public static class GameScene {
 		m.levelHandler.propSpawner = props;
 		csvProps.propHolder = props.propHolder = transforms.mPropHolder = m.levelHandler.propsHolder;
 		csvProps.mSpawnHolder = props.mSpawnHolder = transforms.mSpawnHolder = m.levelHandler.spawnHolder;
+		transforms.levelPropData = m.levelHandler.csvFile;
 
 		csvProps.iceBlockSpawns = props.iceBlockSpawns = IceBlockSpawns ();
 		csvProps.metalBlock = props.metalBlock = MetalBlock ();
@@ -683,6 +689,7 @@ public static class GameScene {
 		move.AddComponent<Animator> ();
 		move.AddComponent<PropAnimationSpeedController> ();
 		GameObject movePfx = Obj ("Pfx", move.transform);
+		movePfx.AddComponent<RectTransform> ();
 		movePfx.tag = "PropAnimationPfx";
 		move.AddComponent<AnimatedPropPfxHandler> ().animatedPfx = new ParticleSystem[] { movePfx.AddComponent<ParticleSystem> () };
 		props.PropAnimations = new List<GameObject> { rotate, move };
@@ -967,8 +974,9 @@ public static class GameScene {
 		return col;
 	}
 
+	// in the order PopPiecesHandler and PopPointsBehavior index them: green, blue, pink, purple, orange, yellow
 	static Color[] PopColours () {
-		return new[] { Color.green, Color.yellow, Color.blue, new Color (1, 0.5f, 0.8f, 1), new Color (0.6f, 0.2f, 0.8f, 1), new Color (1, 0.6f, 0, 1) };
+		return new[] { Color.green, Color.blue, new Color (1, 0.5f, 0.8f, 1), new Color (0.6f, 0.2f, 0.8f, 1), new Color (1, 0.6f, 0, 1), Color.yellow };
 	}
 
 	// ---- scene objects

@@ -163,7 +163,6 @@ public class LevelHandler : MonoBehaviour {
 			ResetLevel ();
 			Management.instance.GetGameStateManager ().GameStateToMap ();
 			Management.instance.GetScreenManager ().OpenPanel (Management.instance.GetScreenManager ().canvasAnimators [1]);
-			Management.instance.GetSoundManager ().SwitchToMenuMusic ();
 		} else {
 			selectedLevel = (level + 1).ToString ();
 			SetCurrentLevel ();
@@ -175,6 +174,8 @@ public class LevelHandler : MonoBehaviour {
 
 	//bought boosts fly in from the bottom of the play area
 	public void InstantiateBoosts (BoostButtonBehavior boost) {
+		//the purchase panel stopped time, play goes on as they fly in
+		Management.instance.GetTimeManager ().UnPauseGame ();
 		RectTransform area = defaultAreaGO.GetComponent<RectTransform> ();
 		Vector3 startPos = new Vector3 (area.localPosition.x, area.localPosition.y - area.rect.height / 2, 0);
 

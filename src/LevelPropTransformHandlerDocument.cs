@@ -22,12 +22,12 @@ public partial class LevelPropTransformHandler
             {
                 // mPropStrings holds "name,index" of the PropAnimationData for animated props
                 int animationIndex = int.Parse(mPropStrings[i].Substring(mPropStrings[i].LastIndexOf(',') + 1));
-                AddToTempString(mPropAnimation[animationIndex].ToString());
+                AddToTempString(PrefabData(mPropAnimation[animationIndex]).ToString());
             }
             else
             {
-                string propDataAsString = mPropStrings[i] + "," + mPropTransform[propIndex].ToString() + "," + mPropRotation[propIndex].ToString();
-                if (mPropStrings[i] == "IceBlockSpawns")
+                string propDataAsString = PrefabName(mPropStrings[i]) + "," + mPropTransform[propIndex].ToString() + "," + mPropRotation[propIndex].ToString();
+                if (PrefabName(mPropStrings[i]) == "IceBlockSpawns")
                 {
                     propDataAsString += "," + mLevelProps[i].GetComponent<IceBlockSpawnsBehavior>().numberOfPopplings.ToString() + "," + mLevelProps[i].GetComponent<IceBlockSpawnsBehavior>().ReturnTypeForCSV();
                 }
@@ -39,8 +39,8 @@ public partial class LevelPropTransformHandler
         int sizeIndex = 0;                                   // Index into mSpawnSizes, only SpawnBoxAnything has a size
         for (int i = 0; i < numberOfSpawns; i++)
         {
-            string spawnDataAsString = mSpawnStrings[i] + "," + mSpawnTransform[i].ToString() + "," + mSpawnRotation[i].ToString();
-            if (mSpawnStrings[i] == "SpawnBoxAnything")
+            string spawnDataAsString = PrefabName(mSpawnStrings[i]) + "," + mSpawnTransform[i].ToString() + "," + mSpawnRotation[i].ToString();
+            if (PrefabName(mSpawnStrings[i]) == "SpawnBoxAnything")
             {
                 spawnDataAsString += "," + mSpawnSizes[sizeIndex].ToString();
                 sizeIndex++;
@@ -77,6 +77,33 @@ public partial class LevelPropTransformHandler
         {
             WriteToDocument();
         }
+    }
+
+    // Spawned props are named "<prefab>(Clone)", the spawners look up the prefab name
+    string PrefabName(string propName)
+    {
+        return propName.Replace("(Clone)", string.Empty);
+    }
+
+    // The group's own pfx (tag "PropAnimationPfx") belong to its prefab, they are not props of the level
+    PropAnimationData PrefabData(PropAnimationData data)
+    {
+        data.Name = PrefabName(data.Name);
+        for (int i = data.mProps.Count - 1; i >= 0; i--)
+        {
+            if (data.mProps[i].tag == "PropAnimationPfx")
+            {
+                data.mPropTransform.RemoveAt(i);
+                data.mPropRotation.RemoveAt(i);
+                data.mPropStrings.RemoveAt(i);
+                data.mProps.RemoveAt(i);
+            }
+            else
+            {
+                data.mPropStrings[i] = PrefabName(data.mPropStrings[i]);
+            }
+        }
+        return data;
     }
 
     void AddToTempString(string propDataAsString)

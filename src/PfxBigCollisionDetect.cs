@@ -5,7 +5,7 @@ public class PfxBigCollisionDetect : MonoBehaviour {
   
   private CircleCollider2D col;
 
-  void Start () {
+  void OnEnable () {
     col = gameObject.GetComponent<CircleCollider2D>();
     StartCoroutine(ManipulateColRadius());
   }

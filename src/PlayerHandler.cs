@@ -794,7 +794,7 @@ public class PlayerHandler : MonoBehaviour {
                 int currentGateNum = Management.instance.GetLevelStarGOManager().gates.Count;
 
                 for (int i = 0; i < currentGateNum; i++){
-                        PlayerPrefs.SetInt("StarGateUnlocked" + i , 0);
+                        PlayerPrefs.SetInt("StarGateUnlocked" + Management.instance.GetLevelStarGOManager().gates[i].levelGroupLocked , 0);
                 }
         }
 		#endregion

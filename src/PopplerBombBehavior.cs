@@ -249,7 +249,7 @@ public class PopplerBombBehavior : MonoBehaviour
 
         while (elapsedTime < releaseTime)
         {
-            transform.localPosition = Vector3.MoveTowards(startPos, endPos, elapsedTime / releaseTime);
+            transform.localPosition = Vector3.Lerp(startPos, endPos, elapsedTime / releaseTime);
             elapsedTime += Time.deltaTime;
 
             yield return new WaitForEndOfFrame();

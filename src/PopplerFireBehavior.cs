@@ -129,7 +129,7 @@ public class PopplerFireBehavior : MonoBehaviour
 
         while (elapsedTime < releaseTime)
         {
-            transform.localPosition = Vector3.MoveTowards(startPos, endPos, elapsedTime / releaseTime);
+            transform.localPosition = Vector3.Lerp(startPos, endPos, elapsedTime / releaseTime);
             elapsedTime += Time.deltaTime;
 
             yield return new WaitForEndOfFrame();

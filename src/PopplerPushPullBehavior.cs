@@ -111,7 +111,7 @@ public class PopplerPushPullBehavior : MonoBehaviour {
 		collider2D.enabled = false; 
 		while(elapsedTime < releaseTime)
 		{
-			transform.localPosition = Vector3.MoveTowards(startPos, endPos, (elapsedTime/ releaseTime));
+			transform.localPosition = Vector3.Lerp(startPos, endPos, (elapsedTime/ releaseTime));
             elapsedTime += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}

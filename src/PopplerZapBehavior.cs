@@ -227,7 +227,7 @@ public class PopplerZapBehavior : MonoBehaviour {
 		collider2D.enabled = false; 
 		while(elapsedTime < releaseTime)
 		{
-			transform.localPosition = Vector3.MoveTowards(startPos, endPos, (elapsedTime/ releaseTime));
+			transform.localPosition = Vector3.Lerp(startPos, endPos, (elapsedTime/ releaseTime));
             elapsedTime += Time.deltaTime;
 			yield return new WaitForEndOfFrame();
 		}

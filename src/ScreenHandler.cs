@@ -16,5 +16,10 @@ public class ScreenHandler : MonoBehaviour {
 		panel.gameObject.SetActive (true);
 		panel.enabled = true;
 		panel.SetTrigger ("Open");
+
+		// back on the map, its music comes back
+		if (panel == canvasAnimators[1]) {
+			Management.instance.GetSoundManager ().SwitchToMenuMusic ();
+		}
 	}
 }

@@ -50,7 +50,7 @@ public class SoundHandler : MonoBehaviour {
 
     private void Start()   
     {
-        if (PlayerPrefs.HasKey("MusicVolume") && PlayerPrefs.HasKey("SfxVolume"))
+        if (PlayerPrefs.HasKey("MusicVolume") || PlayerPrefs.HasKey("SfxVolume"))
         {
             LoadSettings();
         }

@@ -110,7 +110,7 @@ namespace UnityEngine {
 			}
 			set { this = Euler(value); }
 		}
-		static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; if (a >= 359.9999f) a = 0; return a; }
+		static float Norm(float a) { a %= 360f; if (a < 0) a += 360f; if (a >= 359.9999f || a == 0f) a = 0; return a; }
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t) {
 			t = Mathf.Clamp01(t); float d = Dot(a, b);
 			if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }

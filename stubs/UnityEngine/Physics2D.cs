@@ -101,6 +101,8 @@ namespace UnityEngine {
 			contacts = now;
 			foreach (var kv in now) {
 				var (a, b) = kv.Key;
+				// a collider turned off by an earlier callback of this step has lost its contacts
+				if (!Alive(a) || !Alive(b)) continue;
 				bool enter = !old.ContainsKey(kv.Key);
 				if (kv.Value) { if (enter) Trigger(a, b, "OnTriggerEnter2D"); Trigger(a, b, "OnTriggerStay2D"); }
 				else { if (enter) Collide(a, b, "OnCollisionEnter2D"); Collide(a, b, "OnCollisionStay2D"); }
@@ -109,6 +111,7 @@ namespace UnityEngine {
 				if (!now.ContainsKey(kv.Key)) { var (a, b) = kv.Key; if (kv.Value) Trigger(a, b, "OnTriggerExit2D"); else Collide(a, b, "OnCollisionExit2D"); }
 		}
 
+		static bool Alive(Collider2D c) => !c.destroyed && c.enabled && c.go.activeInHierarchy;
 		static void Trigger(Collider2D a, Collider2D b, string message) { Tell(a, message, b); Tell(b, message, a); }
 		static void Collide(Collider2D a, Collider2D b, string message) { Tell(a, message, Collision(a, b)); Tell(b, message, Collision(b, a)); }
 		static Collision2D Collision(Collider2D self, Collider2D other) {

@@ -51,7 +51,11 @@ namespace UnityEngine {
 			Application.quitRequested = false;
 		}
 		public static void Pause(bool paused) { foreach (var b in ActiveScripts()) Send(b, "OnApplicationPause", paused); }
-		public static void Quit() { foreach (var b in ActiveScripts()) Send(b, "OnApplicationQuit"); }
+		// As Unity quits: OnApplicationQuit, then every scene object is destroyed (OnDisable, OnDestroy).
+		public static void Quit() {
+			foreach (var b in ActiveScripts()) Send(b, "OnApplicationQuit");
+			foreach (var g in objects.ToArray()) if (!g.isAsset && !g.destroyed && g.transform.parentT == null) DestroyNow(g, true);
+		}
 		// A new asset root (prefab): not in the scene, gets no messages until instantiated.
 		public static GameObject NewPrefab(string name) { var g = new GameObject(name); g.isAsset = true; return g; }
 		public static GameObject MakePrefab(GameObject g) {

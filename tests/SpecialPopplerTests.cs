@@ -1,0 +1,225 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+// Special popplers and combos (C7-C16) in played levels of the shipped CSV: the popplers a job needs are
+// placed where the effect reaches them (the others moved aside) and the player's tap sets it off.
+public class SpecialPopplerTests {
+	Management m;
+	PlayerHandler P { get { return m.playerHandler; } }
+
+	// every level open, then the level picked on the map and Play pressed
+	void PlayLevel (int level) {
+		PlayerPrefs.path = null;
+		PlayerPrefs.DeleteAll ();
+		for (int i = 0; i < 8; i++)
+			PlayerPrefs.SetInt ("LevelScore" + i, 3);
+		PlayerPrefs.SetInt ("StarGateUnlocked1", 1);
+		Game.Launch (true);
+		m = Game.Play (level);
+	}
+
+	// the level's units with the tags asked, placed (still) at the points given; every other unit far aside
+	GameObject[] Stage (params object[] tagXY) {
+		List<GameObject> units = new List<GameObject> ();
+		foreach (Transform u in m.levelHandler.unitGO.transform)
+			units.Add (u.gameObject);
+		GameObject[] staged = new GameObject[tagXY.Length / 3];
+		for (int i = 0; i < staged.Length; i++) {
+			staged[i] = units.Find (u => u.tag == (string)tagXY[i * 3]);
+			units.Remove (staged[i]);
+			Place (staged[i], (float)tagXY[i * 3 + 1], (float)tagXY[i * 3 + 2]);
+		}
+		foreach (GameObject u in units)
+			Place (u, 260, 420);
+		return staged;
+	}
+
+	static void Place (GameObject go, float x, float y) {
+		go.transform.localPosition = new Vector3 (x, y, 0);
+		go.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
+	}
+
+	// a prop of the level (also inside animated groups) by its prefab name and place
+	GameObject Prop (string name, float x = float.NaN, float y = float.NaN) {
+		foreach (Transform t in m.levelHandler.propsHolder.transform.GetChild (m.levelHandler.GetCurrentLevel ()).GetComponentsInChildren<Transform> (true))
+			if (t.name.StartsWith (name) && (float.IsNaN (x) || t.localPosition == new Vector3 (x, y, 0)))
+				return t.gameObject;
+		return null;
+	}
+
+	// the active effects of that name under the pop pfx holder
+	int Active (string name, Transform holder = null) {
+		int n = 0;
+		foreach (Transform t in holder ?? m.levelHandler.popPfxHolder.transform)
+			if (t.name == name && t.gameObject.activeSelf)
+				n++;
+		return n;
+	}
+
+	static void TapAndRun (float x, float y, float seconds) {
+		GameScene.Tap (new Vector2 (x, y));
+		PlayerLoop.Run (seconds);
+	}
+
+	[Fact]
+	public void C7_FirePopplerThrowsFireThatPopsANeighbourAndIgnitesAFence () {
+		PlayLevel (1);
+		GameObject[] u = Stage ("PopplerFire", -150f, 95f, "Poppler", -110f, 95f);
+		FenceBehavior fence = Prop ("FenceSmall").GetComponent<FenceBehavior> ();
+		int left = P.numPopLeft;
+		TapAndRun (-150, 45, 1.5f);
+		Assert.False (u[0].activeSelf);
+		Assert.False (u[1].activeSelf);
+		Assert.Equal (left - 1, P.numPopLeft);
+		Assert.True (fence.isOnFire);
+		Assert.Equal (1, Active ("PopPfxExplode"));
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C8_ZapBallZapsANeighbourThatPopsAndChargesAMetalBlock () {
+		PlayLevel (2);
+		GameObject[] u = Stage ("PopplerZap", -180f, 158f, "Poppler", -212f, 163f);
+		MetalBlockBehavior metal = Prop ("MetalBlock", -180, 200).GetComponent<MetalBlockBehavior> ();
+		TapAndRun (-180, 108, 0.7f);
+		Assert.False (u[0].activeSelf);
+		Assert.Equal (1, Active ("PopZapPfx"));
+		Assert.True (u[1].GetComponent<PopplerBehavior> ().isZapped);
+		Assert.Equal ("ZapAttackPfx", u[1].transform.GetChild (0).name);
+		Assert.True (metal.isCharged);
+		PlayerLoop.Run (1f);
+		Assert.False (u[1].activeSelf);
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C9_PushWavePushesPopplersAndShattersGlass () {
+		PlayLevel (2);
+		GameObject[] u = Stage ("PopplerPush", -120f, -200f, "Poppler", -60f, -200f);
+		GameObject glass = Prop ("GlassWallSmall");
+		TapAndRun (-120, -150, 2f);
+		Assert.False (u[0].activeSelf);
+		Assert.True (u[1].GetComponent<PopplerBehavior> ().isPushed);
+		Assert.Equal ("PushTrail", u[1].transform.GetChild (0).name);
+		Assert.False (glass.activeSelf);
+		Assert.Equal (6, Active ("GlassShard"));
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C10_PullVortexSucksAPopplerInAndPopsIt () {
+		PlayLevel (3);
+		GameObject[] u = Stage ("PopplerPull", 0f, -100f, "Poppler", 60f, -100f);
+		int left = P.numPopLeft;
+		TapAndRun (0, -150, 0.7f);
+		PopplerBehavior pulled = u[1].GetComponent<PopplerBehavior> ();
+		Assert.True (pulled.isPulled);
+		Assert.False (pulled.col.enabled);
+		PlayerLoop.Run (1.5f);
+		Assert.False (u[1].activeSelf);
+		Assert.Equal (left - 1, P.numPopLeft);
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C11_ABombOutOfIceHitByABlastExplodesAfterItsFuseAndPopsWhatItsBlastReaches () {
+		PlayLevel (4);
+		GameObject[] u = Stage ("PopplerFire", 0f, -200f, "Poppler", 80f, -280f);
+		// the fire melts the ice (a bomb inside), the fire's blast hits the bomb
+		TapAndRun (0, -150, 1.2f);
+		GameObject bomb = m.levelHandler.unitGO.GetComponentInChildren<PopplerBombBehavior> ().gameObject;
+		Assert.True (u[1].activeSelf);
+		PlayerLoop.Run (1.6f);
+		Assert.True (bomb.GetComponent<SpriteRenderer> ().color.g < 0.3f);
+		PlayerLoop.Run (1.5f);
+		Assert.False (bomb.activeSelf);
+		Assert.False (u[1].activeSelf);
+		Assert.Equal (2, Active ("PopPfxExplode"));
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C12_AFireExplosionBlastsToItsFullRadiusAlsoWhenTakenAgainFromThePool () {
+		PlayLevel (1);
+		GameObject[] u = Stage ("PopplerFire", -150f, -300f, "PopplerFire", 150f, -300f, "Poppler", 230f, -300f);
+		TapAndRun (-150, -350, 1f);
+		// the level waits for one more pop; the second fire's explosion is the first one, pooled
+		Assert.True (PlayerLoop.RunUntil (() => GameScene.saveMeMenu.activeSelf, 20));
+		GameScene.Press (GameScene.oneMorePopButton);
+		GameScene.Call (GameScene.characterSaveMe, "EndOfAnimation");
+		TapAndRun (150, -350, 1.5f);
+		Assert.False (u[1].activeSelf);
+		Assert.False (u[2].activeSelf);
+		Assert.InRange (m.levelHandler.popPfxHolder.GetComponentInChildren<PfxBigCollisionDetect> ().GetComponent<CircleCollider2D> ().radius, 79, 81);
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C13_PushWaveMeetingFireMakesAHeatWaveThatIgnitesAndMelts () {
+		PlayLevel (6);
+		GameObject[] u = Stage ("PopplerPush", -150f, -100f, "PopplerFire", -150f, -30f, "Poppler", -150f, -230f);
+		FenceBehavior fence = Prop ("FenceSmall").GetComponent<FenceBehavior> ();
+		GameObject ice = Prop ("IceBlockSpawns");
+		int left = P.numPopLeft;
+		TapAndRun (-150, -150, 2.5f);
+		Assert.False (u[1].activeSelf);
+		Assert.Equal (1, Active ("PopHeatWavePfx"));
+		Assert.Equal (0, Active ("PopPushPfx"));
+		Assert.Equal (1, Active ("HeatWaveComboText", m.scorePfxHandler.pfxHolderGame.transform));
+		PlayerLoop.Run (2.5f);
+		Assert.False (u[2].activeSelf);
+		Assert.True (fence.isOnFire);
+		// the ice lets its two popplers out
+		Assert.False (ice.activeSelf);
+		Assert.Equal (left - 1 + 2, P.numPopLeft);
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C14_PushWaveMeetingZapMakesOneZapSurge () {
+		PlayLevel (6);
+		GameObject[] u = Stage ("PopplerPush", -150f, -100f, "PopplerZap", -150f, -30f, "Poppler", -150f, 20f);
+		TapAndRun (-150, -150, 2.5f);
+		Assert.False (u[1].activeSelf);
+		Assert.Equal (1, Active ("PopZapSurgePfx"));
+		Assert.Equal (1, Active ("ZapSurgeComboText", m.scorePfxHandler.pfxHolderGame.transform));
+		PlayerLoop.Run (1.5f);
+		Assert.False (u[2].activeSelf);
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C15_PullMeetingZapMakesAnEnergyVortexThatTurnsPopplersIntoZapPopplers () {
+		PlayLevel (6);
+		GameObject[] u = Stage ("PopplerPull", -150f, -100f, "PopplerZap", -90f, -100f, "Poppler", -150f, 15f);
+		int left = P.numPopLeft;
+		TapAndRun (-150, -150, 0.8f);
+		Assert.False (u[2].activeSelf);
+		// the zap poppler that takes its place, pulled into the vortex
+		Transform zap = m.levelHandler.unitGO.GetComponentInChildren<PopplerZapBehavior> ().transform;
+		Vector3 centre = new Vector3 (-150, -100, 0);
+		float d = Vector3.Distance (zap.localPosition, centre);
+		Assert.InRange (d, 100, 115);
+		Assert.Equal (1, Active ("PopEnergyVortexPfx"));
+		Assert.Equal (1, Active ("EnergyVortexComboText", m.scorePfxHandler.pfxHolderGame.transform));
+		Assert.Equal (left - 1, P.numPopLeft);
+		PlayerLoop.Run (1f);
+		Assert.True (Vector3.Distance (zap.localPosition, centre) < d);
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+
+	[Fact]
+	public void C16_PullMeetingFireMakesAPlasmaTrapThatFlamesPopplers () {
+		PlayLevel (6);
+		GameObject[] u = Stage ("PopplerPull", -150f, -100f, "PopplerFire", -90f, -100f, "Poppler", -150f, 15f);
+		TapAndRun (-150, -150, 0.8f);
+		Assert.False (u[1].activeSelf);
+		Assert.Equal (1, Active ("PopPlasmaTrapPfx"));
+		Assert.Equal (1, Active ("PlasmaTrapComboText", m.scorePfxHandler.pfxHolderGame.transform));
+		PlayerLoop.Run (2f);
+		Assert.True (u[2].GetComponent<PopplerBehavior> ().isFlamed);
+		Assert.False (u[2].activeSelf);
+		Assert.Empty (PlayerLoop.exceptions);
+	}
+}
