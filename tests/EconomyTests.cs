@@ -11,16 +11,6 @@ public class EconomyTests {
 		return Game.Launch (true);
 	}
 
-	// plays the level to its results, giving up the save me
-	static void ToResults () {
-		GameScene.Tap (Vector2.zero);
-		Assert.True (PlayerLoop.RunUntil (() => {
-			if (GameScene.saveMeMenu.activeSelf)
-				GameScene.Press (GameScene.giveUpButton);
-			return GameScene.resultsMenu.activeSelf;
-		}, 120f));
-	}
-
 	[Fact]
 	public void F1_HeartPackBoughtWithCandyOrCandyStoreOpens () {
 		Management m = Game.Launch ();
@@ -94,7 +84,7 @@ public class EconomyTests {
 		Management m = Game.Launch ();
 		PlayerPrefs.SetString ("DTAppStarted", DateTime.UtcNow.AddDays (-2).ToString ());
 		Game.Play (0);
-		ToResults ();
+		Game.ToResults ();
 		Assert.True (GameScene.resultsRateMeButton.post24Objects.activeSelf);
 		Assert.Equal ("+10", GameScene.resultsRateMeButton.freeCandyAmountText.text);
 		int candy = m.playerHandler.playerCandyTotal;
@@ -114,7 +104,7 @@ public class EconomyTests {
 	public void F7_WithinADayTheRateMeHasNoReward () {
 		Management m = Game.Launch ();
 		Game.Play (0);
-		ToResults ();
+		Game.ToResults ();
 		Assert.True (GameScene.resultsRateMeButton.pre24Objects.activeSelf);
 		int candy = m.playerHandler.playerCandyTotal;
 		Assert.True (GameScene.Press (GameScene.resultsRateMeButton));

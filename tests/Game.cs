@@ -33,6 +33,16 @@ public static class Game {
 		return GameScene.management;
 	}
 
+	// one tap at the centre, then frames until the results show (the save me, if offered, is given up)
+	public static void ToResults () {
+		GameScene.Tap (Vector2.zero);
+		Assert.True (PlayerLoop.RunUntil (() => {
+			if (GameScene.saveMeMenu.activeSelf)
+				GameScene.Press (GameScene.giveUpButton);
+			return GameScene.resultsMenu.activeSelf;
+		}, 120f));
+	}
+
 	public static bool Logged (string text) {
 		return log.Exists (l => l.Contains (text));
 	}

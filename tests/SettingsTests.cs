@@ -10,16 +10,6 @@ public class SettingsTests {
 		return Game.log.FindAll (l => l.Contains (text)).Count;
 	}
 
-	// the level is played from one tap at the centre to the results (save me given up)
-	static void PlayToResults () {
-		GameScene.Tap (Vector2.zero);
-		Assert.True (PlayerLoop.RunUntil (() => {
-			if (GameScene.saveMeMenu.activeSelf)
-				GameScene.Press (GameScene.giveUpButton);
-			return GameScene.resultsMenu.activeSelf;
-		}, 60f));
-	}
-
 	// level 0 without its tutorial
 	static Management Play0 () {
 		GameScene.management.playerHandler.SaveTutorialIsEnabled (false);
@@ -280,7 +270,7 @@ public class SettingsTests {
 	public void H1_ALevelSendsItsPopAndLevelEndEvents () {
 		Game.Launch ();
 		Play0 ();
-		PlayToResults ();
+		Game.ToResults ();
 		Assert.True (Game.Logged ("GA event: LevelTimeBeforePopPlaced | 0 |"));
 		Assert.True (Game.Logged ("GA event: LevelPlayerStarScore | 0 |"));
 		Assert.True (Game.Logged ("Flurry LevelEnd: level 0, "));
