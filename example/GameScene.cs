@@ -50,6 +50,7 @@ public static class GameScene {
 	public static PurchaseButtonAnimationEvents[] mapHeartPackButtons, gameHeartPackButtons;
 	public static FreeCandyVideoBtnAnimationEvents freeCandyVideoButton, saveMeVideoButton;
 	public static ButtonAnimationEvents gameStoreExitButton, gameGetHeartsButton;
+	public static ButtonAnimationEvents[] ftueContinueButtons;
 
 	static Transform sceneRoot;
 
@@ -127,6 +128,14 @@ public static class GameScene {
 		management.activationHandler.Activate (panel.gameObject);
 		PlayerLoop.Step ();
 		return true;
+	}
+
+	// the tap to continue of the FTUE popup that shows, if one does: returns the popup's name, or null
+	public static string ContinueTutorial () {
+		foreach (ButtonAnimationEvents cont in ftueContinueButtons)
+			if (Clickable (cont.gameObject) && Press (cont))
+				return cont.menuToClose.name;
+		return null;
 	}
 
 	// a tap on the board at a point given in board coordinates (the board sits at the screen's centre)
@@ -446,8 +455,22 @@ public static class GameScene {
 		ftue.ftueSpawnPos03.anchoredPosition = new Vector2 (-200, 0);
 		ftue.ftueSpawnPos04.anchoredPosition = new Vector2 (-200, 300);
 		ftue.ftueSpawnPos05.anchoredPosition = new Vector2 (200, 300);
-		ftue.FTUEGameHolder = Obj ("FTUEGameHolder", canvas, false);
-		ftue.FTUEFirstPopHolder = Obj ("FTUEFirstPopHolder", ftue.FTUEGameHolder.transform, false);
+		// the player's FTUE objects and the FTUE handler's holders are the same objects
+		ftue.FTUEGameHolder = player.FTUEGame = Obj ("FTUEGameHolder", canvas, false);
+		ftue.FTUEFirstPopHolder = player.FTUEFirstPop = Obj ("FTUEFirstPopHolder", ftue.FTUEGameHolder.transform, false);
+		// the lesson popups (FTUEHandler's fields of these names); each one's tap to continue closes it and lets time go on
+		string[] lessons = { "FTUEIntroBG", "FTUEOnePop", "FTUEChainPop", "FTUESpecialPop", "FTUESpecialPopEffect",
+			"FTUEPropBurnChain", "FTUEChainOver", "FTUEStarReached", "FTUECandyScore", "FTUEUseCandyForSpell" };
+		ftueContinueButtons = new ButtonAnimationEvents[lessons.Length];
+		for (int i = 0; i < lessons.Length; i++) {
+			GameObject popup = Obj (lessons[i], ftue.FTUEGameHolder.transform, false);
+			typeof (FTUEHandler).GetField (lessons[i]).SetValue (ftue, popup);
+			ButtonAnimationEvents cont = ftueContinueButtons[i] = Button<ButtonAnimationEvents> ("ContinueButton", popup.transform);
+			cont.isPurchaseExitButton = true;
+			cont.menuToClose = popup;
+			cont.menuToOpen = ftue.FTUEGameHolder;
+			cont.settingsButton = settingsButtonUI;
+		}
 		ftue.pfxUIHolderGame = score.pfxHolderGame;
 		GameObject gift = Obj ("FTUECandyGift", ftue.FTUEGameHolder.transform, false);
 		ftue.ftueCandyGift = gift.AddComponent<FTUECandyGift> ();
@@ -457,7 +480,6 @@ public static class GameScene {
 		ftue.tapToContinueText = Obj ("TapToContinueText", ftue.FTUEGameHolder.transform, false);
 		ftue.tapToContinueButton = Obj ("TapToContinueButton", ftue.FTUEGameHolder.transform).AddComponent<Button> ();
 		ftue.tapToContinueButton.interactable = false;
-		player.FTUEGame = Obj ("FTUEGame", canvas, false);
 	}
 
 	// ---- the map canvas: top bar, level groups with their buttons, star gates, start-level menu, settings, stores

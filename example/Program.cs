@@ -47,11 +47,15 @@ public static class Program {
 			at.Add (unit.gameObject.tag + " " + Mathf.RoundToInt (unit.localPosition.x) + "," + Mathf.RoundToInt (unit.localPosition.y));
 		Console.WriteLine ("Popplers at: " + string.Join ("; ", at));
 
-		// the first tap, then the chain goes on; when save me is offered, one more pop is bought for the
-		// next tap (if there is one and the candy is enough), else it is given up; then the results show
+		// the first tap, then the chain goes on; a tutorial popup is read and continued; when save me is offered,
+		// one more pop is bought for the next tap (if there is one and the candy is enough), else it is given up;
+		// then the results show
 		int next = 0;
 		Tap (taps[next++]);
 		bool shown = PlayerLoop.RunUntil (() => {
+			string lesson = GameScene.ContinueTutorial ();
+			if (lesson != null)
+				Console.WriteLine ("Tutorial: " + lesson + " - continue");
 			if (GameScene.saveMeMenu.activeSelf) {
 				Console.WriteLine ("Save me offered for " + state.saveMeCost.text + " candy (candy " + player.playerCandyTotal + ")");
 				if (next < taps.Count && player.playerCandyTotal >= m.levelHandler.saveMeCost) {

@@ -26,8 +26,14 @@ public static class Game {
 		return GameScene.management;
 	}
 
-	// picks the level on the map and presses Play
-	public static Management Play (int level) {
+	// picks the level on the map and presses Play; a level with a lesson (0: the first pop, the boost unlock
+	// level: boosts) plays without it unless the tutorial is asked for
+	public static Management Play (int level, bool tutorial = false) {
+		PlayerHandler player = GameScene.management.playerHandler;
+		if (level == 0 && !tutorial)
+			player.SaveTutorialIsEnabled (false);
+		if (level == GameScene.management.levelHandler.boost0UnlockLevel && !tutorial)
+			player.SaveTutorialBoostIsEnabled (false);
 		Assert.True (GameScene.ClickLevel (level));
 		Assert.True (GameScene.Press (GameScene.playButton));
 		return GameScene.management;

@@ -10,12 +10,6 @@ public class SettingsTests {
 		return Game.log.FindAll (l => l.Contains (text)).Count;
 	}
 
-	// level 0 without its tutorial
-	static Management Play0 () {
-		GameScene.management.playerHandler.SaveTutorialIsEnabled (false);
-		return Game.Play (0);
-	}
-
 	static void LeaveFromInGameSettings () {
 		GameScene.gameSettingsButton.EnableSettingsPannel ();
 		Assert.True (GameScene.Press (GameScene.exitGameButton));
@@ -127,7 +121,7 @@ public class SettingsTests {
 		Assert.False (GameScene.gateLockedExitButton.menuToClose.activeSelf);
 
 		// in the level: get hearts opens the heart store; the candy store's exit closes it and lets time run
-		Play0 ();
+		Game.Play (0);
 		Assert.True (GameScene.Press (GameScene.gameGetHeartsButton));
 		Assert.True (m.storeHandler.gameHeartStore.activeSelf);
 		m.storeHandler.gameCandyStore.SetActive (true);
@@ -207,7 +201,7 @@ public class SettingsTests {
 	public void B10_MusicCrossFadesIntoTheLevelAndBackUnlessSavedOff () {
 		Management m = Game.Launch ();
 		SoundHandler sound = m.soundHandler;
-		Play0 ();
+		Game.Play (0);
 		PlayerLoop.Run (2f);
 		Assert.True (sound.gameMusic.isPlaying);
 		Assert.False (sound.menuMusic.isPlaying);
@@ -220,7 +214,7 @@ public class SettingsTests {
 		PlayerPrefs.SetFloat ("SfxVolume", 1);
 		m = Game.Launch (true);
 		Assert.True (GameScene.gameMusicToggle.isOff);
-		Play0 ();
+		Game.Play (0);
 		PlayerLoop.Run (2f);
 		Assert.False (m.soundHandler.gameMusic.isPlaying);
 		Assert.False (m.soundHandler.menuMusic.isPlaying);
@@ -229,7 +223,7 @@ public class SettingsTests {
 	[Fact]
 	public void E10_LeavingFromTheInGameSettingsClearsTheBoardCostsAHeartAndOpensTheMap () {
 		Management m = Game.Launch ();
-		Play0 ();
+		Game.Play (0);
 		GameScene.Tap (Vector2.zero);
 		PlayerLoop.Run (0.5f);
 		Assert.True (m.levelHandler.unitGO.transform.childCount > 0);
@@ -251,7 +245,7 @@ public class SettingsTests {
 	[Fact]
 	public void E11_InGameSettingsToggleAndATapOnTheBoardClosesThem () {
 		Management m = Game.Launch ();
-		Play0 ();
+		Game.Play (0);
 		GameObject panel = m.settingsHandler.gameSettingsPanel;
 		GameScene.gameSettingsButton.EnableSettingsPannel ();
 		Assert.True (panel.activeSelf);
@@ -269,7 +263,7 @@ public class SettingsTests {
 	[Fact]
 	public void H1_ALevelSendsItsPopAndLevelEndEvents () {
 		Game.Launch ();
-		Play0 ();
+		Game.Play (0);
 		Game.ToResults ();
 		Assert.True (Game.Logged ("GA event: LevelTimeBeforePopPlaced | 0 |"));
 		Assert.True (Game.Logged ("GA event: LevelPlayerStarScore | 0 |"));
@@ -285,7 +279,7 @@ public class SettingsTests {
 	public void H2_LevelPlayTimeIsMeasuredFromTheLevelsStart () {
 		Management m = Game.Launch ();
 		PlayerLoop.Run (3f);
-		Play0 ();
+		Game.Play (0);
 		PlayerLoop.Run (2f);
 		Assert.InRange (float.Parse (m.timeHandler.ReturnCurrentTimeSinceLevelStart ()), 2f, 2.1f);
 		LeaveFromInGameSettings ();

@@ -66,18 +66,23 @@ public class TutorialTests {
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 
-	// E4's branch: while the FTUE holder shows, the end of the chain opens its lesson and holds the results
+	// E4's branch: in level 0 with the tutorial on, the end of the chain opens its lesson and holds the
+	// results until the lesson's tap to continue
 	[Fact]
-	public void G2_TheChainOverLessonHoldsTheResultsUntilTimeGoesOn () {
-		StartFTUE ();
-		ftue.FTUEGameHolder.SetActive (true);
+	public void G2_TheChainOverLessonHoldsTheResultsUntilItsContinueIsPressed () {
+		m = Game.Launch ();
+		Game.Play (0, tutorial: true);
+		Assert.True (ftue.FTUEGameHolder.activeSelf && ftue.FTUEFirstPopHolder.activeSelf);
 		GameScene.Tap (Vector2.zero);
 		Assert.True (PlayerLoop.RunUntil (() => ftue.FTUEChainOver.activeSelf, 10));
 		Assert.Equal (0f, Time.timeScale);
 		PlayerLoop.Run (1);
 		Assert.False (GameScene.resultsMenu.activeSelf || m.gameStateHandler.winText.gameObject.activeSelf);
-		m.timeHandler.UnPauseGame ();
+		Assert.Equal ("FTUEChainOver", GameScene.ContinueTutorial ());
+		Assert.False (ftue.FTUEChainOver.activeSelf);
+		Assert.Equal (1f, Time.timeScale);
 		Assert.True (PlayerLoop.RunUntil (() => GameScene.resultsMenu.activeSelf, 5));
+		Assert.Empty (PlayerLoop.exceptions);
 	}
 
 	[Fact]
@@ -85,7 +90,6 @@ public class TutorialTests {
 		StartFTUE ();
 		int candy = player.playerCandyTotal;
 		// the lesson's animation shows the gift
-		ftue.FTUEGameHolder.SetActive (true);
 		ftue.ftueCandyGift.gameObject.SetActive (true);
 		Assert.Equal (3, player.FTUECandyCount);
 		PlayerLoop.Step ();
@@ -121,7 +125,7 @@ public class TutorialTests {
 		Assert.False (player.FTUEGame.activeSelf || player.FTUEBoost.activeSelf || player.FTUEMinis.activeSelf);
 
 		// level 0 shows the first-pop lesson only while the tutorial is on
-		Game.Play (0);
+		Game.Play (0, tutorial: true);
 		Assert.False (player.FTUEFirstPop.activeSelf);
 		player.TurnOnCsvFTUE ();
 		Assert.True (player.FTUECsv.activeSelf);
