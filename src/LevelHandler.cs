@@ -194,14 +194,10 @@ public class LevelHandler : MonoBehaviour {
 				PopplerZapBehavior zap = SpawnUnit ("zapPoppling", startPos).GetComponent<PopplerZapBehavior> ();
 				zap.isBoost = true;
 				zap.ReleaseBoost (startPos, endPos);
-			} else if (boost.isPushBoost) {
-				PopplerPushPullBehavior push = SpawnUnit ("pushPoppling", startPos).GetComponent<PopplerPushPullBehavior> ();
-				push.isBoost = true;
-				push.ReleaseBoost (startPos, endPos);
-			} else if (boost.isPullBoost) {
-				PopplerPushPullBehavior pull = SpawnUnit ("pullPoppling", startPos).GetComponent<PopplerPushPullBehavior> ();
-				pull.isBoost = true;
-				pull.ReleaseBoost (startPos, endPos);
+			} else if (boost.isPushBoost || boost.isPullBoost) {
+				PopplerPushPullBehavior pushPull = SpawnUnit (boost.isPushBoost ? "pushPoppling" : "pullPoppling", startPos).GetComponent<PopplerPushPullBehavior> ();
+				pushPull.isBoost = true;
+				pushPull.ReleaseBoost (startPos, endPos);
 			}
 		}
 	}
