@@ -5,10 +5,7 @@ using Xunit;
 public class EconomyTests {
 	// a restart with these saved prefs: level 0 scored (level 1 open) and the given candy
 	static Management LaunchWith (int candy) {
-		Game.Launch ();
-		PlayerPrefs.SetInt ("LevelScore0", 1);
-		PlayerPrefs.SetInt ("CandyScore", candy);
-		return Game.Launch (true);
+		return Game.LaunchWith (("LevelScore0", 1), ("CandyScore", candy));
 	}
 
 	[Fact]

@@ -26,6 +26,15 @@ public static class Game {
 		return GameScene.management;
 	}
 
+	// a launch on the given saved PlayerPrefs
+	public static Management LaunchWith (params (string key, int value)[] prefs) {
+		PlayerPrefs.path = null;
+		PlayerPrefs.DeleteAll ();
+		foreach ((string key, int value) in prefs)
+			PlayerPrefs.SetInt (key, value);
+		return Launch (true);
+	}
+
 	// picks the level on the map and presses Play; a level with a lesson (0: the first pop, the boost unlock
 	// level: boosts) plays without it unless the tutorial is asked for
 	public static Management Play (int level, bool tutorial = false) {

@@ -167,10 +167,7 @@ public class LevelEndTests {
 
 	[Fact]
 	public void E7_NextAfterTheLastLevelOfAGroupGoesBackToTheMap () {
-		Game.Launch ();
-		for (int i = 0; i < 3; i++)
-			PlayerPrefs.SetInt ("LevelScore" + i, 1);
-		Game.Launch (true);
+		Game.LaunchWith (("LevelScore0", 1), ("LevelScore1", 1), ("LevelScore2", 1));
 		Management m = EndWithPoints (Game.Play (3), 1000);
 		Assert.True (Shows (GameScene.resultsMenu, 1.6f));
 		Assert.True (GameScene.Press (GameScene.nextLevelButton));

@@ -88,22 +88,13 @@ public class StartTests {
 			PlayerPrefs.SetInt (keys[i] + "OfLastHeartRegeneration", w[i]);
 	}
 
-	// a launch on the given saved PlayerPrefs
-	static Management LaunchWith (params (string key, int value)[] prefs) {
-		PlayerPrefs.path = null;
-		PlayerPrefs.DeleteAll ();
-		foreach ((string key, int value) in prefs)
-			PlayerPrefs.SetInt (key, value);
-		return Game.Launch (true);
-	}
-
 	static bool[] Active (GameObject[] imgs, params int[] which) {
 		return Array.ConvertAll (which, i => imgs[i].activeSelf);
 	}
 
 	[Fact]
 	public void B1_SavedScoresShowAsStarsTheNextLevelUnlockedAndTheRestLocked () {
-		Management m = LaunchWith (("LevelScore0", 2), ("LevelScore1", 3));
+		Management m = Game.LaunchWith (("LevelScore0", 2), ("LevelScore1", 3));
 		ImgList[] levels = m.levelScoreImgHandler.levels;
 		Assert.Equal (new[] { false, false, true, false, false, false, true, false, false }, Active (levels[0].imgs, 1, 2, 3, 4, 5, 6, 7, 8, 9));
 		Assert.Equal (new[] { true, true, false }, Active (levels[1].imgs, 4, 8, 9));
@@ -129,7 +120,7 @@ public class StartTests {
 
 	[Fact]
 	public void B5_AGateOpensForEnoughStarsAndStaysShutForTooFew () {
-		Management m = LaunchWith (("StarScoreTotal", 8));
+		Management m = Game.LaunchWith (("StarScoreTotal", 8));
 		StarGateBehavior gate = GameScene.gates[0];
 		Assert.Equal ("8/6", gate.gateCostGroupText.text);
 		GameScene.Call (gate, "UnlockGate");
@@ -150,7 +141,7 @@ public class StartTests {
 		Assert.True (gate.gateOpenImg.activeSelf);
 
 		// too few stars: the locked menu, nothing spent
-		m = LaunchWith (("StarScoreTotal", 5));
+		m = Game.LaunchWith (("StarScoreTotal", 5));
 		gate = GameScene.gates[0];
 		GameScene.Call (gate, "UnlockGate");
 		Assert.False (GameScene.unlockGateMenu.gameObject.activeSelf);

@@ -19,14 +19,13 @@ namespace UnityEngine {
 		public float length { get; private set; }
 		// Host API: a clip of the given length in seconds.
 		public static AudioClip Make(string name, float length) => new AudioClip { name = name, length = length };
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) => Make(name, (float)lengthSamples / frequency);
 	}
 
 	public class Camera : Behaviour { }
 
 	public class Renderer : Component {
 		public bool enabled = true;
-		public int sortingLayerID, sortingOrder;
+		public int sortingLayerID;
 	}
 	public class SpriteRenderer : Renderer {
 		public Sprite sprite;
@@ -43,22 +42,19 @@ namespace UnityEngine {
 		public RuntimeAnimatorController runtimeAnimatorController;
 		public float speed = 1f;
 		public void SetTrigger(string name) => triggers.Add(name);
-		public void ResetTrigger(string name) => triggers.RemoveAll(t => t == name);
 		public void SetBool(string name, bool value) => bools[name] = value;
-		public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 	}
 
 	public class AudioSource : Behaviour {
 		public AudioClip clip;
 		public float volume = 1f, pitch = 1f;
-		public bool loop, mute;
+		public bool loop;
 		[NonSerialized] bool playing;
 		[NonSerialized] public float time;
 		public bool isPlaying => playing;
 		public void Play() { playing = true; time = 0f; }
 		public void Stop() { playing = false; time = 0f; }
 		public void Pause() { playing = false; }
-		public void UnPause() { if (clip != null) playing = true; }
 		internal override void EngineUpdate() {
 			if (!playing || !enabled) return;
 			if (clip == null) { playing = false; return; }
@@ -85,10 +81,7 @@ namespace UnityEngine {
 
 		public bool isPlaying => playing;
 		public bool isPaused => paused;
-		public bool isStopped => !playing && !paused;
-		public bool isEmitting => playing;
 		public float time { get => elapsed; set => elapsed = value; }
-		public int particleCount => count;
 
 		ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
 		public void Play() => Play(true);

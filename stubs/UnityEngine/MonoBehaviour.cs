@@ -24,7 +24,6 @@ namespace UnityEngine {
 		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
 		public void StopCoroutine(IEnumerator routine) { if (routines != null) foreach (var co in routines) if (co.root == routine) co.Stop(); }
 		public void StopAllCoroutines() { if (routines == null) return; foreach (var co in routines) co.Stop(); routines.Clear(); }
-		public static void print(object message) => Debug.Log(message);
 	}
 
 	public class YieldInstruction { }
@@ -79,13 +78,11 @@ namespace UnityEngine {
 	}
 
 	// Reads the file at its url or path at once; there is no network.
-	public class WWW : IDisposable {
+	public class WWW {
 		public readonly string url;
 		public string text { get; }
 		public byte[] bytes { get; }
 		public string error { get; }
-		public bool isDone => true;
-		public float progress => 1f;
 		public WWW(string url) {
 			this.url = url;
 			string path = url;
@@ -95,6 +92,5 @@ namespace UnityEngine {
 			try { bytes = File.ReadAllBytes(path); text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
 			catch (Exception e) { error = e.Message; text = ""; }
 		}
-		public void Dispose() { }
 	}
 }

@@ -12,7 +12,6 @@ namespace UnityEngine {
 		string objectName;
 
 		public virtual string name { get => objectName; set => objectName = value; }
-		public int GetInstanceID() => id;
 		public override string ToString() => (destroyed ? "null" : name) + " (" + GetType().FullName + ")";
 		public override bool Equals(object o) => o is Object u ? this == u : o == null && destroyed;
 		public override int GetHashCode() => id;
@@ -28,7 +27,6 @@ namespace UnityEngine {
 			if (obj is Transform) { Debug.LogError("Destroying the transform component is not permitted; destroy the GameObject instead."); return; }
 			PlayerLoop.destroyQueue.Add((obj, Time.time + Math.Max(0f, t)));
 		}
-		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) PlayerLoop.DestroyNow(obj, true); }
 		public static void DontDestroyOnLoad(Object obj) {
 			GameObject go = obj as GameObject ?? (obj as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.dontDestroy = true;
@@ -40,12 +38,6 @@ namespace UnityEngine {
 			return null;
 		}
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
-		public static T[] FindObjectsOfType<T>() where T : Object {
-			var r = new List<T>();
-			foreach (var c in PlayerLoop.components)
-				if (!c.destroyed && c is T t && c.gameObject.activeInHierarchy) r.Add(t);
-			return r.ToArray();
-		}
 
 		public static Object Instantiate(Object original) => Cloner.Clone(original, null, null);
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation);
@@ -69,9 +61,6 @@ namespace UnityEngine {
 		public static void LogWarning(object message, Object context) => Write(message, LogType.Warning);
 		public static void LogError(object message) => Write(message, LogType.Error);
 		public static void LogError(object message, Object context) => Write(message, LogType.Error);
-		public static void LogFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Log);
-		public static void LogErrorFormat(string format, params object[] args) => Write(string.Format(format, args), LogType.Error);
-		public static void LogException(Exception e) => Write(e, LogType.Exception);
 	}
 
 	public enum RuntimePlatform {
@@ -82,11 +71,7 @@ namespace UnityEngine {
 		// Host settables.
 		public static RuntimePlatform platform = RuntimePlatform.LinuxPlayer;
 		public static string streamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
-		public static string persistentDataPath = Path.Combine(AppContext.BaseDirectory, "PersistentData");
 		public static bool quitRequested;
-		public static bool isEditor => false;
-		public static bool isPlaying => true;
-		public static bool isMobilePlatform => platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer;
 		public static event Action<string, LogType> logMessageReceived;
 		internal static void RaiseLog(string s, LogType t) => logMessageReceived?.Invoke(s, t);
 		public static void Quit() { quitRequested = true; }
@@ -99,15 +84,7 @@ namespace UnityEngine {
 		public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
 		public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
 	}
-	[AttributeUsage(AttributeTargets.Class)] public sealed class DisallowMultipleComponent : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class ExecuteInEditMode : Attribute { }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 	public abstract class PropertyAttribute : Attribute { }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class HeaderAttribute : PropertyAttribute { public readonly string header; public HeaderAttribute(string header) { this.header = header; } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : PropertyAttribute { public readonly float min, max; public RangeAttribute(float min, float max) { this.min = min; this.max = max; } }
-	[AttributeUsage(AttributeTargets.Field)] public class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
-	[AttributeUsage(AttributeTargets.Field)] public class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
-	[AttributeUsage(AttributeTargets.Field, AllowMultiple = true)] public class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 }

@@ -58,12 +58,6 @@ namespace UnityEngine {
 		}
 		// A new asset root (prefab): not in the scene, gets no messages until instantiated.
 		public static GameObject NewPrefab(string name) { var g = new GameObject(name); g.isAsset = true; return g; }
-		public static GameObject MakePrefab(GameObject g) {
-			g.transform.SetParent(null, true);
-			g.isAsset = true;
-			foreach (var b in g.GetComponentsInChildren<MonoBehaviour>(true)) { b.onSent = false; b.StopAllCoroutines(); }
-			return g;
-		}
 
 		static List<MonoBehaviour> ActiveScripts() {
 			var r = new List<MonoBehaviour>();
@@ -145,36 +139,29 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		static float scale = 1f, levelLoad;
+		static float scale = 1f;
 		public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
 		public static float deltaTime => PlayerLoop.frameTime * scale;
 		public static float unscaledDeltaTime => PlayerLoop.frameTime;
 		public static float fixedDeltaTime => PlayerLoop.frameTime;
-		public static float smoothDeltaTime => deltaTime;
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float timeSinceLevelLoad => time - levelLoad;
 		public static int frameCount { get; private set; }
 		internal static void BeginFrame() { frameCount++; time += deltaTime; unscaledTime += PlayerLoop.frameTime; realtimeSinceStartup += PlayerLoop.frameTime; }
-		internal static void LevelLoaded() { levelLoad = time; }
-		internal static void Reset() { scale = 1f; levelLoad = 0; time = unscaledTime = realtimeSinceStartup = 0; frameCount = 0; }
+		internal static void Reset() { scale = 1f; time = unscaledTime = realtimeSinceStartup = 0; frameCount = 0; }
 	}
 
 	public enum KeyCode {
-		None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
-		UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276, Menu = 319,
+		None = 0, Escape = 27,
 	}
 
 	public static class Input {
-		static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
-		// Host API: the key is down (GetKeyDown/GetKey) during the next frame only, and up (GetKeyUp) the frame after.
+		static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
+		// Host API: the key is down (GetKeyDown) during the next frame only.
 		public static void PressKey(KeyCode key) => pending.Add(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKey(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-		public static bool anyKeyDown => down.Count > 0;
-		internal static void BeginFrame() { up = down; down = pending; pending = new HashSet<KeyCode>(); }
-		internal static void Reset() { pending.Clear(); down.Clear(); up.Clear(); }
+		internal static void BeginFrame() { down = pending; pending = new HashSet<KeyCode>(); }
+		internal static void Reset() { pending.Clear(); down.Clear(); }
 	}
 }

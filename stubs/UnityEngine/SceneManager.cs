@@ -3,15 +3,9 @@ using System;
 using System.Collections.Generic;
 
 namespace UnityEngine.SceneManagement {
-	public struct Scene {
-		public string name { get; internal set; }
-		public int buildIndex { get; internal set; }
-		public bool IsValid() => buildIndex >= 0;
-	}
-
 	public static class SceneManager {
 		static readonly List<(string name, Action setUp)> scenes = new List<(string, Action)>();
-		static int active = -1, pending = -1;
+		static int pending = -1;
 
 		// Host API: a scene is an action that builds its objects; the build index is the registration order.
 		public static void RegisterScene(string name, Action setUp) {
@@ -27,17 +21,12 @@ namespace UnityEngine.SceneManagement {
 			if (index < 0 || index >= scenes.Count) Debug.LogError("Scene with build index " + index + " couldn't be loaded.");
 			else pending = index;
 		}
-		public static Scene GetActiveScene() => new Scene { name = active < 0 ? "" : scenes[active].name, buildIndex = active };
-		public static int sceneCountInBuildSettings => scenes.Count;
-
-		internal static void ResetPending() { pending = -1; active = -1; }
+		internal static void ResetPending() { pending = -1; }
 		internal static void DoPendingLoad() {
 			if (pending < 0) return;
 			int i = pending; pending = -1;
 			foreach (var g in PlayerLoop.objects.ToArray())
 				if (!g.destroyed && g.transform.parent == null && !g.dontDestroy && !g.isAsset) PlayerLoop.DestroyNow(g, true);
-			active = i;
-			Time.LevelLoaded();
 			try { scenes[i].setUp(); } catch (Exception e) { PlayerLoop.Report(e); }
 		}
 	}

@@ -51,13 +51,6 @@ namespace UnityEngine {
 			}
 			if (gameObject != null) PlayerLoop.Sync(gameObject);
 		}
-		public int GetSiblingIndex() => parentT == null ? 0 : parentT.children.IndexOf(this);
-		public void SetSiblingIndex(int i) {
-			if (parentT == null) return;
-			var l = parentT.children; l.Remove(this); l.Insert(System.Math.Max(0, System.Math.Min(i, l.Count)), this);
-		}
-		public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-		public void SetAsFirstSibling() => SetSiblingIndex(0);
 		public Transform Find(string path) {
 			Transform t = this;
 			foreach (var part in path.Split('/')) {

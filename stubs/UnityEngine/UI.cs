@@ -13,7 +13,6 @@ namespace UnityEngine.EventSystems {
 		public Vector2 position;
 		public GameObject pointerPress;
 		public InputButton button;
-		public int clickCount = 1;
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 }
@@ -28,11 +27,9 @@ namespace UnityEngine.UI {
 	public class Text : MaskableGraphic {
 		public string text = "";
 		public Font font;
-		public int fontSize = 14;
 	}
 	public class Image : MaskableGraphic {
 		public Sprite sprite;
-		public float fillAmount = 1f;
 	}
 	public class Selectable : UIBehaviour {
 		public bool interactable = true;
@@ -43,6 +40,5 @@ namespace UnityEngine.UI {
 		public float minValue { get => min; set { min = value; val = Mathf.Clamp(val, min, max); } }
 		public float maxValue { get => max; set { max = value; val = Mathf.Clamp(val, min, max); } }
 		public float value { get => val; set => val = Mathf.Clamp(value, min, max); }
-		public float normalizedValue { get => Mathf.Approximately(min, max) ? 0f : Mathf.Clamp01((val - min) / (max - min)); set => this.value = Mathf.Lerp(min, max, value); }
 	}
 }
