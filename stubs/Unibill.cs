@@ -1,6 +1,7 @@
 // Stand-in for the Unibill in-app billing plug-in; billing is not rebuilt here. The biller reports ready,
 // and every purchase is answered unpaid through onPurchaseFailed. Only a test's own call (CompletePurchase,
-// visible to the tests alone) completes a purchase.
+// visible to the tests alone) completes a purchase. Handlers of destroyed objects are skipped: the game
+// subscribes at every start and never unsubscribes.
 using System;
 using System.Runtime.CompilerServices;
 using UnityEngine;

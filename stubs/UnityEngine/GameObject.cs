@@ -12,14 +12,12 @@ namespace UnityEngine {
 		public string tag = "Untagged";
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) {
 			this.name = name;
 			transform = new Transform();
 			Attach(transform);
 			PlayerLoop.objects.Add(this);
 		}
-		public GameObject(string name, params Type[] components) : this(name) { foreach (var t in components) AddComponent(t); }
 
 		public GameObject gameObject => this;
 		public bool activeSelf => active;
@@ -36,7 +34,6 @@ namespace UnityEngine {
 			active = value;
 			PlayerLoop.Sync(this);
 		}
-		public bool CompareTag(string t) => tag == t;
 
 		internal void Attach(Component c) { c.go = this; components.Add(c); PlayerLoop.components.Add(c); }
 
@@ -45,8 +42,7 @@ namespace UnityEngine {
 			if (type == typeof(Transform)) return transform;
 			if (type == typeof(RectTransform)) return MakeRect();
 			foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
-					if (req != null && !req.IsAbstract && GetComponent(req) == null) AddComponent(req);
+				if (!r.m_Type0.IsAbstract && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
 			var c = (Component)Activator.CreateInstance(type, true);
 			Attach(c);
 			if (c is MonoBehaviour b) PlayerLoop.Sync(b);
@@ -74,7 +70,6 @@ namespace UnityEngine {
 			foreach (var c in components) if (type.IsInstanceOfType(c)) return c;
 			return type == typeof(RectTransform) && !destroyed ? MakeRect() : null;
 		}
-		public T[] GetComponents<T>() { var r = new List<T>(); foreach (var c in components) if (c is T t) r.Add(t); return r.ToArray(); }
 		public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 		public T GetComponentInChildren<T>(bool includeInactive) {
 			if (!includeInactive && !activeLocally) return default;
@@ -82,7 +77,6 @@ namespace UnityEngine {
 			foreach (var ch in transform.children) { var r = ch.gameObject.GetComponentInChildren<T>(includeInactive); if (r != null) return r; }
 			return default;
 		}
-		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { var r = new List<T>(); Collect(r, includeInactive); return r.ToArray(); }
 		void Collect<T>(List<T> r, bool includeInactive) {
 			if (!includeInactive && !activeLocally) return;
@@ -105,12 +99,8 @@ namespace UnityEngine {
 		public Transform transform => go?.transform;
 		public override string name { get => go?.name; set => go.name = value; }
 		public string tag { get => go.tag; set => go.tag = value; }
-		public bool CompareTag(string t) => go.tag == t;
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public Component GetComponent(Type type) => go.GetComponent(type);
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>(false);
-		public T GetComponentInChildren<T>(bool includeInactive) => go.GetComponentInChildren<T>(includeInactive);
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => go.GetComponentsInChildren<T>(includeInactive);
 		public Rigidbody2D rigidbody2D => go.GetComponent<Rigidbody2D>();

@@ -4,15 +4,13 @@ using System.Collections.Generic;
 
 namespace UnityEngine {
 	// Assets the host makes by name.
-	public class Sprite : Object { public Sprite() { } public Sprite(string name) { this.name = name; } }
-	public class Font : Object { public Font() { } public Font(string name) { this.name = name; } }
-	public class RuntimeAnimatorController : Object { public RuntimeAnimatorController() { } public RuntimeAnimatorController(string name) { this.name = name; } }
+	public class Sprite : Object { public Sprite(string name) { this.name = name; } }
+	public class Font : Object { public Font(string name) { this.name = name; } }
+	public class RuntimeAnimatorController : Object { public RuntimeAnimatorController(string name) { this.name = name; } }
 	public class TextAsset : Object {
 		readonly string content;
-		public TextAsset() : this("") { }
 		public TextAsset(string text) { content = text; name = ""; }
 		public string text => content;
-		public byte[] bytes => System.Text.Encoding.UTF8.GetBytes(content);
 		public override string ToString() => content;
 	}
 	public sealed class AudioClip : Object {
@@ -24,7 +22,6 @@ namespace UnityEngine {
 	public class Camera : Behaviour { }
 
 	public class Renderer : Component {
-		public bool enabled = true;
 		public int sortingLayerID;
 	}
 	public class SpriteRenderer : Renderer {
@@ -32,7 +29,7 @@ namespace UnityEngine {
 		public Color color = Color.white;
 	}
 
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+	public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
 
 	// Plays no clip: it records what the scripts ask of it; animation events are called by the host.
 	public class Animator : Behaviour {
@@ -54,7 +51,6 @@ namespace UnityEngine {
 		public bool isPlaying => playing;
 		public void Play() { playing = true; time = 0f; }
 		public void Stop() { playing = false; time = 0f; }
-		public void Pause() { playing = false; }
 		internal override void EngineUpdate() {
 			if (!playing || !enabled) return;
 			if (clip == null) { playing = false; return; }
@@ -64,36 +60,22 @@ namespace UnityEngine {
 	}
 
 	public class ParticleSystem : Component {
-		public struct Particle {
-			public Vector3 position, velocity;
-			public float size, lifetime, startLifetime, rotation;
-			public Color32 color;
-		}
+		public struct Particle { public float size; }
 		public float duration = 5f;
 		public bool loop = true;
 		public int maxParticles = 10;
 		public Color startColor = Color.white;
-		public float startSize = 1f, startLifetime = 5f, startSpeed = 5f;
 		[NonSerialized] bool playing, paused;
 		[NonSerialized] float elapsed;
 		[NonSerialized] Particle[] particles = new Particle[0];
 		[NonSerialized] int count;
 
 		public bool isPlaying => playing;
-		public bool isPaused => paused;
-		public float time { get => elapsed; set => elapsed = value; }
 
 		ParticleSystem[] Systems(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
-		public void Play() => Play(true);
-		public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) p.Begin(); }
-		public void Stop() => Stop(true);
-		public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) { p.playing = p.paused = false; p.count = 0; } }
-		public void Pause() => Pause(true);
-		public void Pause(bool withChildren) { foreach (var p in Systems(withChildren)) if (p.playing) { p.playing = false; p.paused = true; } }
-		public void Clear() => Clear(true);
-		public void Clear(bool withChildren) { foreach (var p in Systems(withChildren)) p.count = 0; }
-		public void Simulate(float t) => Simulate(t, true, true);
-		public void Simulate(float t, bool withChildren) => Simulate(t, withChildren, true);
+		public void Play() { foreach (var p in Systems(true)) p.Begin(); }
+		public void Stop() { foreach (var p in Systems(true)) { p.playing = p.paused = false; p.count = 0; } }
+		public void Clear() { foreach (var p in Systems(true)) p.count = 0; }
 		public void Simulate(float t, bool withChildren, bool restart) {
 			foreach (var p in Systems(withChildren)) {
 				if (restart) { p.elapsed = 0f; p.count = 0; }
@@ -114,12 +96,7 @@ namespace UnityEngine {
 			if (playing) return;
 			elapsed = 0f; playing = true; Fill();
 		}
-		void Fill() {
-			if (particles.Length < maxParticles) particles = new Particle[maxParticles];
-			for (int i = 0; i < maxParticles; i++)
-				particles[i] = new Particle { size = startSize, color = startColor, lifetime = startLifetime, startLifetime = startLifetime };
-			count = maxParticles;
-		}
+		void Fill() { particles = new Particle[maxParticles]; count = maxParticles; }
 		internal override void EngineUpdate() {
 			if (!playing) return;
 			elapsed += Time.deltaTime;

@@ -21,20 +21,16 @@ namespace UnityEngine {
 			co.Advance();
 			return co;
 		}
-		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
-		public void StopCoroutine(IEnumerator routine) { if (routines != null) foreach (var co in routines) if (co.root == routine) co.Stop(); }
 		public void StopAllCoroutines() { if (routines == null) return; foreach (var co in routines) co.Stop(); routines.Clear(); }
 	}
 
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
 
 	public sealed class Coroutine : YieldInstruction {
-		internal enum Wait { None, Frame, Seconds, Realtime, EndOfFrame, Routine }
+		internal enum Wait { None, Frame, Seconds, EndOfFrame, Routine }
 		internal readonly MonoBehaviour owner;
-		internal readonly IEnumerator root;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal bool done;
 		internal Wait wait;
@@ -42,7 +38,7 @@ namespace UnityEngine {
 		internal float until;
 		internal Coroutine waitingOn;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; root = routine; stack.Push(routine); }
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine) { this.owner = owner; stack.Push(routine); }
 		internal void Stop() { done = true; stack.Clear(); }
 
 		// Whether the coroutine may go on now, in the given phase of the frame.
@@ -50,7 +46,7 @@ namespace UnityEngine {
 			if (done) return false;
 			if (endOfFrame) return wait == Wait.EndOfFrame;
 			if (wait == Wait.EndOfFrame || Time.frameCount <= yieldFrame) return false;
-			if (secondsPass) return wait == Wait.Seconds && Time.time >= until || wait == Wait.Realtime && Time.realtimeSinceStartup >= until;
+			if (secondsPass) return wait == Wait.Seconds && Time.time >= until;
 			return wait == Wait.Frame || wait == Wait.Routine && waitingOn.done;
 		}
 
@@ -69,7 +65,6 @@ namespace UnityEngine {
 				case IEnumerator nested: stack.Push(nested); continue;
 				case Coroutine c: if (c.done) continue; wait = Wait.Routine; waitingOn = c; return;
 				case WaitForSeconds w: wait = Wait.Seconds; until = Time.time + w.seconds; return;
-				case WaitForSecondsRealtime w: wait = Wait.Realtime; until = Time.realtimeSinceStartup + w.seconds; return;
 				case WaitForEndOfFrame _: wait = Wait.EndOfFrame; return;
 				default: wait = Wait.Frame; return;
 				}
@@ -79,17 +74,14 @@ namespace UnityEngine {
 
 	// Reads the file at its url or path at once; there is no network.
 	public class WWW {
-		public readonly string url;
 		public string text { get; }
-		public byte[] bytes { get; }
 		public string error { get; }
 		public WWW(string url) {
-			this.url = url;
 			string path = url;
 			if (path.StartsWith("file://")) path = path.Substring(7);
 			else if (path.StartsWith("jar:file://")) path = path.Substring(11);
 			if (path.StartsWith("http://") || path.StartsWith("https://")) { error = "Cannot connect to destination host"; text = ""; return; }
-			try { bytes = File.ReadAllBytes(path); text = System.Text.Encoding.UTF8.GetString(bytes).TrimStart('\uFEFF'); }
+			try { text = System.Text.Encoding.UTF8.GetString(File.ReadAllBytes(path)).TrimStart('\uFEFF'); }
 			catch (Exception e) { error = e.Message; text = ""; }
 		}
 	}

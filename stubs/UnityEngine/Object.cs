@@ -37,15 +37,11 @@ namespace UnityEngine {
 				if (!c.destroyed && type.IsInstanceOfType(c) && c.gameObject.activeInHierarchy) return c;
 			return null;
 		}
-		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 
-		public static Object Instantiate(Object original) => Cloner.Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation);
-		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
 	}
 
-	public enum LogType { Error, Assert, Warning, Log, Exception }
+	public enum LogType { Error, Log }
 
 	public static class Debug {
 		// Host switch: set false to keep the console quiet (messages still reach Application.logMessageReceived).
@@ -56,16 +52,10 @@ namespace UnityEngine {
 			Application.RaiseLog(s, type);
 		}
 		public static void Log(object message) => Write(message, LogType.Log);
-		public static void Log(object message, Object context) => Write(message, LogType.Log);
-		public static void LogWarning(object message) => Write(message, LogType.Warning);
-		public static void LogWarning(object message, Object context) => Write(message, LogType.Warning);
 		public static void LogError(object message) => Write(message, LogType.Error);
-		public static void LogError(object message, Object context) => Write(message, LogType.Error);
 	}
 
-	public enum RuntimePlatform {
-		OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, WebGLPlayer = 17,
-	}
+	public enum RuntimePlatform { Android = 11, LinuxPlayer = 13 }
 
 	public static class Application {
 		// Host settables.
@@ -79,10 +69,8 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
 	public sealed class RequireComponent : Attribute {
-		public Type m_Type0, m_Type1, m_Type2;
+		public Type m_Type0;
 		public RequireComponent(Type t) { m_Type0 = t; }
-		public RequireComponent(Type t0, Type t1) { m_Type0 = t0; m_Type1 = t1; }
-		public RequireComponent(Type t0, Type t1, Type t2) { m_Type0 = t0; m_Type1 = t1; m_Type2 = t2; }
 	}
 	public abstract class PropertyAttribute : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }

@@ -86,7 +86,6 @@ namespace UnityEngine {
 					if (mi.Name == name && mi.GetParameters().Length <= 1 && !mi.IsGenericMethodDefinition) { m = mi; break; }
 			return messages[(type, name)] = m;
 		}
-		internal static bool Has(MonoBehaviour b, string message) => FindMessage(b.GetType(), message) != null;
 		internal static void Send(MonoBehaviour b, string message, object arg = null) {
 			var m = FindMessage(b.GetType(), message);
 			if (m == null) return;
@@ -143,7 +142,6 @@ namespace UnityEngine {
 		public static float timeScale { get => scale; set => scale = Math.Max(0f, value); }
 		public static float deltaTime => PlayerLoop.frameTime * scale;
 		public static float unscaledDeltaTime => PlayerLoop.frameTime;
-		public static float fixedDeltaTime => PlayerLoop.frameTime;
 		public static float time { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
@@ -152,9 +150,7 @@ namespace UnityEngine {
 		internal static void Reset() { scale = 1f; time = unscaledTime = realtimeSinceStartup = 0; frameCount = 0; }
 	}
 
-	public enum KeyCode {
-		None = 0, Escape = 27,
-	}
+	public enum KeyCode { Escape = 27 }
 
 	public static class Input {
 		static HashSet<KeyCode> pending = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();

@@ -7,7 +7,7 @@ namespace UnityEngine.SceneManagement {
 		static readonly List<(string name, Action setUp)> scenes = new List<(string, Action)>();
 		static int pending = -1;
 
-		// Host API: a scene is an action that builds its objects; the build index is the registration order.
+		// Host API: a scene is an action that builds its objects.
 		public static void RegisterScene(string name, Action setUp) {
 			int i = scenes.FindIndex(s => s.name == name);
 			if (i >= 0) scenes[i] = (name, setUp); else scenes.Add((name, setUp));
@@ -16,10 +16,6 @@ namespace UnityEngine.SceneManagement {
 			int i = scenes.FindIndex(s => s.name == name);
 			if (i < 0) Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been registered.");
 			else pending = i;
-		}
-		public static void LoadScene(int index) {
-			if (index < 0 || index >= scenes.Count) Debug.LogError("Scene with build index " + index + " couldn't be loaded.");
-			else pending = index;
 		}
 		internal static void ResetPending() { pending = -1; }
 		internal static void DoPendingLoad() {

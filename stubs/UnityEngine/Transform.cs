@@ -22,7 +22,6 @@ namespace UnityEngine {
 			get => parentT == null ? lr : parentT.rotation * lr;
 			set => lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value;
 		}
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
 		public Vector3 lossyScale => parentT == null ? ls : Vector3.Scale(parentT.lossyScale, ls);
 
 		public Vector3 TransformPoint(Vector3 p) => position + rotation * Vector3.Scale(lossyScale, p);
@@ -37,7 +36,6 @@ namespace UnityEngine {
 		public int childCount => children.Count;
 		public Transform GetChild(int index) => children[index];
 		public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays) {
 			if (ReferenceEquals(p, parentT)) return;
 			for (var t = p; t != null; t = t.parentT) if (t == this) { Debug.LogError("Cannot make a transform a child of itself."); return; }
@@ -51,18 +49,7 @@ namespace UnityEngine {
 			}
 			if (gameObject != null) PlayerLoop.Sync(gameObject);
 		}
-		public Transform Find(string path) {
-			Transform t = this;
-			foreach (var part in path.Split('/')) {
-				Transform next = null;
-				foreach (var c in t.children) if (c.name == part) { next = c; break; }
-				if (next == null) return null;
-				t = next;
-			}
-			return t;
-		}
 		public void Rotate(Vector3 euler) => lr = lr * Quaternion.Euler(euler);
-		public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
 	}
 
 	public sealed class RectTransform : Transform {

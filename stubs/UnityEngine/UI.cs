@@ -5,14 +5,11 @@ namespace UnityEngine.EventSystems {
 	public interface IEventSystemHandler { }
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public class BaseEventData {
-		public EventSystem currentInputModule { get; }
-		public BaseEventData(EventSystem eventSystem) { currentInputModule = eventSystem; }
+		public BaseEventData(EventSystem eventSystem) { }
 	}
 	public class PointerEventData : BaseEventData {
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
 		public Vector2 position;
 		public GameObject pointerPress;
-		public InputButton button;
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 	}
 }
@@ -26,7 +23,6 @@ namespace UnityEngine.UI {
 	public class MaskableGraphic : Graphic { }
 	public class Text : MaskableGraphic {
 		public string text = "";
-		public Font font;
 	}
 	public class Image : MaskableGraphic {
 		public Sprite sprite;
@@ -36,9 +32,8 @@ namespace UnityEngine.UI {
 	}
 	public class Button : Selectable { }
 	public class Slider : Selectable {
-		float min, max = 1f, val;
-		public float minValue { get => min; set { min = value; val = Mathf.Clamp(val, min, max); } }
-		public float maxValue { get => max; set { max = value; val = Mathf.Clamp(val, min, max); } }
-		public float value { get => val; set => val = Mathf.Clamp(value, min, max); }
+		float max = 1f, val;
+		public float maxValue { get => max; set { max = value; val = Mathf.Clamp(val, 0f, max); } }
+		public float value { get => val; set => val = Mathf.Clamp(value, 0f, max); }
 	}
 }
