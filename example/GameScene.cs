@@ -40,7 +40,7 @@ public static class GameScene {
 	public static ResultsRateMeBtnAnimationEvents resultsRateMeButton;
 	public static RateMeBtnAnimationEvents rateMeButton;
 	public static ButtonAnimationEvents rateMeCloseButton;
-	public static ButtonAnimationEvents mapSettingsButton, mapHeartStoreButton, mapCandyStoreButton, mapStoreExitButton;
+	public static ButtonAnimationEvents mapSettingsButton, mapHeartStoreButton, mapCandyStoreButton, mapHeartStoreExitButton, mapCandyStoreExitButton;
 	public static SettingsMusicAnimationEvents mapMusicToggle, gameMusicToggle;
 	public static SettingsSfxAnimationEvents mapSfxToggle, gameSfxToggle;
 	public static SettingsFacebookAnimationEvents facebookButton;
@@ -50,9 +50,13 @@ public static class GameScene {
 	public static PurchaseButtonAnimationEvents[] mapHeartPackButtons, gameHeartPackButtons;
 	public static FreeCandyVideoBtnAnimationEvents freeCandyVideoButton, saveMeVideoButton;
 	public static ButtonAnimationEvents gameStoreExitButton, gameGetHeartsButton;
+	public static GameObject[] mapCandyPackButtons, gameCandyPackButtons, boostBuyButtons;
+	public static GameObject mapHeartsVideoButton, gameHeartsVideoButton;
 	public static ButtonAnimationEvents[] ftueContinueButtons;
 
 	static Transform sceneRoot;
+	// the buttons whose onClick calls the game's methods itself, as the inspector sets them (method and argument)
+	static Dictionary<GameObject, Action> onClicks;
 
 	// ---- the boot scene: the version number, then the game scene
 	public static void BuildBoot () {
@@ -91,31 +95,40 @@ public static class GameScene {
 		return true;
 	}
 
+	// a shut star gate lies over the level buttons of the group it locks and takes their taps
 	public static bool Clickable (GameObject button) {
 		Button ui = button.GetComponent<Button> ();
+		foreach (StarGateBehavior gate in gates)
+			if (gate.gameObject.activeInHierarchy && gate.transform.parent == button.transform.parent)
+				return false;
 		return button.activeInHierarchy && (ui == null || ui.interactable);
 	}
 
-	// an animation event or onClick call; like Unity, an exception in it is logged and play goes on
-	public static void Call (Component c, string method) {
+	// a press of a button whose onClick calls the game's methods (a frame first, as Press)
+	public static bool Click (GameObject button) {
+		PlayerLoop.Step ();
+		if (!Clickable (button))
+			return false;
+		onClicks[button] ();
+		PlayerLoop.Step ();
+		return true;
+	}
+
+	// an animation event or onClick call, with the onClick's argument if it has one; like Unity, an
+	// exception in it is logged and play goes on
+	public static void Call (Component c, string method, params object[] args) {
 		try {
-			c.GetType ().GetMethod (method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null)
-				.Invoke (c, BindingFlags.DoNotWrapExceptions, null, null, null);
+			c.GetType ().GetMethod (method, BindingFlags.Public | BindingFlags.Instance, null, Array.ConvertAll (args, a => a.GetType ()), null)
+				.Invoke (c, BindingFlags.DoNotWrapExceptions, null, args, null);
 		} catch (Exception e) {
 			PlayerLoop.exceptions.Add (e);
 			Debug.LogError (e.ToString ());
 		}
 	}
 
-	// the map level button's onClick: picks the level and opens the start-level menu
+	// the map level button: its onClick picks the level and opens the start-level menu
 	public static bool ClickLevel (int level) {
-		if (!Clickable (levelButtons[level]))
-			return false;
-		management.levelHandler.selectedLevel = level.ToString ();
-		management.startLevelMenuHandler.startLevelTitle.text = "Level " + (level + 1);
-		management.activationHandler.Activate (startLevelMenu);
-		PlayerLoop.Step ();
-		return true;
+		return Click (levelButtons[level]);
 	}
 
 	// a boost slot's onClick: its press animation, then its purchase panel shows the boost
@@ -161,6 +174,7 @@ public static class GameScene {
 	// ---- the game scene
 	public static void Build () {
 		PoolMaster.Clear ();
+		onClicks = new Dictionary<GameObject, Action> ();
 		GameObject root = new GameObject ("GameScene");
 		root.SetActive (false);
 		sceneRoot = root.transform;
@@ -390,6 +404,7 @@ public static class GameScene {
 			menu.boost1 = Boost ("Boost1", boostBar.transform), menu.boost2 = Boost ("Boost2", boostBar.transform) };
 		boostPurchasePanels = new BoostPurchasePanelBehavior[3];
 		boostPanelExitButtons = new ButtonAnimationEvents[3];
+		boostBuyButtons = new GameObject[3];
 		for (int i = 0; i < 3; i++) {
 			GameObject panel = Obj ("BoostPurchasePanel" + i, canvas, false);
 			BoostPurchasePanelBehavior purchase = boostPurchasePanels[i] = panel.AddComponent<BoostPurchasePanelBehavior> ();
@@ -398,6 +413,7 @@ public static class GameScene {
 			purchase.scoreBar = bar;
 			purchase.cageSpawnPosition = Obj ("Cage", panel.transform);
 			Blank (purchase);
+			boostBuyButtons[i] = UiButton ("BuyButton", panel.transform, purchase, "BuyBoost");
 			boostPanelExitButtons[i] = Button<ButtonAnimationEvents> ("ExitButton", panel.transform);
 			boostPanelExitButtons[i].isPurchaseExitButton = true;
 			boostPanelExitButtons[i].menuToClose = panel;
@@ -427,6 +443,8 @@ public static class GameScene {
 		m.unibillHandler.candyStoreGame = store.gameCandyStore;
 		gameHeartPackButtons = new PurchaseButtonAnimationEvents[] {
 			HeartPack ("HeartPack0", store.gameHeartStore.transform, false, true), HeartPack ("HeartPack1", store.gameHeartStore.transform, false, false) };
+		gameHeartsVideoButton = UiButton ("HeartsVideoButton", store.gameHeartStore.transform, m.videoHandler, "RunAd", true);
+		gameCandyPackButtons = CandyPacks (store.gameCandyStore.transform, false);
 		player.gameHeartStoreTimer = Label ("HeartTimer", store.gameHeartStore.transform);
 		player.gameStoreHeartCount = Label ("HeartCount", store.gameHeartStore.transform).gameObject;
 		freeCandyVideoButton = Button<FreeCandyVideoBtnAnimationEvents> ("FreeCandyVideoButton", store.gameCandyStore.transform);
@@ -554,6 +572,10 @@ public static class GameScene {
 		playButton.menuToClose = startLevelMenu;
 		startLevelExitButton = Button<ButtonAnimationEvents> ("ExitButton", startLevelMenu.transform);
 		startLevelExitButton.menuToClose = startLevelMenu;
+		for (int i = 0; i < levelCount; i++) {
+			OnClick (levelButtons[i], level, "SelectLevel", i);
+			OnClick (levelButtons[i], m.activationHandler, "Activate", startLevelMenu);
+		}
 
 		// map settings: music, sfx, facebook
 		GameObject settingsPanel = Obj ("MapSettingsPanel", canvas, false);
@@ -580,15 +602,18 @@ public static class GameScene {
 		m.unibillHandler.candyStoreMap = store.candyStore;
 		mapHeartPackButtons = new PurchaseButtonAnimationEvents[] {
 			HeartPack ("HeartPack0", store.heartStore.transform, true, true), HeartPack ("HeartPack1", store.heartStore.transform, true, false) };
+		mapHeartsVideoButton = UiButton ("HeartsVideoButton", store.heartStore.transform, m.videoHandler, "RunAd", true);
+		mapCandyPackButtons = CandyPacks (store.candyStore.transform, true);
 		player.heartStoreTimer = Label ("HeartTimer", store.heartStore.transform);
 		player.storeHeartCount = Label ("HeartCount", store.heartStore.transform).gameObject;
 		mapHeartStoreButton = Button<ButtonAnimationEvents> ("HeartStoreButton", canvas);
 		mapHeartStoreButton.menuToOpen = store.heartStore;
 		mapCandyStoreButton = Button<ButtonAnimationEvents> ("CandyStoreButton", canvas);
 		mapCandyStoreButton.menuToOpen = store.candyStore;
-		mapStoreExitButton = Button<ButtonAnimationEvents> ("StoreExitButton", canvas, false);
-		mapStoreExitButton.menuToClose = store.heartStore;
-		mapStoreExitButton.menuToClose02 = store.candyStore;
+		mapHeartStoreExitButton = Button<ButtonAnimationEvents> ("ExitButton", store.heartStore.transform);
+		mapHeartStoreExitButton.menuToClose = store.heartStore;
+		mapCandyStoreExitButton = Button<ButtonAnimationEvents> ("ExitButton", store.candyStore.transform);
+		mapCandyStoreExitButton.menuToClose = store.candyStore;
 
 		// FTUE objects on the map (blank and hidden)
 		m.ftueHandler.FTUEMapHolder = Obj ("FTUEMapHolder", canvas, false);
@@ -639,12 +664,36 @@ public static class GameScene {
 		return icon;
 	}
 
+	// a heart pack with its amount and cost
 	static PurchaseButtonAnimationEvents HeartPack (string name, Transform store, bool isMapStore, bool isPack0) {
 		PurchaseButtonAnimationEvents pack = Button<PurchaseButtonAnimationEvents> (name, store);
 		pack.isMapStore = isMapStore;
 		pack.isHeartPack0 = isPack0;
 		pack.isHeartPack1 = !isPack0;
+		StoreLabel ("heartPackAmount" + (isPack0 ? 0 : 1), pack.transform, isMapStore);
+		StoreLabel ("heartPackCost" + (isPack0 ? 0 : 1), pack.transform, isMapStore);
 		return pack;
+	}
+
+	// a candy store's packs, each with its amount and price, its onClick buys the pack's item through
+	// billing; and the free candy video's amount
+	static GameObject[] CandyPacks (Transform store, bool isMapStore) {
+		string[] items = { "20 Candies", "100 Candies", "200 Candies", "1000 Candies", "4000 Candies", "10000 Candies" };
+		GameObject[] packs = new GameObject[items.Length];
+		for (int i = 0; i < items.Length; i++) {
+			packs[i] = UiButton ("CandyPack" + i, store, management.unibillHandler, "Buy", items[i]);
+			StoreLabel ("candyPackAmount" + i, packs[i].transform, isMapStore);
+			StoreLabel ("candyPackCost" + i, packs[i].transform, isMapStore);
+		}
+		StoreLabel ("candyPackFreeVideoAmount", store, isMapStore);
+		return packs;
+	}
+
+	// the StoreHandler label of this name (the game's stores' names begin with "game")
+	static void StoreLabel (string field, Transform parent, bool isMapStore) {
+		if (!isMapStore)
+			field = "game" + char.ToUpper (field[0]) + field.Substring (1);
+		typeof (StoreHandler).GetField (field).SetValue (management.storeHandler, Label (field, parent));
 	}
 
 	// ---- sound: every AudioSource with a clip of some length, the settings toggles
@@ -1040,6 +1089,20 @@ public static class GameScene {
 		go.AddComponent<Button> ();
 		go.AddComponent<Animator> ();
 		return go.AddComponent<T> ();
+	}
+
+	// a UI button whose onClick calls a game method with its argument
+	static GameObject UiButton (string name, Transform parent, Component target, string method, params object[] args) {
+		GameObject go = Obj (name, parent);
+		go.AddComponent<Image> ();
+		go.AddComponent<Button> ();
+		OnClick (go, target, method, args);
+		return go;
+	}
+
+	static void OnClick (GameObject button, Component target, string method, params object[] args) {
+		onClicks.TryGetValue (button, out Action calls);
+		onClicks[button] = calls + (() => Call (target, method, args));
 	}
 
 	// fills every unset public field of an engine type with a blank placeholder (objects hidden)

@@ -107,6 +107,12 @@ public class LevelHandler : MonoBehaviour {
 		return level;
 	}
 
+	//a map level button's onClick: the level to play and the start-level menu's title
+	public void SelectLevel (int levelNum) {
+		selectedLevel = levelNum.ToString ();
+		Management.instance.GetStartLevelMenuManager ().startLevelTitle.text = "Level " + (levelNum + 1).ToString ();
+	}
+
 	//the level picked on the map (or by the FTUE)
 	public void SetCurrentLevel () {
 		level = int.Parse (selectedLevel);

@@ -37,18 +37,27 @@ public class EconomyTests {
 	}
 
 	[Fact]
-	public void F3_BillingFailsUnpaidAndACompletedPurchaseAddsCandy () {
+	public void F3_CandyPacksFailUnpaidInBothStoresAndACompletedPurchaseAddsCandy () {
 		Management m = Game.Launch ();
 		Assert.True (GameScene.Press (GameScene.mapCandyStoreButton));
-		m.unibillHandler.Buy ("100 Candies");
+		Assert.True (GameScene.Click (GameScene.mapCandyPackButtons[1]));
 		Assert.True (m.storeHandler.candyPurchaseFail.activeSelf);
 		Assert.False (m.storeHandler.candyPurchaseSuccess.activeSelf);
 		Assert.Equal (20, m.playerHandler.playerCandyTotal);
 
+		// in a level, the candy store that the too dear heart pack opens
+		Assert.True (GameScene.Press (GameScene.mapCandyStoreExitButton));
+		Game.Play (0);
+		Assert.True (GameScene.Press (GameScene.gameGetHeartsButton));
+		Assert.True (GameScene.Press (GameScene.gameHeartPackButtons[1]));
+		Assert.True (GameScene.Click (GameScene.gameCandyPackButtons[0]));
+		Assert.True (m.storeHandler.gameCandyPurchaseFail.activeSelf);
+		Assert.Equal (20, m.playerHandler.playerCandyTotal);
+
 		Unibiller.CompletePurchase ("100 Candies");
 		Assert.Equal (120, PlayerPrefs.GetInt ("CandyScore"));
-		Assert.Equal ("120", m.playerHandler.uiMapCandyTotal.text);
-		Assert.True (m.storeHandler.candyPurchaseSuccess.activeSelf);
+		Assert.Equal ("120", m.playerHandler.uiGameCandyTotal.text);
+		Assert.True (m.storeHandler.gameCandyPurchaseSuccess.activeSelf);
 	}
 
 	[Fact]
@@ -69,10 +78,13 @@ public class EconomyTests {
 	}
 
 	[Fact]
-	public void F6_FinishedAdGivesHearts () {
+	public void F6_TheHeartStoresVideoGivesAHeart () {
 		Management m = Game.Launch ();
-		m.videoHandler.RunAd (true);
-		Assert.Equal (4, PlayerPrefs.GetInt ("HeartScore"));
+		m.playerHandler.SubtractHeart ();
+		Assert.True (GameScene.Press (GameScene.mapHeartStoreButton));
+		Assert.True (GameScene.Click (GameScene.mapHeartsVideoButton));
+		Assert.Equal (3, PlayerPrefs.GetInt ("HeartScore"));
+		Assert.Equal ("3", m.playerHandler.uiMapHeartTotal.text);
 		Assert.Equal (20, m.playerHandler.playerCandyTotal);
 	}
 
@@ -145,7 +157,7 @@ public class EconomyTests {
 		Assert.Equal (13, panel.cageSpawnPosition.transform.GetChild (0).gameObject.layer);
 		int units = m.levelHandler.unitGO.transform.childCount;
 
-		GameScene.Call (panel, "BuyBoost");
+		Assert.True (GameScene.Click (GameScene.boostBuyButtons[0]));
 		Assert.Equal (10, PlayerPrefs.GetInt ("CandyScore"));
 		Assert.Equal (units + 1, m.levelHandler.unitGO.transform.childCount);
 		Assert.False (panel.gameObject.activeSelf);
@@ -160,7 +172,7 @@ public class EconomyTests {
 		Game.Play (1);
 		Assert.True (GameScene.ClickBoost (0));
 		int units = m.levelHandler.unitGO.transform.childCount;
-		GameScene.Call (GameScene.boostPurchasePanels[0], "BuyBoost");
+		Assert.True (GameScene.Click (GameScene.boostBuyButtons[0]));
 		Assert.True (m.storeHandler.gameCandyStore.activeSelf);
 		Assert.Equal (5, m.playerHandler.playerCandyTotal);
 		Assert.Equal (units, m.levelHandler.unitGO.transform.childCount);
@@ -172,7 +184,7 @@ public class EconomyTests {
 		Game.Play (1);
 		GameScene.ClickBoost (0);
 		PlayerLoop.Run (0.5f);
-		GameScene.Call (GameScene.boostPurchasePanels[0], "BuyBoost");
+		GameScene.Click (GameScene.boostBuyButtons[0]);
 		PopplerFireBehavior boost = null;
 		foreach (Transform unit in m.levelHandler.unitGO.transform)
 			if (unit.GetComponent<PopplerFireBehavior> () != null && unit.GetComponent<PopplerFireBehavior> ().isBoost)

@@ -5,12 +5,18 @@ using UnityEngine.UI;
 using Xunit;
 
 public class PlayTests {
-	// boots, opens every level on the map (the A8 cheat) and plays the level
+	// boots, opens every level on the map (the A8 cheat) and the gate with its stars, and plays the level
 	static Management Start (int level) {
 		Management m = Game.Launch ();
 		if (level > 0)
-			m.playerHandler.OpenAllLevels ();
+			OpenAll (m);
 		return Game.Play (level);
+	}
+
+	static void OpenAll (Management m) {
+		m.playerHandler.OpenAllLevels ();
+		GameScene.gates[0].UnlockGate ();
+		Assert.True (GameScene.Press (GameScene.unlockButton));
 	}
 
 	static List<GameObject> Active (GameObject holder, string prefix = "") {
@@ -50,23 +56,23 @@ public class PlayTests {
 	}
 
 	[Fact]
-	public void B3_PlayOpensTheGameAndStartsTheChosenLevel () {
-		Management m = Start (2);
-		Assert.Equal (2, m.levelHandler.GetCurrentLevel ());
-		Assert.Equal (2, m.levelHandler.level);
+	public void B3_PlayOpensTheGameAndStartsTheLevelPickedOnTheMap () {
+		Management m = Start (3);
+		Assert.Equal ("Level 4", m.startLevelMenuHandler.startLevelTitle.text);
+		Assert.Equal (3, m.levelHandler.GetCurrentLevel ());
 		Assert.True (GameScene.gameCanvas.gameObject.activeSelf);
 		Assert.False (GameScene.mapCanvas.gameObject.activeSelf);
 		Assert.False (GameScene.startLevelMenu.activeSelf);
 		Assert.True (m.gameStateHandler.CheckIfInPlayMode ());
 		PlayerHandler p = m.playerHandler;
 		Assert.Equal (1, p.playerPopCount);
-		Assert.Equal (14, p.numPopLeft);
-		// 14 regular, 2 zap, 1 push: 14x10 + 3x20 points; stars at 50/65/80 %
-		Assert.Equal (14 + 3, Active (m.levelHandler.unitGO).Count);
-		Assert.Equal (200, p.gamePointsSlider.maxValue);
-		Assert.Equal (new[] { 100f, 130f, 160f, 200f }, new[] { p.sliderStar01.value, p.sliderStar02.value, p.sliderStar03.value, p.candySlider.value });
-		Assert.Equal (5, m.levelHandler.propsHolder.transform.GetChild (2).childCount);
-		Assert.Equal (3, m.levelHandler.spawnHolder.transform.GetChild (2).childCount);
+		Assert.Equal (12 + 6, p.numPopLeft);
+		// 12 regular, 6 mini, 1 pull and a multi that doubles them: (12x10 + 6x5 + 20) x2 points; stars at 50/65/80 %
+		Assert.Equal (12 + 6 + 2, Active (m.levelHandler.unitGO).Count);
+		Assert.Equal (340, p.gamePointsSlider.maxValue);
+		Assert.Equal (new[] { 170f, 221f, 272f, 340f }, new[] { p.sliderStar01.value, p.sliderStar02.value, p.sliderStar03.value, p.candySlider.value });
+		Assert.Equal (4, m.levelHandler.propsHolder.transform.GetChild (3).childCount);
+		Assert.Equal (4, m.levelHandler.spawnHolder.transform.GetChild (3).childCount);
 		PlayerLoop.Run (2f);
 		Assert.True (m.soundHandler.gameMusic.isPlaying);
 		Assert.False (m.soundHandler.menuMusic.isPlaying);
@@ -228,7 +234,8 @@ public class PlayTests {
 
 	static string Thresholds (int level, bool keepPrefs = false) {
 		Management m = Game.Launch (keepPrefs);
-		m.playerHandler.OpenAllLevels ();
+		if (!keepPrefs)
+			OpenAll (m);
 		PlayerHandler p = Game.Play (level).playerHandler;
 		return p.gamePointsSlider.maxValue + ": " + p.sliderStar01.value + " " + p.sliderStar02.value + " " + p.sliderStar03.value + " " + p.candySlider.value;
 	}

@@ -108,6 +108,11 @@ public class SettingsTests {
 		Management m = Game.Launch ();
 		Assert.True (GameScene.Press (GameScene.mapHeartStoreButton));
 		Assert.True (m.storeHandler.heartStore.activeSelf);
+		Assert.True (GameScene.Press (GameScene.mapHeartStoreExitButton));
+		Assert.False (m.storeHandler.heartStore.activeSelf);
+		Assert.True (GameScene.Press (GameScene.mapCandyStoreButton));
+		Assert.True (GameScene.Press (GameScene.mapCandyStoreExitButton));
+		Assert.False (m.storeHandler.candyStore.activeSelf);
 		GameScene.ClickLevel (0);
 		Assert.True (GameScene.Press (GameScene.startLevelExitButton));
 		Assert.False (GameScene.startLevelMenu.activeSelf);

@@ -120,9 +120,11 @@ public class StartTests {
 
 	[Fact]
 	public void B5_AGateOpensForEnoughStarsAndStaysShutForTooFew () {
-		Management m = Game.LaunchWith (("StarScoreTotal", 8));
+		Management m = Game.LaunchWith (("StarScoreTotal", 8), ("LevelScore0", 1), ("LevelScore1", 1), ("LevelScore2", 1), ("LevelScore3", 1));
 		StarGateBehavior gate = GameScene.gates[0];
 		Assert.Equal ("8/6", gate.gateCostGroupText.text);
+		// the shut gate lies over level 4, open after level 3
+		Assert.False (GameScene.ClickLevel (4));
 		GameScene.Call (gate, "UnlockGate");
 		Assert.Equal ("Unlock gate for 6 stars?", GameScene.unlockGateMenu.message.text);
 		Assert.True (GameScene.Press (GameScene.unlockButton));
@@ -133,6 +135,7 @@ public class StartTests {
 		Assert.True (gate.gateOpenImg.activeSelf && gate.nextLevelGroupButton.activeSelf);
 		Assert.Equal (1, m.mapHandler.currentLevelGroup);
 		Assert.Contains ("Move", m.mapHandler.levelGroups[1].triggers);
+		Assert.True (GameScene.ClickLevel (4));
 
 		// saved: open after a restart
 		Game.Launch (true);
@@ -153,10 +156,14 @@ public class StartTests {
 	}
 
 	[Fact]
-	public void F4_StoreLabelsShowThePackAmountsAndPrices () {
+	public void F4_StoreLabelsShowThePackAmountsAndPricesInTheirStores () {
 		StoreHandler s = Game.Launch ().storeHandler;
 		Text[] labels = { s.heartPackAmount0, s.heartPackCost1, s.candyPackAmount5, s.candyPackCost0, s.candyPackCost5, s.candyPackFreeVideoAmount,
 			s.gameHeartPackCost0, s.gameCandyPackAmount1, s.gameCandyPackCost4, s.gameCandyPackFreeVideoAmount };
 		Assert.Equal (new[] { "1", "25", "10000", "$0.99", "$99.99", "+5", "10", "100", "$49.99", "+5" }, Array.ConvertAll (labels, l => l.text));
+		GameObject[] stores = { s.heartStore, s.heartStore, s.candyStore, s.candyStore, s.candyStore, s.candyStore,
+			s.gameHeartStore, s.gameCandyStore, s.gameCandyStore, s.gameCandyStore };
+		for (int i = 0; i < labels.Length; i++)
+			Assert.Contains (labels[i], stores[i].GetComponentsInChildren<Text> (true));
 	}
 }
