@@ -3,6 +3,7 @@
 // the map, the start-level menu, the game board, the results, stores, settings, FTUE objects, the prefabs
 // and the pools). Art is blank placeholders. GameScene.Build is registered as the "Game" scene.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -51,8 +52,11 @@ public static class GameScene {
 	public static FreeCandyVideoBtnAnimationEvents freeCandyVideoButton, saveMeVideoButton;
 	public static ButtonAnimationEvents gameStoreExitButton, gameGetHeartsButton;
 	public static ButtonAnimationEvents[] ftueContinueButtons;
+	public static TouchBGHandler ftueTouch;
 
 	static Transform sceneRoot;
+	// what a button's onClick calls besides its press animation (set in the scene, as Unity's inspector does)
+	static Dictionary<GameObject, Action> onClick = new Dictionary<GameObject, Action> ();
 
 	// ---- the boot scene: the version number, then the game scene
 	public static void BuildBoot () {
@@ -85,6 +89,8 @@ public static class GameScene {
 		if (!Clickable (buttonEvents.gameObject))
 			return false;
 		Call (buttonEvents, "PlayAnimation");
+		if (onClick.TryGetValue (buttonEvents.gameObject, out Action listeners))
+			listeners ();
 		PlayerLoop.Step ();
 		Call (buttonEvents, "EndOfAnimation");
 		PlayerLoop.Step ();
@@ -96,11 +102,12 @@ public static class GameScene {
 		return button.activeInHierarchy && (ui == null || ui.interactable);
 	}
 
-	// an animation event or onClick call; like Unity, an exception in it is logged and play goes on
-	public static void Call (Component c, string method) {
+	// an animation event or onClick call (with the argument an onClick sets, if any); like Unity, an exception
+	// in it is logged and play goes on
+	public static void Call (Component c, string method, params object[] args) {
 		try {
-			c.GetType ().GetMethod (method, BindingFlags.Public | BindingFlags.Instance, null, Type.EmptyTypes, null)
-				.Invoke (c, BindingFlags.DoNotWrapExceptions, null, null, null);
+			c.GetType ().GetMethod (method, BindingFlags.Public | BindingFlags.Instance, null, Type.GetTypeArray (args), null)
+				.Invoke (c, BindingFlags.DoNotWrapExceptions, null, args, null);
 		} catch (Exception e) {
 			PlayerLoop.exceptions.Add (e);
 			Debug.LogError (e.ToString ());
@@ -138,12 +145,27 @@ public static class GameScene {
 		return null;
 	}
 
-	// a tap on the board at a point given in board coordinates (the board sits at the screen's centre)
+	// a tap on the board at a point given in board coordinates (the board sits at the screen's centre); while
+	// the first-pop lesson shows, its touch area over the board takes it (its touch handler, then its onClick)
 	public static void Tap (Vector2 point) {
+		TouchBGHandler target = Clickable (ftueTouch.gameObject) ? ftueTouch : board;
 		PointerEventData data = new PointerEventData (null);
 		data.position = point;
-		data.pointerPress = board.gameObject;
-		board.OnPointerClick (data);
+		data.pointerPress = target.gameObject;
+		target.OnPointerClick (data);
+		if (onClick.TryGetValue (target.gameObject, out Action listeners))
+			listeners ();
+	}
+
+	// where the first-pop lesson points: its poppler, while the lesson waits for the tap
+	public static bool TutorialPoints (out Vector2 point) {
+		point = Vector2.zero;
+		if (!Clickable (ftueTouch.gameObject))
+			return false;
+		foreach (Transform unit in management.levelHandler.unitGO.transform)
+			if (unit.GetComponent<PopplerBehavior> () != null && unit.GetComponent<PopplerBehavior> ().isFTUEUnit01)
+				point = unit.localPosition;
+		return true;
 	}
 
 	// the map's level group animation ("Move"), its start and end events as the Animator calls them
@@ -161,6 +183,7 @@ public static class GameScene {
 	// ---- the game scene
 	public static void Build () {
 		PoolMaster.Clear ();
+		onClick.Clear ();
 		GameObject root = new GameObject ("GameScene");
 		root.SetActive (false);
 		sceneRoot = root.transform;
@@ -443,43 +466,85 @@ public static class GameScene {
 		gameGetHeartsButton.menuToOpen = store.gameHeartStore;
 		gameGetHeartsButton.cryingPS = Obj ("CryingPfx", character.transform).AddComponent<ParticleSystem> ();
 
-		// FTUE objects in the game (blank and hidden)
+		// FTUE objects in the game (hidden until a lesson shows)
 		FTUEHandler ftue = m.ftueHandler;
 		ftue.ftueSpawnPos01 = Ui ("FTUESpawnPos01", canvas, 10, 10).GetComponent<RectTransform> ();
 		ftue.ftueSpawnPos02 = Ui ("FTUESpawnPos02", canvas, 10, 10).GetComponent<RectTransform> ();
 		ftue.ftueSpawnPos03 = Ui ("FTUESpawnPos03", canvas, 10, 10).GetComponent<RectTransform> ();
 		ftue.ftueSpawnPos04 = Ui ("FTUESpawnPos04", canvas, 10, 10).GetComponent<RectTransform> ();
 		ftue.ftueSpawnPos05 = Ui ("FTUESpawnPos05", canvas, 10, 10).GetComponent<RectTransform> ();
-		ftue.ftueSpawnPos01.anchoredPosition = new Vector2 (0, 300);
-		ftue.ftueSpawnPos02.anchoredPosition = new Vector2 (0, 300);
-		ftue.ftueSpawnPos03.anchoredPosition = new Vector2 (-200, 0);
-		ftue.ftueSpawnPos04.anchoredPosition = new Vector2 (-200, 300);
-		ftue.ftueSpawnPos05.anchoredPosition = new Vector2 (200, 300);
+		// level 0's popplers come in just over its own, each where the last one's pop ring still is
+		ftue.ftueSpawnPos01.anchoredPosition = new Vector2 (0, 60);
+		ftue.ftueSpawnPos02.anchoredPosition = new Vector2 (0, 60);
+		ftue.ftueSpawnPos03.anchoredPosition = new Vector2 (-20, 60);
+		ftue.ftueSpawnPos04.anchoredPosition = new Vector2 (20, 60);
+		ftue.ftueSpawnPos05.anchoredPosition = new Vector2 (0, 80);
+		ftue.pfxUIHolderGame = score.pfxHolderGame;
 		// the player's FTUE objects and the FTUE handler's holders are the same objects
 		ftue.FTUEGameHolder = player.FTUEGame = Obj ("FTUEGameHolder", canvas, false);
 		ftue.FTUEFirstPopHolder = player.FTUEFirstPop = Obj ("FTUEFirstPopHolder", ftue.FTUEGameHolder.transform, false);
-		// the lesson popups (FTUEHandler's fields of these names); each one's tap to continue closes it and lets time go on
-		string[] lessons = { "FTUEIntroBG", "FTUEOnePop", "FTUEChainPop", "FTUESpecialPop", "FTUESpecialPopEffect",
-			"FTUEPropBurnChain", "FTUEChainOver", "FTUEStarReached", "FTUECandyScore", "FTUEUseCandyForSpell" };
-		ftueContinueButtons = new ButtonAnimationEvents[lessons.Length];
-		for (int i = 0; i < lessons.Length; i++) {
-			GameObject popup = Obj (lessons[i], ftue.FTUEGameHolder.transform, false);
-			typeof (FTUEHandler).GetField (lessons[i]).SetValue (ftue, popup);
-			ButtonAnimationEvents cont = ftueContinueButtons[i] = Button<ButtonAnimationEvents> ("ContinueButton", popup.transform);
-			cont.isPurchaseExitButton = true;
-			cont.menuToClose = popup;
-			cont.menuToOpen = ftue.FTUEGameHolder;
-			cont.settingsButton = settingsButtonUI;
-		}
-		ftue.pfxUIHolderGame = score.pfxHolderGame;
-		GameObject gift = Obj ("FTUECandyGift", ftue.FTUEGameHolder.transform, false);
+		player.FTUEBoost = Obj ("FTUEBoost", ftue.FTUEGameHolder.transform, false);
+
+		// level 0's lesson: the holder's clip brings in the first poppler; the intro's touch area over the board
+		// takes the tap where it points (its touch handler keeps the spot, its onClick throws the popper there)
+		ftue.FTUEFirstPopHolder.AddComponent<ClipEvents> ().events = () => Call (ftue, "SpawnOnePoppling");
+		ftue.FTUEIntroBG = Obj ("FTUEIntroBG", ftue.FTUEFirstPopHolder.transform);
+		GameObject touch = Ui ("FTUETouch", ftue.FTUEIntroBG.transform, BoardWidth, BoardHeight);
+		touch.AddComponent<Image> ();
+		touch.AddComponent<Button> ();
+		ftueTouch = touch.AddComponent<TouchBGHandler> ();
+		ftueTouch.isFTUE = true;
+		ftueTouch.bgGameRT = board.bgGameRT;
+		ftueTouch.gameUICamera = board.gameUICamera;
+		onClick[touch] = () => { Call (ftueTouch, "FTUEPositionPopOnButtonClick"); ftue.FTUEIntroBG.SetActive (false); };
+
+		// the boost lesson: a candy gift flies to the candy counter; its tap to continue, on once the candy is
+		// there, shows the lesson to spend candy on a boost
+		GameObject candyScore = ftue.FTUECandyScore = Obj ("FTUECandyScore", player.FTUEBoost.transform);
+		GameObject gift = Obj ("FTUECandyGift", candyScore.transform);
 		ftue.ftueCandyGift = gift.AddComponent<FTUECandyGift> ();
 		gift.transform.localPosition = new Vector3 (200, 450, 0);
 		ftue.ftueCandyGift.playerCandy = Label ("PlayerCandy", gift.transform);
-		// the lesson's tap to continue: off until the lesson lets the player go on
-		ftue.tapToContinueText = Obj ("TapToContinueText", ftue.FTUEGameHolder.transform, false);
-		ftue.tapToContinueButton = Obj ("TapToContinueButton", ftue.FTUEGameHolder.transform).AddComponent<Button> ();
+		ftue.tapToContinueText = Obj ("TapToContinueText", candyScore.transform, false);
+		ButtonAnimationEvents tapToContinue = Button<ButtonAnimationEvents> ("TapToContinueButton", candyScore.transform);
+		tapToContinue.menuToClose = candyScore;
+		ftue.tapToContinueButton = tapToContinue.GetComponent<Button> ();
 		ftue.tapToContinueButton.interactable = false;
+		onClick[tapToContinue.gameObject] = () => Call (player, "TurnOnSelectBoostFTUE");
+
+		// the lesson popups (FTUEHandler's fields of these names) in their holders, in the order they come; each
+		// one's tap to continue closes it, lets time go on and calls the next step. Level 0: one pop, a chain of
+		// popplers, the chain over, a star; the last saves the tutorial done. The boost lesson, before the level's pop: candy spent on a boost, what a
+		// special poppler does, then its popplers to pop; the last saves the boost lesson done and closes it
+		GameObject firstPop = ftue.FTUEFirstPopHolder, game = ftue.FTUEGameHolder, boost = player.FTUEBoost;
+		ButtonAnimationEvents Lesson (string name, GameObject holder, Action next) {
+			GameObject popup = Obj (name, holder.transform, false);
+			typeof (FTUEHandler).GetField (name).SetValue (ftue, popup);
+			ButtonAnimationEvents cont = Button<ButtonAnimationEvents> ("ContinueButton", popup.transform);
+			cont.isPurchaseExitButton = true;
+			cont.menuToClose = popup;
+			cont.menuToOpen = holder;
+			cont.settingsButton = settingsButtonUI;
+			if (next != null)
+				onClick[cont.gameObject] = next;
+			return cont;
+		}
+		ftueContinueButtons = new ButtonAnimationEvents[] {
+			Lesson ("FTUEOnePop", firstPop, () => Call (ftue, "StartSpawnMultiplePopplings")),
+			Lesson ("FTUEChainPop", firstPop, null),
+			Lesson ("FTUEChainOver", game, () => Call (ftue, "EnableStarReachedFTUE")),
+			Lesson ("FTUEStarReached", game, () => Call (player, "SaveTutorialIsEnabled", false)),
+			tapToContinue,
+			Lesson ("FTUEUseCandyForSpell", boost, () => Call (ftue, "EnableUnitFirePoppling")),
+			Lesson ("FTUESpecialPop", boost, () => Call (ftue, "EnableSpecialPopEffect")),
+			Lesson ("FTUESpecialPopEffect", boost, () => Call (ftue, "SpawnBoostFTUEUnits")),
+			Lesson ("FTUEPropBurnChain", boost, () => {
+				Call (player, "SaveTutorialBoostIsEnabled", false);
+				Call (player, "SetTutorialDataBoost", false);
+			}) };
+		// the chain over's continue leaves time stopped: the star lesson comes next
+		ftue.FTUEChainOver.GetComponentInChildren<ButtonAnimationEvents> (true).isPurchaseExitButton = false;
+		player.FTUESelectBoost = ftue.FTUEUseCandyForSpell;
 	}
 
 	// ---- the map canvas: top bar, level groups with their buttons, star gates, start-level menu, settings, stores
@@ -1090,5 +1155,19 @@ public static class GameScene {
 			return comp;
 		}
 		return null;
+	}
+}
+
+// the clip an object's Animator plays when the object shows (the host's part): its animation events, a frame in
+public class ClipEvents : MonoBehaviour {
+	public Action events;
+
+	void OnEnable () {
+		StartCoroutine (Play ());
+	}
+
+	IEnumerator Play () {
+		yield return null;
+		events ();
 	}
 }

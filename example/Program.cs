@@ -47,15 +47,20 @@ public static class Program {
 			at.Add (unit.gameObject.tag + " " + Mathf.RoundToInt (unit.localPosition.x) + "," + Mathf.RoundToInt (unit.localPosition.y));
 		Console.WriteLine ("Popplers at: " + string.Join ("; ", at));
 
-		// the first tap, then the chain goes on; a tutorial popup is read and continued; when save me is offered,
-		// one more pop is bought for the next tap (if there is one and the candy is enough), else it is given up;
-		// then the results show
+		// a lesson first: level 0's (a new player's) points where to tap; the boost level's is read until its
+		// popplers come. Then the first tap, and the chain goes on; a tutorial popup is read and continued; when
+		// save me is offered, one more pop is bought for the next tap (if there is one and the candy is enough),
+		// else it is given up; then the results show
 		int next = 0;
-		Tap (taps[next++]);
+		Vector2 first = taps[next++];
+		if (GameScene.TutorialPoints (out Vector2 pointed)) {
+			Console.WriteLine ("Tutorial: it points at a poppler, the tap goes there");
+			first = pointed;
+		} else if (player.FTUEBoost.activeInHierarchy)
+			PlayerLoop.RunUntil (() => ContinueTutorial () == "FTUESpecialPopEffect", 30f);
+		Tap (first);
 		bool shown = PlayerLoop.RunUntil (() => {
-			string lesson = GameScene.ContinueTutorial ();
-			if (lesson != null)
-				Console.WriteLine ("Tutorial: " + lesson + " - continue");
+			ContinueTutorial ();
 			if (GameScene.saveMeMenu.activeSelf) {
 				Console.WriteLine ("Save me offered for " + state.saveMeCost.text + " candy (candy " + player.playerCandyTotal + ")");
 				if (next < taps.Count && player.playerCandyTotal >= m.levelHandler.saveMeCost) {
@@ -88,6 +93,13 @@ public static class Program {
 		Console.WriteLine ();
 		PrintMap ();
 		return Quit (0);
+	}
+
+	static string ContinueTutorial () {
+		string lesson = GameScene.ContinueTutorial ();
+		if (lesson != null)
+			Console.WriteLine ("Tutorial: " + lesson + " - continue");
+		return lesson;
 	}
 
 	static void Tap (Vector2 tap) {

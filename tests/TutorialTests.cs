@@ -1,4 +1,5 @@
-// G: the first-time tutorial (FTUE) in level 0, driven by its buttons and animation events as the FTUE's UI calls them.
+// G: the first-time tutorial (FTUE), level 0's lessons and the boost level's, driven as the scene joins them.
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,101 +9,94 @@ public class TutorialTests {
 	static FTUEHandler ftue => m.ftueHandler;
 	static PlayerHandler player => m.playerHandler;
 
-	// a new player starts the FTUE from its map button: level 0 with the first-pop lesson
-	static void StartFTUE () {
-		m = Game.Launch ();
-		ftue.FTUEFirstPop ();
-		PlayerLoop.Step ();
-	}
-
 	// the last poppler put on the board
 	static PopplerBehavior LastUnit () {
 		Transform units = m.levelHandler.unitGO.transform;
 		return units.GetChild (units.childCount - 1).GetComponent<PopplerBehavior> ();
 	}
 
+	// a new player's level 0: its lesson's clip brings in a poppler; the tap where the lesson points throws the
+	// popper there and pops it, then the one-pop lesson shows with time stopped
 	[Fact]
-	public void G1_TheFirstPopLessonSpawnsItsPopplerAndTheTapHereButtonPopsIt () {
-		StartFTUE ();
-		Assert.Equal (0, m.levelHandler.GetCurrentLevel ());
-		Assert.True (m.gameStateHandler.CheckIfInPlayMode () && GameScene.gameCanvas.gameObject.activeSelf);
+	public void G1_TheFirstPopLessonBringsInItsPopplerAndTheTapWhereItPointsPopsIt () {
+		m = Game.Launch ();
+		Game.Play (0, tutorial: true);
 		Assert.True (player.FTUEGame.activeSelf && player.FTUEFirstPop.activeSelf);
-
-		ftue.SpawnOnePoppling ();
 		PopplerBehavior unit = LastUnit ();
 		Assert.True (unit.isFTUEUnit01);
-		Assert.Equal (new Vector3 (0, 300, 0), unit.transform.localPosition);
 		Vector2 v = unit.GetComponent<Rigidbody2D> ().velocity;
 		Assert.True (v.y < 0 && Mathf.Abs (v.x) < 0.001f);
 
-		// with the lesson on, a tap only marks the spot; the tap-here button throws the popper there
-		GameScene.board.isFTUE = true;
-		GameScene.Tap (unit.transform.localPosition);
-		Assert.Equal (1, player.playerPopCount);
-		Assert.False (m.characterHandler.firstTimeTouchAnimationPlaying);
-		GameScene.board.FTUEPositionPopOnButtonClick ();
+		Assert.True (GameScene.TutorialPoints (out Vector2 point));
+		GameScene.Tap (point);
+		Assert.Equal (new Vector3 (point.x, point.y, 0), GameScene.ftueTouch.FTUETouchPos);
 		Assert.Equal (0, player.playerPopCount);
-		Assert.True (PlayerLoop.RunUntil (() => !unit.gameObject.activeSelf, 3));
-		Assert.Equal (1, player.numPops);
-		Assert.Empty (PlayerLoop.exceptions);
-	}
-
-	[Fact]
-	public void G2_AFlaggedUnitPoppingOpensItsStepPopupAndStopsTime () {
-		StartFTUE ();
-		ftue.StartSpawnMultiplePopplings ();
-		PlayerLoop.Run (1.1f);
-		PopplerBehavior unit = LastUnit ();
-		Assert.True (unit.isFTUEUnit02);
-
-		GameScene.Tap (unit.transform.localPosition);
-		Assert.True (PlayerLoop.RunUntil (() => !unit.gameObject.activeSelf, 3));
-		Assert.False (unit.isFTUEUnit02);
-		Assert.False (ftue.FTUEChainPop.activeSelf);
-		PlayerLoop.Run (0.55f);
-		Assert.True (ftue.FTUEChainPop.activeSelf);
+		Assert.False (GameScene.TutorialPoints (out point));
+		Assert.True (PlayerLoop.RunUntil (() => ftue.FTUEOnePop.activeSelf, 5));
+		Assert.False (unit.gameObject.activeSelf);
 		Assert.Equal (0f, Time.timeScale);
-		Assert.False (ftue.FTUEOnePop.activeSelf || ftue.FTUEPropBurnChain.activeSelf);
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 
-	// E4's branch: in level 0 with the tutorial on, the end of the chain opens its lesson and holds the
-	// results until the lesson's tap to continue
+	// then each lesson comes as its poppler pops or its step is continued, with time stopped and the results held;
+	// the star lesson's continue saves the tutorial done: a second play, and a restart, show no lesson
 	[Fact]
-	public void G2_TheChainOverLessonHoldsTheResultsUntilItsContinueIsPressed () {
+	public void G2_Level0sLessonsComeInTurnToTheResultsAndAreNotShownAgain () {
 		m = Game.Launch ();
 		Game.Play (0, tutorial: true);
-		Assert.True (ftue.FTUEGameHolder.activeSelf && ftue.FTUEFirstPopHolder.activeSelf);
-		GameScene.Tap (Vector2.zero);
-		Assert.True (PlayerLoop.RunUntil (() => ftue.FTUEChainOver.activeSelf, 10));
-		Assert.Equal (0f, Time.timeScale);
-		PlayerLoop.Run (1);
-		Assert.False (GameScene.resultsMenu.activeSelf || m.gameStateHandler.winText.gameObject.activeSelf);
-		Assert.Equal ("FTUEChainOver", GameScene.ContinueTutorial ());
-		Assert.False (ftue.FTUEChainOver.activeSelf);
-		Assert.Equal (1f, Time.timeScale);
-		Assert.True (PlayerLoop.RunUntil (() => GameScene.resultsMenu.activeSelf, 5));
+		GameScene.TutorialPoints (out Vector2 point);
+		GameScene.Tap (point);
+		List<string> lessons = new List<string> ();
+		Assert.True (PlayerLoop.RunUntil (() => {
+			if (GameScene.ftueContinueButtons.Any (cont => GameScene.Clickable (cont.gameObject))) {
+				Assert.True (Time.timeScale == 0 && !GameScene.resultsMenu.activeSelf);
+				lessons.Add (GameScene.ContinueTutorial ());
+			}
+			return GameScene.resultsMenu.activeSelf;
+		}, 60));
+		Assert.Equal (new[] { "FTUEOnePop", "FTUEChainPop", "FTUEChainOver", "FTUEStarReached" }, lessons);
+		Assert.Equal (0, player.GetTutorialData ());
+
+		Assert.True (GameScene.Press (GameScene.replayButton));
+		Assert.False (player.FTUEGame.activeSelf || GameScene.TutorialPoints (out point));
+		m = Game.Launch (true);
+		Game.Play (0, tutorial: true);
+		Assert.False (player.FTUEGame.activeSelf || GameScene.TutorialPoints (out point));
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 
+	// the boost level's lesson, before the level's pop: a candy gift flies to the counter, its tap to continue
+	// leads through spending candy on a boost and special popplers to the lesson's popplers; the flagged one
+	// opens the last lesson, whose continue saves the lesson done; the candy is saved with the level
 	[Fact]
-	public void G3_TheCandyGiftCountsDownAndTurnsOnTapToContinue () {
-		StartFTUE ();
-		int candy = player.playerCandyTotal;
-		// the lesson's animation shows the gift
-		ftue.ftueCandyGift.gameObject.SetActive (true);
-		Assert.Equal (3, player.FTUECandyCount);
-		PlayerLoop.Step ();
-		Assert.False (ftue.tapToContinueButton.interactable);
-
-		Assert.True (PlayerLoop.RunUntil (() => ftue.tapToContinueButton.interactable, 30));
-		Assert.Equal (0, player.FTUECandyCount);
+	public void G3_TheBoostLessonGivesItsCandyGiftAndPopplersAndIsNotShownAgain () {
+		m = Game.LaunchWith (("LevelScore0", 1), ("LevelScore1", 1));
+		int candy = player.playerCandyTotal, level = m.levelHandler.boost0UnlockLevel;
+		Game.Play (level, tutorial: true);
+		Assert.True (player.FTUEBoost.activeInHierarchy && !GameScene.Clickable (ftue.tapToContinueButton.gameObject));
+		Assert.True (PlayerLoop.RunUntil (() => GameScene.Clickable (ftue.tapToContinueButton.gameObject), 30));
 		Assert.Equal (candy + 3, player.playerCandyTotal);
 		Assert.Equal ((candy + 3).ToString (), ftue.ftueCandyGift.playerCandy.text);
 		Assert.Equal ((candy + 3).ToString (), player.uiGameCandyTotal.text);
-		Assert.True (ftue.tapToContinueText.activeSelf);
-		PlayerLoop.Run (1.5f);
-		Assert.Equal (0, m.scorePfxHandler.candyHolder.transform.childCount);
+
+		int units = m.levelHandler.unitGO.transform.childCount;
+		List<string> lessons = new List<string> ();
+		Assert.True (PlayerLoop.RunUntil (() => {
+			lessons.Add (GameScene.ContinueTutorial ());
+			return lessons.Contains ("FTUESpecialPopEffect");
+		}, 10));
+		Assert.Equal (new[] { "FTUECandyScore", "FTUEUseCandyForSpell", "FTUESpecialPop", "FTUESpecialPopEffect" }, lessons.Where (l => l != null));
+		Assert.Equal (units + 10, m.levelHandler.unitGO.transform.childCount);
+		GameScene.Tap (Vector2.zero);
+		Assert.True (PlayerLoop.RunUntil (() => GameScene.ContinueTutorial () == "FTUEPropBurnChain", 10));
+		Assert.False (player.FTUEGame.activeSelf);
+		Assert.True (PlayerLoop.RunUntil (() => GameScene.resultsMenu.activeSelf, 30));
+		Assert.True (GameScene.Press (GameScene.resultsMapButton));
+		Assert.True (PlayerPrefs.GetInt ("CandyScore") >= candy + 3);
+
+		m = Game.Launch (true);
+		Game.Play (level, tutorial: true);
+		Assert.False (player.FTUEGame.activeSelf || player.FTUEBoost.activeSelf);
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 
