@@ -53,6 +53,7 @@ public static class GameScene {
 	public static ButtonAnimationEvents[] ftueContinueButtons;
 
 	static Transform sceneRoot;
+	static GameObject resultStar;
 
 	// ---- the boot scene: the version number, then the game scene
 	public static void BuildBoot () {
@@ -155,6 +156,25 @@ public static class GameScene {
 				group.StartofAnimation ();
 				group.EndOfAnimation ();
 			}
+		}
+	}
+
+	// the results' stars as their clip plays when the results show: the shown star image n holds n stars, each
+	// spawns its effect, adds one to the shown star total and goes (a star destroys itself, so each result has new ones)
+	public static void PlayResultStars () {
+		GameObject[] images = management.levelScoreImgHandler.MenuStarImgsList;
+		List<StarBehavior> stars = new List<StarBehavior> ();
+		for (int n = 0; n < images.Length; n++)
+			for (int i = 0; i < n && images[n].activeInHierarchy; i++) {
+				GameObject star = UnityEngine.Object.Instantiate (resultStar);
+				star.transform.SetParent (images[n].transform, false);
+				stars.Add (star.GetComponent<StarBehavior> ());
+			}
+		PlayerLoop.Step ();
+		foreach (StarBehavior star in stars) {
+			Call (star, "SpawnStarScorePfx");
+			Call (star, "AddOneStar");
+			Call (star, "DestroyStar");
 		}
 	}
 
@@ -322,8 +342,6 @@ public static class GameScene {
 		state.loseText = lose.AddComponent<Text> ();
 		state.loseText.text = "Try Again!";
 		lose.AddComponent<WinLoseTextAnimationEvents> ().thisAnimator = lose.AddComponent<Animator> ();
-		state.winGameObjects = Obj ("WinObjects", canvas, false);
-		state.loseGameObjects = Obj ("LoseObjects", canvas, false);
 		state.winLossSkipButton = Obj ("WinLossSkipButton", canvas, false);
 		state.winLossSkipButton.AddComponent<Button> ();
 		state.saveMeText = Obj ("SaveMeText", canvas, false);
@@ -354,7 +372,12 @@ public static class GameScene {
 		state.playerScoreHolder = Obj ("ScoreHolder", resultsMenu.transform);
 		state.playerCandyCollectedHolder = Obj ("CandyCollectedHolder", resultsMenu.transform);
 		Obj ("StarScorePfxPosition", resultsMenu.transform);
-		nextLevelButton = Button<NextLevelBtnAnimationEvents> ("NextButton", resultsMenu.transform);
+		resultStar = PlayerLoop.NewPrefab ("Star");
+		resultStar.AddComponent<Animator> ();
+		resultStar.AddComponent<StarBehavior> ();
+		state.winGameObjects = Obj ("WinObjects", resultsMenu.transform, false);
+		state.loseGameObjects = Obj ("LoseObjects", resultsMenu.transform, false);
+		nextLevelButton = Button<NextLevelBtnAnimationEvents> ("NextButton", state.winGameObjects.transform);
 		nextLevelButton.resultsMenu = resultsMenu;
 		replayButton = Button<ReplayLevelBtnAnimationEvents> ("ReplayButton", resultsMenu.transform);
 		replayButton.resultsMenu = resultsMenu;

@@ -74,6 +74,7 @@ public static class Program {
 			return Fail ();
 		}
 
+		GameScene.PlayResultStars ();
 		int level = m.levelHandler.GetCurrentLevel ();
 		bool won = state.winText.gameObject.activeSelf;
 		Console.WriteLine ("Pops: " + player.numPops + ", popplers left: " + player.numPopLeft);

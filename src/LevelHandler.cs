@@ -120,6 +120,7 @@ public class LevelHandler : MonoBehaviour {
 		ResetLevel ();
 		Management.instance.GetTimeManager ().UnPauseGame ();
 		gameState.GameStateToPlay ();
+		gameState.DeactivateWinLoseText ();
 		gameState.buttonsGameAnimator.SetBool ("Open", false);
 		gameState.pointsBar.SetActive (true);
 

@@ -99,9 +99,9 @@ public class LevelEndTests {
 
 		// 70 of 100 points: between the 2nd (65) and 3rd (80) star; a win costs no heart; skip opens the results
 		GameScene.Press (GameScene.resultsMapButton);
-		m = EndWithPoints (Game.Play (0), 70);
+		Assert.False (Game.Play (0).gameStateHandler.loseText.gameObject.activeSelf);
+		m = EndWithPoints (m, 70);
 		Assert.Equal ("Awesome!", m.gameStateHandler.winText.text);
-		Assert.False (m.gameStateHandler.loseText.gameObject.activeSelf);
 		Assert.False (GameScene.resultsMenu.activeSelf);
 		Assert.Equal (2, m.playerHandler.playerStarScore);
 		GameScene.Call (m.gameStateHandler, "ResultDelaySkipped");
@@ -113,22 +113,21 @@ public class LevelEndTests {
 
 	[Fact]
 	public void E5_ResultStarsFlyToTheTotal () {
-		Management m = Win ();
+		Game.LaunchWith (("LevelScore0", 1), ("StarScoreTotal", 1));
+		Management m = Game.Play (1);
+		EndWithPoints (m, (int)m.playerHandler.sliderStar02.value);
 		Assert.Contains ("Press", m.gameStateHandler.winText.GetComponent<Animator> ().triggers);
+		Assert.True (Shows (GameScene.resultsMenu, 1.6f));
 		Assert.Equal ("3", m.playerHandler.uiMapStarScoreTotal.text);
-		// a star of the results clip: it spawns its pfx, adds one to the shown total, then goes
-		GameObject star = new GameObject ("Star");
-		star.transform.SetParent (GameScene.resultsMenu.transform, false);
-		StarBehavior behavior = star.AddComponent<StarBehavior> ();
-		PlayerLoop.Step ();
-		GameScene.Call (behavior, "SpawnStarScorePfx");
-		GameScene.Call (behavior, "AddOneStar");
-		GameScene.Call (behavior, "DestroyStar");
-		PlayerLoop.Step ();
-		Assert.True (star == null);
 		Assert.Equal ("1", m.playerHandler.uiGameStarScoreTotal.text);
-		Transform pfx = Assert.Single (m.gameStateHandler.finalStarPfx);
-		Assert.Equal (m.scorePfxHandler.pfxHolderGame.transform, pfx.parent);
+		// the two stars won fly to the total, each with its effect and sound, and go
+		GameScene.PlayResultStars ();
+		Assert.Equal ("3", m.playerHandler.uiGameStarScoreTotal.text);
+		Assert.Equal (2, m.gameStateHandler.finalStarPfx.Count);
+		Assert.All (m.gameStateHandler.finalStarPfx, pfx => Assert.Equal (m.scorePfxHandler.pfxHolderGame.transform, pfx.parent));
+		Assert.True (m.soundHandler.starCollect.isPlaying);
+		PlayerLoop.Step ();
+		Assert.Empty (GameScene.resultsMenu.GetComponentsInChildren<StarBehavior> (true));
 		Assert.Equal (3, PlayerPrefs.GetInt ("StarScoreTotal"));
 	}
 
@@ -153,8 +152,14 @@ public class LevelEndTests {
 	}
 
 	[Fact]
-	public void E7_NextStartsTheNextLevel () {
-		Management m = Win ();
+	public void E7_NextStartsTheNextLevelOnlyAfterAWin () {
+		Management m = SaveMeOffered ();
+		GameScene.Press (GameScene.giveUpButton);
+		Assert.True (Shows (GameScene.resultsMenu));
+		Assert.False (GameScene.Press (GameScene.nextLevelButton));
+		GameScene.Press (GameScene.replayButton);
+		GameScene.Tap (Vector2.zero);
+		Assert.True (Shows (GameScene.resultsMenu));
 		Assert.True (GameScene.Press (GameScene.nextLevelButton));
 		Assert.False (GameScene.resultsMenu.activeSelf);
 		Assert.Equal (1, m.levelHandler.GetCurrentLevel ());
@@ -188,6 +193,11 @@ public class LevelEndTests {
 		Assert.Equal (1, m.playerHandler.playerPopCount);
 		Assert.Equal (10, m.levelHandler.unitGO.transform.childCount);
 		Assert.True (GameScene.gameCanvas.gameObject.activeSelf);
+		// no old text, so a tap with no pop left shows the no-pops message
+		Assert.False (m.gameStateHandler.winText.gameObject.activeSelf);
+		GameScene.Tap (Vector2.zero);
+		GameScene.Tap (Vector2.zero);
+		Assert.True (m.characterHandler.noPopsMsg.activeSelf);
 	}
 
 	[Fact]
