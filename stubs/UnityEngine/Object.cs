@@ -38,6 +38,7 @@ namespace UnityEngine {
 			return null;
 		}
 
+		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
 	}
 
