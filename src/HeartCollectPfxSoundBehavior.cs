@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class HeartCollectPfxSoundBehavior : MonoBehaviour {
 
-	void Start(){
+	void OnEnable(){
 		Management.instance.GetSoundManager().PlayHeartCollect();
 	}
 }

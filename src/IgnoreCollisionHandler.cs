@@ -14,12 +14,12 @@ public class IgnoreCollisionHandler : MonoBehaviour
     {
         if (enablePoplingCollision)
         {
-            Physics2D.IgnoreLayerCollision(8, 8, false);
+            Physics2D.IgnoreLayerCollision(8, 8, true);
             enablePoplingCollision = false;
         }
         else
         {
-            Physics2D.IgnoreLayerCollision(8, 8, true);
+            Physics2D.IgnoreLayerCollision(8, 8, false);
             enablePoplingCollision = true;
         }
     }

@@ -36,14 +36,13 @@ public partial class LevelPropTransformHandler
             }
         }
 
-        int sizeIndex = 0;                                   // Index into mSpawnSizes, only SpawnBoxAnything has a size
         for (int i = 0; i < numberOfSpawns; i++)
         {
             string spawnDataAsString = PrefabName(mSpawnStrings[i]) + "," + mSpawnTransform[i].ToString() + "," + mSpawnRotation[i].ToString();
             if (PrefabName(mSpawnStrings[i]) == "SpawnBoxAnything")
             {
-                spawnDataAsString += "," + mSpawnSizes[sizeIndex].ToString();
-                sizeIndex++;
+                // only SpawnBoxAnything has a size, the box's own (a spawned one is a "(Clone)", not in mSpawnSizes)
+                spawnDataAsString += "," + mLevelSpawns[i].GetComponent<RectTransform>().sizeDelta.ToString();
             }
             AddToTempString(spawnDataAsString);
         }

@@ -227,11 +227,11 @@ public class PlayerHandler : MonoBehaviour {
                         //set player heart to total for first game
                         startHeartTotal = PlayerPrefs.GetInt("StartHeartTotal", 3);
                         Debug.Log("This is the first time the game is playing. Setting the hearts to: " + startHeartTotal);
-                        playerHeartTotal = startHeartTotal;
 
                         //GA first time player
                          System.DateTime day;
                          day = new System.DateTime();
+                         day = System.DateTime.UtcNow;
                          Client.SendEventHit("AppStartedFirstTime", "StartApp", day.ToString(), -1);
                 }
 

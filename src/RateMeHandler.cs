@@ -13,6 +13,7 @@ public class RateMeHandler : MonoBehaviour, IRateMeCompatible
     void Start()
     {
        eraseRateMePlayerPrefs = false;
+        didUserRateYet = PlayerPrefs.GetInt("DidUserRateAppYet", 0) == 1;
     }
 
     private void Update()

@@ -10,7 +10,7 @@ public class SFXBehavior : MonoBehaviour {
 	
 	public SfxType soundEffectType;
 	// Use this for initialization
-	void Start () {
+	void OnEnable () {
 		if(soundEffectType == SfxType.FirePop)
 		{
 			Management.instance.GetSoundManager().PlayFirePop();

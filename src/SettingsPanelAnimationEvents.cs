@@ -117,7 +117,7 @@ public class SettingsPanelAnimationEvents : MonoBehaviour {
 		Management.instance.GetPlayerManager ().playerGamePointTotal = 0;
 
 		if (Management.instance.GetPlayerManager ().playerHeartTotal > 0) {
-			Management.instance.GetPlayerManager ().playerHeartTotal--;
+			Management.instance.GetPlayerManager ().SubtractHeart ();
 			Management.instance.GetPlayerManager ().SetPlayerHeartTotalToUI ();
 			
 		} 

@@ -16,8 +16,11 @@ public class SlowTimeHandler : MonoBehaviour {
 		float startScale = Time.timeScale;
 		float startTime = Time.realtimeSinceStartup;
 		while (Time.realtimeSinceStartup < startTime + scaleTime) {
-			Time.timeScale = Mathf.Lerp (startScale, 0, (Time.realtimeSinceStartup - startTime) / scaleTime);
+			float scale = Mathf.Lerp (startScale, 0, (Time.realtimeSinceStartup - startTime) / scaleTime);
+			Time.timeScale = scale;
 			yield return null;
+			// unpaused while slowing down (a quick buy or exit): time goes on
+			if (Time.timeScale > scale) yield break;
 		}
 		Time.timeScale = 0;
 

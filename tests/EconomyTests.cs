@@ -95,6 +95,13 @@ public class EconomyTests {
 		Assert.True (GameScene.Press (GameScene.rateMeButton));
 		Assert.Equal (candy + 10, PlayerPrefs.GetInt ("CandyScore"));
 		Assert.False (GameScene.rateMePopup.activeSelf);
+
+		// rated: after a restart the bribe is not offered again
+		Game.Launch (true);
+		Game.Play (0);
+		Game.ToResults ();
+		Assert.True (GameScene.Press (GameScene.resultsRateMeButton));
+		Assert.False (GameScene.rateMePopup.activeSelf);
 	}
 
 	[Fact]
@@ -170,8 +177,8 @@ public class EconomyTests {
 	public void F10_BoughtBoostIsReleasedIntoTheLevel () {
 		Management m = LaunchWith (20);
 		Game.Play (1);
+		// bought at once, while time is still slowing down
 		GameScene.ClickBoost (0);
-		PlayerLoop.Run (0.5f);
 		GameScene.Call (GameScene.boostPurchasePanels[0], "BuyBoost");
 		PopplerFireBehavior boost = null;
 		foreach (Transform unit in m.levelHandler.unitGO.transform)

@@ -22,9 +22,9 @@ public class SettingsTests {
 		Assert.True (Physics2D.GetIgnoreLayerCollision (8, 9));
 		Assert.True (Physics2D.GetIgnoreLayerCollision (8, 8));
 		collisions.ToggleUnitCollision ();
-		Assert.True (Physics2D.GetIgnoreLayerCollision (8, 8));
-		collisions.ToggleUnitCollision ();
 		Assert.False (Physics2D.GetIgnoreLayerCollision (8, 8));
+		collisions.ToggleUnitCollision ();
+		Assert.True (Physics2D.GetIgnoreLayerCollision (8, 8));
 	}
 
 	[Fact]
@@ -240,6 +240,8 @@ public class SettingsTests {
 		Assert.True (GameScene.ClickLevel (0));
 		Assert.True (GameScene.Press (GameScene.playButton));
 		Assert.True (m.gameStateHandler.CheckIfInPlayMode ());
+		// the heart stays lost after a restart
+		Assert.Equal ("2", Game.Launch (true).playerHandler.uiMapHeartTotal.text);
 	}
 
 	[Fact]

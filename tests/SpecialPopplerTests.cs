@@ -75,6 +75,14 @@ public class SpecialPopplerTests {
 		Assert.True (fence.isOnFire);
 		Assert.Equal (1, Active ("PopPfxExplode"));
 		Assert.Empty (PlayerLoop.exceptions);
+
+		// on a replay the pooled fire pop is enabled again and sounds again
+		Game.ToResults ();
+		GameScene.Press (GameScene.replayButton);
+		Stage ("PopplerFire", -150f, 95f);
+		GameScene.Tap (new Vector2 (-150, 45));
+		Assert.True (PlayerLoop.RunUntil (() => Active ("PopPfxExplode") == 1, 2));
+		Assert.True (m.soundHandler.firePop.isPlaying);
 	}
 
 	[Fact]

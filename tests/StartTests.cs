@@ -21,8 +21,10 @@ public class StartTests {
 		Assert.Equal (1, PlayerPrefs.GetInt ("FirstTimeInApp"));
 		Assert.Equal (0, PlayerPrefs.GetInt ("TutorialMinisOn"));
 		Assert.True (PlayerPrefs.HasKey ("DTAppStarted"));
-		Assert.True (Game.Logged ("AppStartedFirstTime"));
+		Assert.True (Game.Logged ("GA event: AppStartedFirstTime | StartApp | " + DateTime.UtcNow.ToShortDateString ()));
 		GameScene.Call (m.storeHandler, "PurchaseCandyPack0");
+		Assert.True (GameScene.Press (GameScene.mapHeartStoreButton));
+		Assert.True (GameScene.Press (GameScene.mapHeartPackButtons[0]));
 
 		// the app quits, its PlayerPrefs file is read back on the next launch
 		string file = Path.GetTempFileName ();
@@ -32,7 +34,7 @@ public class StartTests {
 			PlayerPrefs.Save ();
 			PlayerPrefs.Load ();
 			p = Game.Launch (true).playerHandler;
-			Assert.Equal (new[] { "3", "40", "0" }, new[] { p.uiMapHeartTotal.text, p.uiMapCandyTotal.text, p.uiMapStarScoreTotal.text });
+			Assert.Equal (new[] { "4", "30", "0" }, new[] { p.uiMapHeartTotal.text, p.uiMapCandyTotal.text, p.uiMapStarScoreTotal.text });
 		} finally {
 			File.Delete (file);
 		}
