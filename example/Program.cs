@@ -49,8 +49,8 @@ public static class Program {
 
 		// a lesson first: level 0's (a new player's) points where to tap; the boost level's is read until its
 		// popplers come. Then the first tap, and the chain goes on; a tutorial popup is read and continued; when
-		// save me is offered, one more pop is bought for the next tap (if there is one and the candy is enough),
-		// else it is given up; then the results show
+		// save me is offered, one more pop is pressed for the next tap (if there is one; with too little candy the
+		// game opens the candy store instead), else it is given up; then the results show
 		int next = 0;
 		Vector2 first = taps[next++];
 		if (GameScene.TutorialPoints (out Vector2 pointed)) {
@@ -63,11 +63,15 @@ public static class Program {
 			ContinueTutorial ();
 			if (GameScene.saveMeMenu.activeSelf) {
 				Console.WriteLine ("Save me offered for " + state.saveMeCost.text + " candy (candy " + player.playerCandyTotal + ")");
-				if (next < taps.Count && player.playerCandyTotal >= m.levelHandler.saveMeCost) {
-					GameScene.Press (GameScene.oneMorePopButton);
+				bool bought = next < taps.Count && GameScene.Press (GameScene.oneMorePopButton) && !m.storeHandler.gameCandyStore.activeSelf;
+				if (bought) {
 					GameScene.Call (GameScene.characterSaveMe, "EndOfAnimation");
 					Tap (taps[next++]);
 				} else {
+					if (m.storeHandler.gameCandyStore.activeSelf) {
+						Console.WriteLine ("Too little candy: the candy store opens, and is closed");
+						GameScene.Press (GameScene.gameStoreExitButton);
+					}
 					Console.WriteLine ("Give up");
 					GameScene.Press (GameScene.giveUpButton);
 				}

@@ -58,18 +58,6 @@ public partial class LevelPropTransformHandler
         {
             grid = DownloadNImport.ParseCSV(levelPropData.text);
         }
-        if (grid.GetLength(0) < 43 || grid.GetLength(1) <= gameLevel)
-        {
-            string[,] biggerGrid = new string[Mathf.Max(43, grid.GetLength(0)), Mathf.Max(gameLevel + 1, grid.GetLength(1))];
-            for (int x = 0; x < grid.GetLength(0); x++)
-            {
-                for (int y = 0; y < grid.GetLength(1); y++)
-                {
-                    biggerGrid[x, y] = grid[x, y];
-                }
-            }
-            grid = biggerGrid;
-        }
         grid[42, gameLevel] = mTempString;
 
         if (writeToXml)
