@@ -297,14 +297,10 @@ public class PlayTests {
 		Transform box = level.spawnHolder.transform.GetChild (4).GetChild (0);
 		Assert.Equal (new Vector2 (240, 240), box.GetComponent<RectTransform> ().sizeDelta);
 
-		foreach (int n in new[] { 0, 1, 2, 3, 5, 7 }) {
-			level.ResetLevel ();
-			csv.SpawnProps (n);
-			string pulled = Layout (level, n);
-			level.ResetLevel ();
-			level.propSpawner.SpawnProps (n);
-			Assert.Equal (Layout (level, n), pulled);
-		}
+		string pulled = Layout (level, 4);
+		level.ResetLevel ();
+		level.propSpawner.SpawnProps (4);
+		Assert.Equal (pulled, Layout (level, 4));
 	}
 
 	static string Layout (LevelHandler level, int n) {

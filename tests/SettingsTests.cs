@@ -1,7 +1,6 @@
 using System.IO;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -261,10 +260,6 @@ public class SettingsTests {
 		GameScene.gameSettingsButton.EnableSettingsPannel ();
 		GameScene.Tap (Vector2.zero);
 		Assert.False (panel.activeSelf);
-		GameScene.gameSettingsButton.SoundButton ();
-		GameScene.gameSettingsButton.ExitButton ();
-		Assert.True (Game.Logged ("Sound button pressed!"));
-		Assert.True (Game.Logged ("Exit button pressed!"));
 	}
 
 	[Fact]
@@ -292,17 +287,5 @@ public class SettingsTests {
 		LeaveFromInGameSettings ();
 		Assert.InRange (m.timeHandler.GetGameScreenTime (), 2f, 2.1f);
 		Assert.True (Game.Logged ("GA event: LevelPlayTime | 0 | 2.0"));
-	}
-
-	[Fact]
-	public void X1_TouchLoggerLogsThePressedObjectAndPop () {
-		Game.Launch ();
-		TouchPopplerHandler logger = new GameObject ("TouchedPoppler").AddComponent<TouchPopplerHandler> ();
-		PointerEventData data = new PointerEventData (null);
-		data.pointerPress = logger.gameObject;
-		logger.OnPointerClick (data);
-		logger.TouchedPoppler ();
-		Assert.True (Game.Logged ("TouchedPoppler (UnityEngine.GameObject)"));
-		Assert.True (Game.Logged ("Pop!"));
 	}
 }

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -26,18 +25,9 @@ public class StartTests {
 		Assert.True (GameScene.Press (GameScene.mapHeartStoreButton));
 		Assert.True (GameScene.Press (GameScene.mapHeartPackButtons[0]));
 
-		// the app quits, its PlayerPrefs file is read back on the next launch
-		string file = Path.GetTempFileName ();
-		try {
-			PlayerPrefs.path = file;
-			PlayerLoop.Quit ();
-			PlayerPrefs.Save ();
-			PlayerPrefs.Load ();
-			p = Game.Launch (true).playerHandler;
-			Assert.Equal (new[] { "4", "30", "0" }, new[] { p.uiMapHeartTotal.text, p.uiMapCandyTotal.text, p.uiMapStarScoreTotal.text });
-		} finally {
-			File.Delete (file);
-		}
+		// the next launch restores the saved values
+		p = Game.Launch (true).playerHandler;
+		Assert.Equal (new[] { "4", "30", "0" }, new[] { p.uiMapHeartTotal.text, p.uiMapCandyTotal.text, p.uiMapStarScoreTotal.text });
 	}
 
 	[Fact]

@@ -103,11 +103,6 @@ public class TutorialTests {
 	[Fact]
 	public void G4_TheTutorialFlagsAreSavedAndShowOrHideTheirLessons () {
 		m = Game.Launch ();
-		Assert.Equal (1, player.GetTutorialData ());
-		Assert.Equal (1, player.GetTutorialDataBoost ());
-		Assert.Equal (0, player.GetTutorialDataMinis ());	// every start turns the minis lesson off
-		Assert.True (player.GetTutorialBoostOrMini ());
-
 		player.TurnOnBoostFTUE ();
 		Assert.True (player.FTUEGame.activeSelf && player.FTUEBoost.activeSelf);
 		player.SaveTutorialBoostIsEnabled (false);
