@@ -138,10 +138,10 @@ public static class GameScene {
 		return null;
 	}
 
-	// a tap on the board at a point given in board coordinates (the board sits at the screen's centre)
+	// a tap on the board at a point given in board coordinates: the finger is where the game camera shows that point
 	public static void Tap (Vector2 point) {
 		PointerEventData data = new PointerEventData (null);
-		data.position = point;
+		data.position = board.gameCamera.WorldToScreenPoint (board.bgGameRT.TransformPoint (point));
 		data.pointerPress = board.gameObject;
 		board.OnPointerClick (data);
 	}
@@ -209,6 +209,8 @@ public static class GameScene {
 		bootCanvas = Obj ("CanvasBoot", sceneRoot, false).AddComponent<Animator> ();
 		mapCanvas = Obj ("CanvasMap", sceneRoot).AddComponent<Animator> ();
 		gameCanvas = Obj ("CanvasGame", sceneRoot, false).AddComponent<Animator> ();
+		// a Screen Space - Camera canvas under the game's 5-unit orthographic camera: 100 canvas units a world unit
+		gameCanvas.transform.localScale = new Vector3 (0.01f, 0.01f, 0.01f);
 		m.screenHandler.canvasAnimators = new Animator[] { bootCanvas, mapCanvas, gameCanvas };
 		level.gameCanvas = gameCanvas.gameObject;
 
@@ -787,8 +789,10 @@ public static class GameScene {
 		}
 		manager.ListOfPoppler.Add (Look (PopplerManager.PopplerType.Multi, PopplerManager.PopplerSize.Mega, 50));
 
+		// speeds in world units a second (the board is 6 x 9): a poppler crosses its width in six seconds and is
+		// still under the popper thrown at it (0.5 s later, 60 board units wide); fire, zap and bomb slower
 		GameObject poppling = Poppler ("Poppling", "Poppler");
-		poppling.AddComponent<PopplerBehavior> ();
+		poppling.AddComponent<PopplerBehavior> ().speed = 1f;
 		PopplerScript script = poppling.AddComponent<PopplerScript> ();
 		script.rigidBodyRef = poppling.GetComponent<Rigidbody2D> ();
 		script.spriteRendererRef = poppling.GetComponent<SpriteRenderer> ();
@@ -800,16 +804,24 @@ public static class GameScene {
 		PopplerBombBehavior bombBehavior = bomb.AddComponent<PopplerBombBehavior> ();
 		bombBehavior.fuseTime = 2f;
 		bombBehavior.releaseTime = 1f;
+		bombBehavior.speed = 0.5f;
 		GameObject fire = Poppler ("PopplerFire", "PopplerFire");
-		fire.AddComponent<PopplerFireBehavior> ().releaseTime = 1f;
+		PopplerFireBehavior fireBehavior = fire.AddComponent<PopplerFireBehavior> ();
+		fireBehavior.releaseTime = 1f;
+		fireBehavior.speed = 0.5f;
 		GameObject zap = Poppler ("PopplerZap", "PopplerZap");
 		PopplerZapBehavior zapBehavior = zap.AddComponent<PopplerZapBehavior> ();
 		zapBehavior.releaseTime = 1f;
+		zapBehavior.speed = 0.5f;
 		zapBehavior.origSprite = new Sprite ("PopplerZap");
 		GameObject push = Poppler ("PopplerPush", "PopplerPush");
-		push.AddComponent<PopplerPushPullBehavior> ().releaseTime = 1f;
+		PopplerPushPullBehavior pushBehavior = push.AddComponent<PopplerPushPullBehavior> ();
+		pushBehavior.releaseTime = 1f;
+		pushBehavior.speed = 1f;
 		GameObject pull = Poppler ("PopplerPull", "PopplerPull");
-		pull.AddComponent<PopplerPushPullBehavior> ().releaseTime = 1f;
+		PopplerPushPullBehavior pullBehavior = pull.AddComponent<PopplerPushPullBehavior> ();
+		pullBehavior.releaseTime = 1f;
+		pullBehavior.speed = 1f;
 		foreach (GameObject special in new[] { bomb, fire, zap, push, pull })
 			PoolMaster.AddPool ("PopplingsSpecial", special, 2);
 
@@ -899,7 +911,7 @@ public static class GameScene {
 		pointsBehavior.popColors.AddRange (new[] { new Color (1, 0.4f, 0, 1), new Color (0.8f, 0.2f, 1, 1), Color.white });
 		PoolMaster.AddPool ("PopPfxUI", popPoints, 10);
 		GameObject badge = PlayerLoop.NewPrefab ("PopMultiplier");
-		badge.AddComponent<PopMultiBehavior> ().speedToScore = 300;
+		badge.AddComponent<PopMultiBehavior> ().speedToScore = 3;	// world units a second, as the candy's
 		GameObject badgeText = Obj ("Text", badge.transform);
 		badgeText.AddComponent<Text> ();
 		badgeText.AddComponent<DeleteAfterAnimation> ();
@@ -931,7 +943,7 @@ public static class GameScene {
 		candy.layer = 9;
 		candy.AddComponent<Image> ();
 		CandyBehavior candyBehavior = candy.AddComponent<CandyBehavior> ();
-		candyBehavior.speedToScore = 600;
+		candyBehavior.speedToScore = 6;
 		candyBehavior.sparkleTrail = Obj ("SparkleTrail", candy.transform).AddComponent<ParticleSystem> ();
 		m.scorePfxHandler.candyPrefab = candy;
 	}

@@ -2,10 +2,13 @@ using UnityEngine;
 using Xunit;
 
 public class LevelEndTests {
-	// level 0 played with one tap: at the centre the chain pops all ten popplers (3 stars), in a corner none
+	// level 0 played with one tap, its ten popplers held where they start: at the centre the chain pops all ten
+	// (3 stars), in a corner none
 	static Management PlayOnce (Vector2 tap) {
 		Game.Launch ();
 		Management m = Game.Play (0);
+		foreach (Transform unit in m.levelHandler.unitGO.transform)
+			unit.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 		GameScene.Tap (tap);
 		return m;
 	}

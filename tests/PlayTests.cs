@@ -130,7 +130,7 @@ public class PlayTests {
 	}
 
 	[Fact]
-	public void C3_PopplersTakeTheirLookAndDriftDiagonally () {
+	public void C3_PopplersTakeTheirLookDriftDiagonallyAndBounceOffTheWalls () {
 		Management m = Start (3);	// 12 regular, 6 mini, 1 multi, 1 pull
 		List<GameObject> regular = Units (m, "Poppler");
 		Assert.Equal (18, regular.Count);
@@ -142,13 +142,20 @@ public class PlayTests {
 
 		foreach (GameObject u in regular) {
 			Vector2 v = u.GetComponent<Rigidbody2D> ().velocity;
-			Assert.Equal (5, v.magnitude, 1);
+			Assert.Equal (1, v.magnitude, 1);	// world units a second: 100 board units
 			float angle = (Mathf.Atan2 (v.y, v.x) * Mathf.Rad2Deg + 360) % 90;
 			Assert.InRange (angle, 29.5f, 60.5f);
 		}
 		Vector3 at = regular[0].transform.localPosition;
 		PlayerLoop.Run (1f);
 		Assert.NotEqual (at, regular[0].transform.localPosition);
+
+		// left untapped, each crosses the board several times: they bounce and stay inside the walls
+		PlayerLoop.Run (30f);
+		foreach (Transform u in m.levelHandler.unitGO.transform) {
+			Assert.True (Mathf.Abs (u.localPosition.x) < 300 && Mathf.Abs (u.localPosition.y) < 450, u.name + " at " + u.localPosition);
+			Assert.Equal (1, u.GetComponent<Rigidbody2D> ().velocity.magnitude, 1);
+		}
 	}
 
 	[Fact]
@@ -344,11 +351,12 @@ public class PlayTests {
 		Inside (Units (m, "PopplerFire"), 0, -150, 50);
 	}
 
+	// give or take the few frames they have drifted since
 	static void Inside (List<GameObject> units, float x, float y, float half) {
 		Assert.NotEmpty (units);
 		foreach (GameObject u in units) {
 			Vector3 p = u.transform.localPosition;
-			Assert.True (Mathf.Abs (p.x - x) <= half + 1 && Mathf.Abs (p.y - y) <= half + 1, u.name + " at " + p);
+			Assert.True (Mathf.Abs (p.x - x) <= half + 5 && Mathf.Abs (p.y - y) <= half + 5, u.name + " at " + p);
 		}
 	}
 }

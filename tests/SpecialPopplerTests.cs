@@ -94,13 +94,16 @@ public class SpecialPopplerTests {
 	}
 
 	[Fact]
-	public void C9_PushWavePushesPopplersAndShattersGlass () {
+	public void C9_PushWavePushesPopplersAwayAndShattersGlass () {
 		PlayLevel (2);
 		GameObject[] u = Stage ("PopplerPush", -120f, -200f, "Poppler", -60f, -200f);
 		GameObject glass = Prop ("GlassWallSmall");
 		TapAndRun (-120, -150, 2f);
 		Assert.False (u[0].activeSelf);
 		Assert.True (u[1].GetComponent<PopplerBehavior> ().isPushed);
+		// it stood still: the wave sends it away from the push poppler, to the right
+		Vector2 v = u[1].GetComponent<Rigidbody2D> ().velocity;
+		Assert.True (v.x > 0.5f && Mathf.Abs (v.y) < 0.01f, "velocity " + v);
 		Assert.Equal ("PushTrail", u[1].transform.GetChild (0).name);
 		Assert.False (glass.activeSelf);
 		Assert.Equal (6, Active ("GlassShard"));
@@ -116,7 +119,9 @@ public class SpecialPopplerTests {
 		PopplerBehavior pulled = u[1].GetComponent<PopplerBehavior> ();
 		Assert.True (pulled.isPulled);
 		Assert.False (pulled.col.enabled);
-		PlayerLoop.Run (1.5f);
+		// drawn in towards the vortex's centre, then popped
+		Assert.True (PlayerLoop.RunUntil (() => u[1].transform.localPosition.x < 40, 1f));
+		PlayerLoop.Run (1f);
 		Assert.False (u[1].activeSelf);
 		Assert.Equal (left - 1, P.numPopLeft);
 		Assert.Empty (PlayerLoop.exceptions);
@@ -126,6 +131,10 @@ public class SpecialPopplerTests {
 	public void C11_ABombOutOfIceHitByABlastExplodesAfterItsFuseAndPopsWhatItsBlastReaches () {
 		PlayLevel (4);
 		GameObject[] u = Stage ("PopplerFire", 0f, -200f, "Poppler", 80f, -280f);
+		// the bomb will chase a unit picked at random: the others leave the board
+		foreach (Transform t in m.levelHandler.unitGO.transform)
+			if (t.gameObject != u[0] && t.gameObject != u[1])
+				PoolMaster.Despawn (t.gameObject);
 		// the fire melts the ice (a bomb inside), the fire's blast hits the bomb
 		TapAndRun (0, -150, 1.2f);
 		GameObject bomb = m.levelHandler.unitGO.GetComponentInChildren<PopplerBombBehavior> ().gameObject;
@@ -158,11 +167,15 @@ public class SpecialPopplerTests {
 	[Fact]
 	public void C13_PushWaveMeetingFireMakesAHeatWaveThatIgnitesAndMelts () {
 		PlayLevel (6);
-		GameObject[] u = Stage ("PopplerPush", -150f, -100f, "PopplerFire", -150f, -30f, "Poppler", -150f, -230f);
+		GameObject[] u = Stage ("PopplerPush", -150f, -100f, "PopplerFire", -150f, -30f, "Poppler", -150f, -230f, "Poppler", -90f, -100f);
 		FenceBehavior fence = Prop ("FenceSmall").GetComponent<FenceBehavior> ();
 		GameObject ice = Prop ("IceBlockSpawns");
-		int left = P.numPopLeft;
-		TapAndRun (-150, -150, 2.5f);
+		int counted = P.numPopLeft + P.numPops;
+		// the wave sends the poppler it reaches before the fire away, to the right
+		GameScene.Tap (new Vector2 (-150, -150));
+		Assert.True (PlayerLoop.RunUntil (() => Active ("PopHeatWavePfx") == 1, 2.5f));
+		Assert.True (u[3].GetComponent<Rigidbody2D> ().velocity.x > 0.5f);
+		PlayerLoop.Run (0.3f);
 		Assert.False (u[1].activeSelf);
 		Assert.Equal (1, Active ("PopHeatWavePfx"));
 		Assert.Equal (0, Active ("PopPushPfx"));
@@ -170,9 +183,9 @@ public class SpecialPopplerTests {
 		PlayerLoop.Run (2.5f);
 		Assert.False (u[2].activeSelf);
 		Assert.True (fence.isOnFire);
-		// the ice lets its two popplers out
+		// the ice lets its two popplers out (counted, popped or not)
 		Assert.False (ice.activeSelf);
-		Assert.Equal (left - 1 + 2, P.numPopLeft);
+		Assert.Equal (counted + 2, P.numPopLeft + P.numPops);
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 

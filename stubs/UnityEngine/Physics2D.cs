@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): plain 2D physics, movement by velocity and circle overlaps. Not Unity's code.
+// Stand-in for the Unity engine (UnityEngine): plain 2D physics, movement by velocity, circle overlaps and bounces. Not Unity's code.
 using System;
 using System.Collections.Generic;
 
@@ -95,7 +95,9 @@ namespace UnityEngine {
 					if (ignored[a.c.go.layer & 31, b.c.go.layer & 31]) continue;
 					float r = a.radius + b.radius;
 					if ((a.centre - b.centre).sqrMagnitude >= r * r) continue;
-					now[(a.c, b.c)] = a.c.isTrigger || b.c.isTrigger;
+					bool solid = !a.c.isTrigger && !b.c.isTrigger;
+					now[(a.c, b.c)] = !solid;
+					if (solid) { Vector2 n = (a.centre - b.centre).normalized; float depth = r - (a.centre - b.centre).magnitude; Bounce(a.rb, b.rb, n, depth); Bounce(b.rb, a.rb, -n, depth); }
 				}
 			var old = contacts;
 			contacts = now;
@@ -111,6 +113,15 @@ namespace UnityEngine {
 				if (!now.ContainsKey(kv.Key)) { var (a, b) = kv.Key; if (kv.Value) Trigger(a, b, "OnTriggerExit2D"); else Collide(a, b, "OnCollisionExit2D"); }
 		}
 
+		static bool Moves(Rigidbody2D rb) => rb != null && !rb.isKinematic;
+		// a moving body leaves the overlap (half of it if the other moves too) along n, the normal away from the other,
+		// and its velocity is reflected about n if it moves into the other
+		static void Bounce(Rigidbody2D rb, Rigidbody2D other, Vector2 n, float depth) {
+			if (!Moves(rb)) return;
+			rb.transform.position += (Vector3)(n * (Moves(other) ? depth / 2f : depth));
+			float into = Vector2.Dot(rb.velocity, n);
+			if (into < 0f) rb.velocity -= 2f * into * n;
+		}
 		static bool Alive(Collider2D c) => !c.destroyed && c.enabled && c.go.activeInHierarchy;
 		static void Trigger(Collider2D a, Collider2D b, string message) { Tell(a, message, b); Tell(b, message, a); }
 		static void Collide(Collider2D a, Collider2D b, string message) { Tell(a, message, Collision(a, b)); Tell(b, message, Collision(b, a)); }

@@ -74,9 +74,10 @@ namespace UnityEngine {
 	}
 
 	public static class RectTransformUtility {
-		// Screen points are treated as world x,y.
+		// A screen point goes through the camera into the world (without one it is world x,y), then into the rect.
 		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint) {
-			localPoint = rect.InverseTransformPoint(new Vector3(screenPoint.x, screenPoint.y, rect.position.z));
+			Vector3 w = cam == null ? (Vector3)screenPoint : cam.ScreenToWorldPoint(screenPoint);
+			localPoint = rect.InverseTransformPoint(new Vector3(w.x, w.y, rect.position.z));
 			return true;
 		}
 	}
