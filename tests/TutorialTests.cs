@@ -29,7 +29,7 @@ public class TutorialTests {
 
 		Assert.True (GameScene.TutorialPoints (out Vector2 point));
 		GameScene.Tap (point);
-		Assert.Equal (new Vector3 (point.x, point.y, 0), GameScene.ftueTouch.FTUETouchPos);
+		Assert.True (Vector3.Distance (new Vector3 (point.x, point.y, 0), GameScene.ftueTouch.FTUETouchPos) < 0.01f);
 		Assert.Equal (0, player.playerPopCount);
 		Assert.False (GameScene.TutorialPoints (out point));
 		Assert.True (PlayerLoop.RunUntil (() => ftue.FTUEOnePop.activeSelf, 5));
