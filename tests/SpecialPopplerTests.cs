@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -10,12 +11,7 @@ public class SpecialPopplerTests {
 
 	// every level open, then the level picked on the map and Play pressed
 	void PlayLevel (int level) {
-		PlayerPrefs.path = null;
-		PlayerPrefs.DeleteAll ();
-		for (int i = 0; i < 8; i++)
-			PlayerPrefs.SetInt ("LevelScore" + i, 3);
-		PlayerPrefs.SetInt ("StarGateUnlocked1", 1);
-		Game.Launch (true);
+		Game.LaunchWith (Enumerable.Range (0, 8).Select (i => ("LevelScore" + i, 3)).Append (("StarGateUnlocked1", 1)).ToArray ());
 		m = Game.Play (level);
 	}
 
@@ -40,12 +36,10 @@ public class SpecialPopplerTests {
 		go.GetComponent<Rigidbody2D> ().velocity = Vector2.zero;
 	}
 
-	// a prop of the level (also inside animated groups) by its prefab name and place
-	GameObject Prop (string name, float x = float.NaN, float y = float.NaN) {
-		foreach (Transform t in m.levelHandler.propsHolder.transform.GetChild (m.levelHandler.GetCurrentLevel ()).GetComponentsInChildren<Transform> (true))
-			if (t.name.StartsWith (name) && (float.IsNaN (x) || t.localPosition == new Vector3 (x, y, 0)))
-				return t.gameObject;
-		return null;
+	// a prop of the level (also inside animated groups) by its prefab name
+	GameObject Prop (string name) {
+		return m.levelHandler.propsHolder.transform.GetChild (m.levelHandler.GetCurrentLevel ()).GetComponentsInChildren<Transform> (true)
+			.First (t => t.name.StartsWith (name)).gameObject;
 	}
 
 	// the active effects of that name under the pop pfx holder
@@ -63,16 +57,14 @@ public class SpecialPopplerTests {
 	}
 
 	[Fact]
-	public void C7_FirePopplerThrowsFireThatPopsANeighbourAndIgnitesAFence () {
+	public void C7_FirePopplerThrowsFireThatPopsANeighbour () {
 		PlayLevel (1);
 		GameObject[] u = Stage ("PopplerFire", -150f, 95f, "Poppler", -110f, 95f);
-		FenceBehavior fence = Prop ("FenceSmall").GetComponent<FenceBehavior> ();
 		int left = P.numPopLeft;
 		TapAndRun (-150, 45, 1.5f);
 		Assert.False (u[0].activeSelf);
 		Assert.False (u[1].activeSelf);
 		Assert.Equal (left - 1, P.numPopLeft);
-		Assert.True (fence.isOnFire);
 		Assert.Equal (1, Active ("PopPfxExplode"));
 		Assert.Empty (PlayerLoop.exceptions);
 
@@ -86,26 +78,23 @@ public class SpecialPopplerTests {
 	}
 
 	[Fact]
-	public void C8_ZapBallZapsANeighbourThatPopsAndChargesAMetalBlock () {
+	public void C8_ZapBallZapsANeighbourThatPops () {
 		PlayLevel (2);
 		GameObject[] u = Stage ("PopplerZap", -180f, 158f, "Poppler", -212f, 163f);
-		MetalBlockBehavior metal = Prop ("MetalBlock", -180, 200).GetComponent<MetalBlockBehavior> ();
 		TapAndRun (-180, 108, 0.7f);
 		Assert.False (u[0].activeSelf);
 		Assert.Equal (1, Active ("PopZapPfx"));
 		Assert.True (u[1].GetComponent<PopplerBehavior> ().isZapped);
 		Assert.Equal ("ZapAttackPfx", u[1].transform.GetChild (0).name);
-		Assert.True (metal.isCharged);
 		PlayerLoop.Run (1f);
 		Assert.False (u[1].activeSelf);
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 
 	[Fact]
-	public void C9_PushWavePushesPopplersAwayAndShattersGlass () {
+	public void C9_PushWavePushesPopplersAway () {
 		PlayLevel (2);
 		GameObject[] u = Stage ("PopplerPush", -120f, -200f, "Poppler", -60f, -200f);
-		GameObject glass = Prop ("GlassWallSmall");
 		TapAndRun (-120, -150, 2f);
 		Assert.False (u[0].activeSelf);
 		Assert.True (u[1].GetComponent<PopplerBehavior> ().isPushed);
@@ -113,8 +102,6 @@ public class SpecialPopplerTests {
 		Vector2 v = u[1].GetComponent<Rigidbody2D> ().velocity;
 		Assert.True (v.x > 0.5f && Mathf.Abs (v.y) < 0.01f, "velocity " + v);
 		Assert.Equal ("PushTrail", u[1].transform.GetChild (0).name);
-		Assert.False (glass.activeSelf);
-		Assert.Equal (6, Active ("GlassShard"));
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 

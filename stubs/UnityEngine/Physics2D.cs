@@ -46,10 +46,7 @@ namespace UnityEngine {
 
 	public class Collision2D {
 		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
 		public Rigidbody2D rigidbody { get; internal set; }
-		public Rigidbody2D otherRigidbody { get; internal set; }
-		public Vector2 relativeVelocity { get; internal set; }
 		public GameObject gameObject => collider.gameObject;
 		public Transform transform => collider.transform;
 	}
@@ -109,8 +106,6 @@ namespace UnityEngine {
 				if (kv.Value) { if (enter) Trigger(a, b, "OnTriggerEnter2D"); Trigger(a, b, "OnTriggerStay2D"); }
 				else { if (enter) Collide(a, b, "OnCollisionEnter2D"); Collide(a, b, "OnCollisionStay2D"); }
 			}
-			foreach (var kv in old)
-				if (!now.ContainsKey(kv.Key)) { var (a, b) = kv.Key; if (kv.Value) Trigger(a, b, "OnTriggerExit2D"); else Collide(a, b, "OnCollisionExit2D"); }
 		}
 
 		static bool Moves(Rigidbody2D rb) => rb != null && !rb.isKinematic;
@@ -124,12 +119,8 @@ namespace UnityEngine {
 		}
 		static bool Alive(Collider2D c) => !c.destroyed && c.enabled && c.go.activeInHierarchy;
 		static void Trigger(Collider2D a, Collider2D b, string message) { Tell(a, message, b); Tell(b, message, a); }
-		static void Collide(Collider2D a, Collider2D b, string message) { Tell(a, message, Collision(a, b)); Tell(b, message, Collision(b, a)); }
-		static Collision2D Collision(Collider2D self, Collider2D other) {
-			Rigidbody2D rs = self.attachedRigidbody, ro = other.attachedRigidbody;
-			return new Collision2D { collider = other, otherCollider = self, rigidbody = ro, otherRigidbody = rs,
-				relativeVelocity = (ro != null ? ro.velocity : Vector2.zero) - (rs != null ? rs.velocity : Vector2.zero) };
-		}
+		static void Collide(Collider2D a, Collider2D b, string message) { Tell(a, message, Collision(b)); Tell(b, message, Collision(a)); }
+		static Collision2D Collision(Collider2D other) => new Collision2D { collider = other, rigidbody = other.attachedRigidbody };
 		static void Tell(Collider2D target, string message, object arg) {
 			if (target.destroyed || target.go == null || target.go.destroyed) return;
 			foreach (var c in target.go.components.ToArray())
