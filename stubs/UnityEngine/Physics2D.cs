@@ -9,7 +9,6 @@ namespace UnityEngine {
 		[NonSerialized] public Vector2 velocity;
 		[NonSerialized] public float angularVelocity; // degrees per second
 		public float mass = 1f;
-		public float gravityScale = 1f; // ignored
 		public bool isKinematic;
 		public bool fixedAngle;
 		public void AddForce(Vector2 force) => AddForce(force, ForceMode2D.Force);
