@@ -19,11 +19,9 @@ namespace UnityEngine {
 		public static AudioClip Make(string name, float length) => new AudioClip { name = name, length = length };
 	}
 
-	// An orthographic camera at its transform, looking along z, onto a screen of pixelWidth x pixelHeight.
+	// An orthographic camera of size 5 at its transform, looking along z, onto a 768 x 1024 screen.
 	public class Camera : Behaviour {
-		public float orthographicSize = 5f;
-		public int pixelWidth = 768, pixelHeight = 1024;
-		float unit => 2f * orthographicSize / pixelHeight; // world units a pixel
+		const float pixelWidth = 768, pixelHeight = 1024, unit = 2f * 5f / pixelHeight; // world units a pixel
 		public Vector3 ScreenToWorldPoint(Vector3 p) => transform.position + new Vector3((p.x - pixelWidth / 2f) * unit, (p.y - pixelHeight / 2f) * unit, p.z);
 		public Vector3 WorldToScreenPoint(Vector3 p) { Vector3 d = p - transform.position; return new Vector3(d.x / unit + pixelWidth / 2f, d.y / unit + pixelHeight / 2f, d.z); }
 	}
