@@ -923,10 +923,10 @@ public static class GameScene {
 		}
 		manager.ListOfPoppler.Add (Look (PopplerManager.PopplerType.Multi, PopplerManager.PopplerSize.Mega, 50));
 
-		// speeds in world units a second (the board is 6 x 9): a poppler crosses its width in six seconds and is
-		// still under the popper thrown at it (0.5 s later, 60 board units wide); fire, zap and bomb slower
+		// speeds in world units a second (the board is 6 x 9): the highest at which, on level 1, one tap where the
+		// popplers are densest at the start pops all ten (on each of 40 random layouts tried); fire, zap and bomb at half
 		GameObject poppling = Poppler ("Poppling", "Poppler");
-		poppling.AddComponent<PopplerBehavior> ().speed = 1f;
+		poppling.AddComponent<PopplerBehavior> ().speed = 0.15f;
 		PopplerScript script = poppling.AddComponent<PopplerScript> ();
 		script.rigidBodyRef = poppling.GetComponent<Rigidbody2D> ();
 		script.spriteRendererRef = poppling.GetComponent<SpriteRenderer> ();
@@ -938,24 +938,24 @@ public static class GameScene {
 		PopplerBombBehavior bombBehavior = bomb.AddComponent<PopplerBombBehavior> ();
 		bombBehavior.fuseTime = 2f;
 		bombBehavior.releaseTime = 1f;
-		bombBehavior.speed = 0.5f;
+		bombBehavior.speed = 0.075f;
 		GameObject fire = Poppler ("PopplerFire", "PopplerFire");
 		PopplerFireBehavior fireBehavior = fire.AddComponent<PopplerFireBehavior> ();
 		fireBehavior.releaseTime = 1f;
-		fireBehavior.speed = 0.5f;
+		fireBehavior.speed = 0.075f;
 		GameObject zap = Poppler ("PopplerZap", "PopplerZap");
 		PopplerZapBehavior zapBehavior = zap.AddComponent<PopplerZapBehavior> ();
 		zapBehavior.releaseTime = 1f;
-		zapBehavior.speed = 0.5f;
+		zapBehavior.speed = 0.075f;
 		zapBehavior.origSprite = new Sprite ("PopplerZap");
 		GameObject push = Poppler ("PopplerPush", "PopplerPush");
 		PopplerPushPullBehavior pushBehavior = push.AddComponent<PopplerPushPullBehavior> ();
 		pushBehavior.releaseTime = 1f;
-		pushBehavior.speed = 1f;
+		pushBehavior.speed = 0.15f;
 		GameObject pull = Poppler ("PopplerPull", "PopplerPull");
 		PopplerPushPullBehavior pullBehavior = pull.AddComponent<PopplerPushPullBehavior> ();
 		pullBehavior.releaseTime = 1f;
-		pullBehavior.speed = 1f;
+		pullBehavior.speed = 0.15f;
 		foreach (GameObject special in new[] { bomb, fire, zap, push, pull })
 			PoolMaster.AddPool ("PopplingsSpecial", special, 2);
 

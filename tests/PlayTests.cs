@@ -1,5 +1,6 @@
 // Play a level (issue 4): start it from the map, tap, chain pops, points, stars, candy, and the level's layout.
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -148,7 +149,7 @@ public class PlayTests {
 
 		foreach (GameObject u in regular) {
 			Vector2 v = u.GetComponent<Rigidbody2D> ().velocity;
-			Assert.Equal (1, v.magnitude, 1);	// world units a second: 100 board units
+			Assert.Equal (0.15f, v.magnitude, 3);	// world units a second: 15 board units
 			float angle = (Mathf.Atan2 (v.y, v.x) * Mathf.Rad2Deg + 360) % 90;
 			Assert.InRange (angle, 29.5f, 60.5f);
 		}
@@ -156,11 +157,11 @@ public class PlayTests {
 		PlayerLoop.Run (1f);
 		Assert.NotEqual (at, regular[0].transform.localPosition);
 
-		// left untapped, each crosses the board several times: they bounce and stay inside the walls
-		PlayerLoop.Run (30f);
+		// left untapped, each crosses the board: they bounce and stay inside the walls
+		PlayerLoop.Run (90f);
 		foreach (Transform u in m.levelHandler.unitGO.transform) {
 			Assert.True (Mathf.Abs (u.localPosition.x) < 300 && Mathf.Abs (u.localPosition.y) < 450, u.name + " at " + u.localPosition);
-			Assert.Equal (1, u.GetComponent<Rigidbody2D> ().velocity.magnitude, 1);
+			Assert.Equal (0.15f, u.GetComponent<Rigidbody2D> ().velocity.magnitude, 3);
 		}
 	}
 
@@ -188,6 +189,20 @@ public class PlayTests {
 		Assert.Equal (100, p.playerGamePointTotal);
 		Assert.Equal ("100", p.gamePointsText.text);
 		Assert.Equal (100, p.gamePointsSlider.value);
+	}
+
+	// the chain carries on the level as it spawns: one tap amid the ten popplers as they start pops them all
+	[Fact]
+	public void C4_OneTapWhereThePopplersAreDensestClearsLevel1 () {
+		Management m = Start (0);	// a returning player
+		PlayerHandler p = m.playerHandler;
+		int candy = p.playerCandyTotal;
+		List<Vector3> at = Units (m, "Poppler").Select (u => u.transform.localPosition).ToList ();
+		Assert.Equal (10, at.Count);
+		GameScene.Tap (new Vector2 (at.Min (v => v.x) + at.Max (v => v.x), at.Min (v => v.y) + at.Max (v => v.y)) / 2);
+		Assert.True (PlayerLoop.RunUntil (() => GameScene.resultsMenu.activeSelf, 60));
+		Assert.Equal (100, p.playerGamePointTotal);
+		Assert.Equal (candy + 1, p.playerCandyTotal);
 	}
 
 	static Color Colour (PopplerManager.PopplerType type) {
