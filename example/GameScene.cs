@@ -265,6 +265,9 @@ public static class GameScene {
 		gameCanvas = Obj ("CanvasGame", sceneRoot, false).AddComponent<Animator> ();
 		// a Screen Space - Camera canvas under the game's 5-unit orthographic camera: 100 canvas units a world unit
 		gameCanvas.transform.localScale = new Vector3 (0.01f, 0.01f, 0.01f);
+		// the pools' own object, in the board's space: a despawned object keeps its place on the board
+		PoolMaster.holder = Obj ("PoolMaster", sceneRoot);
+		PoolMaster.holder.transform.localScale = gameCanvas.transform.localScale;
 		m.screenHandler.canvasAnimators = new Animator[] { bootCanvas, mapCanvas, gameCanvas };
 		level.gameCanvas = gameCanvas.gameObject;
 

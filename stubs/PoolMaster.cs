@@ -1,7 +1,7 @@
 // Stand-in for the PoolMaster pooling asset: named pools of named prefabs that the host registers (AddPool).
 // Spawning reuses an inactive instance or instantiates a new one, places it and activates it; an unknown
-// name gives null. Despawn deactivates the instance and takes it back under the pools' own object (safe to
-// call twice, also from OnDisable).
+// name gives null. Despawn deactivates the instance and takes it back under the pools' own object, where it
+// keeps its place (the host places that object as a scene object; safe to call twice, also from OnDisable).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -13,7 +13,7 @@ public static class PoolMaster {
 	}
 
 	static Dictionary<string, List<Entry>> pools = new Dictionary<string, List<Entry>> ();
-	static GameObject holder;
+	public static GameObject holder;
 
 	public static void AddPool (string poolName, GameObject prefab, int preload = 0) {
 		if (!pools.ContainsKey (poolName))
@@ -65,7 +65,7 @@ public static class PoolMaster {
 		if (holder == null)
 			holder = new GameObject ("PoolMaster");
 		if (g.transform.parent != holder.transform)
-			g.transform.SetParent (holder.transform, false);
+			g.transform.SetParent (holder.transform, true);
 	}
 
 	static Entry Find (string poolName, string objName) {

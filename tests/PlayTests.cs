@@ -273,6 +273,9 @@ public class PlayTests {
 		Assert.Equal (2, p.playerGamePointsMultiplier);
 		GameObject badge = Assert.Single (Active (m.scorePfxHandler.pfxHolderGame, "PopMultiplier"));
 		Assert.Equal ("X2", badge.GetComponentInChildren<Text> ().text);
+		Assert.Equal (new Vector3 (250, 0, 0), badge.transform.localPosition);	// where the mega was
+		Assert.True (PlayerLoop.RunUntil (() => m.scorePfxHandler.currentMultiplier == badge, 3));	// in the multiplier slot
+		Assert.Equal (m.scorePfxHandler.gameMulitplierPosition.transform.position, badge.transform.position);
 
 		int before = p.playerGamePointTotal;
 		m.scorePfxHandler.SpawnPopPoints (Units (m, "Poppler")[0], 10, "PopPfxGreen", false);
