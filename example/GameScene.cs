@@ -50,7 +50,7 @@ public static class GameScene {
 	public static ExitGameBtnAnimationEvents exitGameButton;
 	public static PurchaseButtonAnimationEvents[] mapHeartPackButtons, gameHeartPackButtons;
 	public static FreeCandyVideoBtnAnimationEvents freeCandyVideoButton, saveMeVideoButton;
-	public static ButtonAnimationEvents gameStoreExitButton, gameGetHeartsButton;
+	public static ButtonAnimationEvents gameStoreExitButton, gameHeartStoreExitButton, gameGetHeartsButton;
 	public static GameObject[] mapCandyPackButtons, gameCandyPackButtons, boostBuyButtons;
 	public static GameObject mapHeartsVideoButton, gameHeartsVideoButton;
 	public static ButtonAnimationEvents[] ftueContinueButtons;
@@ -192,13 +192,15 @@ public static class GameScene {
 		}
 	}
 
-	// the results' stars as their clip plays when the results show: the shown star image n holds n stars, each
-	// spawns its effect, adds one to the shown star total and goes (a star destroys itself, so each result has new ones)
+	// the results' stars as their clip plays when the results show: the shown star image holds the stars the
+	// total gained (the total less the counting start), each spawns its effect, adds one to the shown star total
+	// and goes (a star destroys itself, so each result has new ones)
 	public static void PlayResultStars () {
 		GameObject[] images = management.levelScoreImgHandler.MenuStarImgsList;
+		int gained = management.playerHandler.playerStarScoreTotal - management.playerHandler.fakeStarScoreTotal;
 		List<StarBehavior> stars = new List<StarBehavior> ();
 		for (int n = 0; n < images.Length; n++)
-			for (int i = 0; i < n && images[n].activeInHierarchy; i++) {
+			for (int i = 0; i < gained && images[n].activeInHierarchy; i++) {
 				GameObject star = UnityEngine.Object.Instantiate (resultStar);
 				star.transform.SetParent (images[n].transform, false);
 				stars.Add (star.GetComponent<StarBehavior> ());
@@ -502,6 +504,11 @@ public static class GameScene {
 		gameStoreExitButton.menuToClose = store.gameCandyStore;
 		gameStoreExitButton.menuToOpen = boostBar;
 		gameStoreExitButton.settingsButton = settingsButtonUI;
+		gameHeartStoreExitButton = Button<ButtonAnimationEvents> ("ExitButton", store.gameHeartStore.transform);
+		gameHeartStoreExitButton.isPurchaseExitButton = true;
+		gameHeartStoreExitButton.menuToClose = store.gameHeartStore;
+		gameHeartStoreExitButton.menuToOpen = boostBar;
+		gameHeartStoreExitButton.settingsButton = settingsButtonUI;
 		foreach (ButtonAnimationEvents exit in boostPanelExitButtons)
 			exit.settingsButton = settingsButtonUI;
 		gameGetHeartsButton = Button<ButtonAnimationEvents> ("GetHeartsButton", canvas);

@@ -116,22 +116,31 @@ public class LevelEndTests {
 
 	[Fact]
 	public void E5_ResultStarsFlyToTheTotal () {
-		Game.LaunchWith (("LevelScore0", 1), ("StarScoreTotal", 1));
+		Game.LaunchWith (("LevelScore0", 3), ("LevelScore1", 1), ("StarScoreTotal", 4));
 		Management m = Game.Play (1);
-		EndWithPoints (m, (int)m.playerHandler.sliderStar02.value);
+		EndWithPoints (m, (int)m.playerHandler.sliderStar03.value);
 		Assert.Contains ("Press", m.gameStateHandler.winText.GetComponent<Animator> ().triggers);
 		Assert.True (Shows (GameScene.resultsMenu, 1.6f));
-		Assert.Equal ("3", m.playerHandler.uiMapStarScoreTotal.text);
-		Assert.Equal ("1", m.playerHandler.uiGameStarScoreTotal.text);
-		// the two stars won fly to the total, each with its effect and sound, and go
+		Assert.Equal ("6", m.playerHandler.uiMapStarScoreTotal.text);
+		Assert.Equal ("4", m.playerHandler.uiGameStarScoreTotal.text);
+		// 3 stars on a level saved at 1: the two stars gained fly to the total, each with its effect and sound, and go
 		GameScene.PlayResultStars ();
-		Assert.Equal ("3", m.playerHandler.uiGameStarScoreTotal.text);
+		Assert.Equal ("6", m.playerHandler.uiGameStarScoreTotal.text);
+		Assert.Equal ("6", m.playerHandler.uiMapStarScoreTotal.text);
 		Assert.Equal (2, m.gameStateHandler.finalStarPfx.Count);
 		Assert.All (m.gameStateHandler.finalStarPfx, pfx => Assert.Equal (m.scorePfxHandler.pfxHolderGame.transform, pfx.parent));
 		Assert.True (m.soundHandler.starCollect.isPlaying);
 		PlayerLoop.Step ();
 		Assert.Empty (GameScene.resultsMenu.GetComponentsInChildren<StarBehavior> (true));
-		Assert.Equal (3, PlayerPrefs.GetInt ("StarScoreTotal"));
+		Assert.Equal (6, PlayerPrefs.GetInt ("StarScoreTotal"));
+
+		// the same 3 stars again: none fly, the total stays
+		Assert.True (GameScene.Press (GameScene.replayButton));
+		EndWithPoints (m, (int)m.playerHandler.sliderStar03.value);
+		Assert.True (Shows (GameScene.resultsMenu, 1.6f));
+		GameScene.PlayResultStars ();
+		Assert.Equal ("6", m.playerHandler.uiMapStarScoreTotal.text);
+		Assert.Equal (6, PlayerPrefs.GetInt ("StarScoreTotal"));
 	}
 
 	[Fact]

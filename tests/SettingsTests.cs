@@ -124,10 +124,12 @@ public class SettingsTests {
 		Assert.True (GameScene.Press (GameScene.gateLockedExitButton));
 		Assert.False (GameScene.gateLockedExitButton.menuToClose.activeSelf);
 
-		// in the level: get hearts opens the heart store; the candy store's exit closes it and lets time run
+		// in the level: get hearts opens the heart store, its exit closes it; the candy store's exit closes it and lets time run
 		Game.Play (0);
 		Assert.True (GameScene.Press (GameScene.gameGetHeartsButton));
 		Assert.True (m.storeHandler.gameHeartStore.activeSelf);
+		Assert.True (GameScene.Press (GameScene.gameHeartStoreExitButton));
+		Assert.False (m.storeHandler.gameHeartStore.activeSelf);
 		m.storeHandler.gameCandyStore.SetActive (true);
 		Time.timeScale = 0;
 		Assert.True (GameScene.Press (GameScene.gameStoreExitButton));
