@@ -499,16 +499,15 @@ public static class GameScene {
 		player.gameStoreHeartCount = Label ("HeartCount", store.gameHeartStore.transform).gameObject;
 		freeCandyVideoButton = Button<FreeCandyVideoBtnAnimationEvents> ("FreeCandyVideoButton", store.gameCandyStore.transform);
 		freeCandyVideoButton.freeCandyAmountText = Label ("Amount", freeCandyVideoButton.transform);
+		// each store's exit closes its store
 		gameStoreExitButton = Button<ButtonAnimationEvents> ("ExitButton", store.gameCandyStore.transform);
-		gameStoreExitButton.isPurchaseExitButton = true;
-		gameStoreExitButton.menuToClose = store.gameCandyStore;
-		gameStoreExitButton.menuToOpen = boostBar;
-		gameStoreExitButton.settingsButton = settingsButtonUI;
 		gameHeartStoreExitButton = Button<ButtonAnimationEvents> ("ExitButton", store.gameHeartStore.transform);
-		gameHeartStoreExitButton.isPurchaseExitButton = true;
-		gameHeartStoreExitButton.menuToClose = store.gameHeartStore;
-		gameHeartStoreExitButton.menuToOpen = boostBar;
-		gameHeartStoreExitButton.settingsButton = settingsButtonUI;
+		foreach (ButtonAnimationEvents exit in new[] { gameStoreExitButton, gameHeartStoreExitButton }) {
+			exit.isPurchaseExitButton = true;
+			exit.menuToClose = exit.transform.parent.gameObject;
+			exit.menuToOpen = boostBar;
+			exit.settingsButton = settingsButtonUI;
+		}
 		foreach (ButtonAnimationEvents exit in boostPanelExitButtons)
 			exit.settingsButton = settingsButtonUI;
 		gameGetHeartsButton = Button<ButtonAnimationEvents> ("GetHeartsButton", canvas);

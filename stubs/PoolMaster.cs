@@ -1,7 +1,7 @@
 // Stand-in for the PoolMaster pooling asset: named pools of named prefabs that the host registers (AddPool).
 // Spawning reuses an inactive instance or instantiates a new one, places it and activates it; an unknown
-// name gives null. Despawn deactivates the instance and takes it back under the pools' own object, where it
-// keeps its place (the host places that object as a scene object; safe to call twice, also from OnDisable).
+// name gives null. Despawn deactivates the instance and takes it back under the pools' own object (holder, which
+// the host places as a scene object), keeping its place; safe to call twice, also from OnDisable.
 using System.Collections.Generic;
 using UnityEngine;
 
