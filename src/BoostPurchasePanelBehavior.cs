@@ -148,6 +148,8 @@ public class BoostPurchasePanelBehavior : MonoBehaviour {
 
 						spawnedPoppler.layer = 13;
 						spawnedPoppler.GetComponent<SpriteRenderer>().sortingLayerID = 5;
+						spawnedPoppler.GetComponent<Animator>().updateMode = AnimatorUpdateMode.UnscaledTime;
+						spawnedPoppler.GetComponent<Animator>().SetTrigger("Cage");
 						spawnedPoppler.GetComponent<Rigidbody2D>().velocity = Vector2.zero;
 					}
 				}

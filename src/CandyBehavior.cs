@@ -19,6 +19,9 @@ public class CandyBehavior : MonoBehaviour {
 
 	void Start () {
 		candyScorePosition = Management.instance.GetScorePfxManager().candyScorePosition.transform;
+		if (isFTUECandy) {
+			StartCoroutine(DelayMoveFTUE());
+		}
 	}
 
 	public void StartMoveToGameSpace() {
@@ -75,7 +78,6 @@ public class CandyBehavior : MonoBehaviour {
 	void Update () {
 
 		if (isFTUECandy) {
-			StartCoroutine(DelayMoveFTUE());
 			if (Management.instance.GetPlayerManager().FTUECandyCount == 0) {
 				Management.instance.GetFTUEHandler().TurnOnSelectBoostTapToCont();
 			}

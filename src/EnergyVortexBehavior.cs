@@ -95,6 +95,7 @@ public class EnergyVortexBehavior : MonoBehaviour {
 									0f);
 			
 			GameObject go = PoolMaster.SpawnReference("PopplingsSpecial", "PopplerZap", pos);
+			if(go == null) return;
 			
 			if(go != null)
 			{

@@ -18,6 +18,13 @@ public class FenceBehavior : MonoBehaviour
 	    ResetProp();
 	}
 
+	// a fence taken off while burning ends its fire, as its countdown would
+	void OnDisable() {
+		if(isOnFire) {
+			Management.instance.GetPlayerManager().isBurning = false;
+		}
+	}
+
 	public void ResetProp() {
 		StopAllCoroutines();
 
@@ -44,10 +51,6 @@ public class FenceBehavior : MonoBehaviour
 		if(isOnFire) 
 		{
 			Management.instance.GetPlayerManager().isBurning = true;
-		}
-		else 
-		{
-			Management.instance.GetPlayerManager().isBurning = false;
 		}
 	}
 

@@ -125,7 +125,7 @@ public class GameStateHandler : MonoBehaviour
 
     public void CheckForPopping()
     {
-        bool isPop = false;
+        bool isPop = Management.instance.GetPlayerManager().isCharged || Management.instance.GetPlayerManager().isBurning;
 
         // Check for any ongoing pfxs in popPfxHolder
         foreach (Transform child in Management.instance.GetLevelManager().popPfxHolder.transform)

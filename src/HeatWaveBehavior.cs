@@ -76,7 +76,7 @@ public class HeatWaveBehavior : MonoBehaviour
                         Management.instance.GetScorePfxManager().SpawnPopPoints(child.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
                         int numberOfPopplers = child.gameObject.GetComponent<IceBlockSpawnsBehavior>().numberOfPopplings;
                         string popplerType = child.gameObject.GetComponent<IceBlockSpawnsBehavior>().popplingTypeString;
-                        Management.instance.GetLevelManager().StartCoroutine(Management.instance.GetLevelManager().InstantiateIcePopplers(numberOfPopplers, propsHolder.gameObject.GetComponent<RectTransform>().localPosition, popplerType));
+                        Management.instance.GetLevelManager().StartCoroutine(Management.instance.GetLevelManager().InstantiateIcePopplers(numberOfPopplers, Management.instance.GetLevelManager().unitGO.transform.InverseTransformPoint(child.position), popplerType));
                         Management.instance.GetSoundManager().PlayIceMelt();
                         GameObject icePfx = PoolMaster.SpawnReference("PropPfx", "IcePfx", icePopPosition);
                         if (icePfx != null)
@@ -286,6 +286,7 @@ public class HeatWaveBehavior : MonoBehaviour
             popCol.gameObject.SetActive(false);
             Management.instance.GetPlayerManager().numIcePops++;
             Vector3 icePopPosition = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
+            Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
             int numberOfPopplers = popCol.gameObject.GetComponent<IceBlockSpawnsBehavior>().numberOfPopplings;
             string popplerType = popCol.gameObject.GetComponent<IceBlockSpawnsBehavior>().popplingTypeString;
             Management.instance.GetLevelManager().StartCoroutine(Management.instance.GetLevelManager().InstantiateIcePopplers(numberOfPopplers, popCol.gameObject.GetComponent<RectTransform>().localPosition, popplerType));

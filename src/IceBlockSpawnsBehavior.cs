@@ -17,6 +17,7 @@ public class IceBlockSpawnsBehavior : MonoBehaviour {
 	}
 
 	public void ApplyCSVType (string typeNumString){
+		isReg = isFire = isZap = isBomb = isPush = isPull = isMulti = isMini = false;
 		if (typeNumString == "0") {
 			isReg = true;
 		}

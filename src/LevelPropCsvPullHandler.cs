@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Linq;
+using System.Globalization;
 
 public class LevelPropCsvPullHandler : MonoBehaviour {
 	public GameObject propHolder;						// For the prop gameobjects in the hierarchy
@@ -73,18 +74,18 @@ public class LevelPropCsvPullHandler : MonoBehaviour {
 
 					GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity) as GameObject;
 					tempBlock.transform.SetParent(propHolder.transform.GetChild(levelNum).transform,false);
-					tempBlock.transform.localPosition = new Vector3 (float.Parse(splitCSVFile[j + 1]), float.Parse(splitCSVFile[j + 2]), 0.0f);
-					tempBlock.transform.localEulerAngles = new Vector3(float.Parse (splitCSVFile[j + 3]), float.Parse (splitCSVFile[j + 4]), float.Parse(splitCSVFile[j + 5]));
+					tempBlock.transform.localPosition = new Vector3 (float.Parse(splitCSVFile[j + 1], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 2], CultureInfo.InvariantCulture), 0.0f);
+					tempBlock.transform.localEulerAngles = new Vector3(float.Parse (splitCSVFile[j + 3], CultureInfo.InvariantCulture), float.Parse (splitCSVFile[j + 4], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 5], CultureInfo.InvariantCulture));
 					tempBlock.GetComponent<IceBlockSpawnsBehavior> ().numberOfPopplings = int.Parse(splitCSVFile [j + 6]);
 					tempBlock.GetComponent<IceBlockSpawnsBehavior> ().ApplyCSVType (splitCSVFile [j + 7]);
 
-				} else if (!IsItASpawn(splitCSVFile[j])) {		// Handle Basic Props Like Ice Blocks and Bricks
+				} else if (!IsItASpawn(splitCSVFile[j]) && FindPrefab (splitCSVFile [j]) != null) {		// Handle Basic Props Like Ice Blocks and Bricks
 					GameObject temp = FindPrefab (splitCSVFile [j]);
 
 					GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity) as GameObject;
 					tempBlock.transform.SetParent(propHolder.transform.GetChild(levelNum).transform.transform,false);
-					tempBlock.transform.localPosition = new Vector3 (float.Parse(splitCSVFile[j + 1]), float.Parse(splitCSVFile[j + 2]), 0.0f);
-					tempBlock.transform.localEulerAngles = new Vector3(float.Parse (splitCSVFile[j + 3]), float.Parse (splitCSVFile[j + 4]), float.Parse(splitCSVFile[j + 5]));
+					tempBlock.transform.localPosition = new Vector3 (float.Parse(splitCSVFile[j + 1], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 2], CultureInfo.InvariantCulture), 0.0f);
+					tempBlock.transform.localEulerAngles = new Vector3(float.Parse (splitCSVFile[j + 3], CultureInfo.InvariantCulture), float.Parse (splitCSVFile[j + 4], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 5], CultureInfo.InvariantCulture));
 				}
 
 
@@ -97,8 +98,8 @@ public class LevelPropCsvPullHandler : MonoBehaviour {
 
 						GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity) as GameObject;
 						tempBlock.transform.SetParent (mSpawnHolder.transform.GetChild(levelNum).transform.transform, false);
-						tempBlock.transform.localPosition = new Vector3 (float.Parse (splitCSVFile [j + 1]), float.Parse (splitCSVFile [j + 2]), 0.0f);
-						tempBlock.transform.localEulerAngles = new Vector3 (float.Parse (splitCSVFile [j + 3]), float.Parse (splitCSVFile [j + 4]), float.Parse (splitCSVFile [j + 5]));
+						tempBlock.transform.localPosition = new Vector3 (float.Parse (splitCSVFile [j + 1], CultureInfo.InvariantCulture), float.Parse (splitCSVFile [j + 2], CultureInfo.InvariantCulture), 0.0f);
+						tempBlock.transform.localEulerAngles = new Vector3 (float.Parse (splitCSVFile [j + 3], CultureInfo.InvariantCulture), float.Parse (splitCSVFile [j + 4], CultureInfo.InvariantCulture), float.Parse (splitCSVFile [j + 5], CultureInfo.InvariantCulture));
 					}
                     else if (splitCSVFile[j] == "SpawnBoxAnything")
                     {
@@ -106,9 +107,9 @@ public class LevelPropCsvPullHandler : MonoBehaviour {
 
                         GameObject tempBlock = Instantiate(temp, Vector3.zero, Quaternion.identity) as GameObject;
                         tempBlock.transform.SetParent(mSpawnHolder.transform.GetChild(levelNum).transform.transform, false);
-                        tempBlock.transform.localPosition = new Vector3(float.Parse(splitCSVFile[j + 1]), float.Parse(splitCSVFile[j + 2]), 0.0f);
-                        tempBlock.transform.localEulerAngles = new Vector3(float.Parse(splitCSVFile[j + 3]), float.Parse(splitCSVFile[j + 4]), float.Parse(splitCSVFile[j + 5]));
-						tempBlock.GetComponent<RectTransform> ().sizeDelta = new Vector2(float.Parse(splitCSVFile[j + 6]), float.Parse(splitCSVFile[j + 7]));
+                        tempBlock.transform.localPosition = new Vector3(float.Parse(splitCSVFile[j + 1], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 2], CultureInfo.InvariantCulture), 0.0f);
+                        tempBlock.transform.localEulerAngles = new Vector3(float.Parse(splitCSVFile[j + 3], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 4], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 5], CultureInfo.InvariantCulture));
+						tempBlock.GetComponent<RectTransform> ().sizeDelta = new Vector2(float.Parse(splitCSVFile[j + 6], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 7], CultureInfo.InvariantCulture));
                     }
 				}
 			} else {

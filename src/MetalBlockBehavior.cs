@@ -11,6 +11,15 @@ public class MetalBlockBehavior : MonoBehaviour
     {
     }
 
+    // a block taken off mid-charge ends its charge, as its countdown would
+    void OnDisable()
+    {
+        if (isCharged)
+        {
+            Management.instance.GetPlayerManager().isCharged = false;
+        }
+    }
+
     void Update()
     {
         if (isCountDownBegun)
@@ -24,10 +33,6 @@ public class MetalBlockBehavior : MonoBehaviour
         {
             Management.instance.GetPlayerManager().isCharged = true;
         }
-        else
-        {
-            Management.instance.GetPlayerManager().isCharged = false;
-        }
     }
 
     System.Collections.IEnumerator ChargeCountDown()
@@ -36,6 +41,7 @@ public class MetalBlockBehavior : MonoBehaviour
         Management.instance.GetScorePfxManager().SpawnPopPoints(gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
         yield return new WaitForSeconds(chargeLength);
         isCharged = false;
+        Management.instance.GetPlayerManager().isCharged = false;
         ParticleSystem chargePfx = gameObject.GetComponentInChildren<ParticleSystem>();
         chargePfx.Stop();
         lightning.SetActive(false);

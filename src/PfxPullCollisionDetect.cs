@@ -42,7 +42,7 @@ public class PfxPullCollisionDetect : MonoBehaviour
 	{
 		float parentRadius = col.radius * Management.instance.GetLevelManager().gameCanvas.transform.localScale.x;
 		if (Management.instance.GetLevelManager().comboActive == 1) {
-			if (popCol.gameObject.tag == "ZapPfx" || popCol.gameObject.tag == "PopplerZap" && spawnedCombo == false) {
+			if ((popCol.gameObject.tag == "ZapPfx" || popCol.gameObject.tag == "PopplerZap") && spawnedCombo == false) {
 				spawnedCombo = true;
 				if (popCol.gameObject.tag == "PopplerZap") {
 					PoolMaster.Despawn ((popCol.gameObject));
@@ -63,7 +63,7 @@ public class PfxPullCollisionDetect : MonoBehaviour
 				PoolMaster.Despawn (this.gameObject);
 			}
 
-			if (popCol.gameObject.tag == "Fire" || popCol.gameObject.tag == "PopplerFire" && spawnedCombo == false) {
+			if ((popCol.gameObject.tag == "Fire" || popCol.gameObject.tag == "PopplerFire") && spawnedCombo == false) {
 				spawnedCombo = true;
 				if (popCol.gameObject.tag == "PopplerFire") {
 					PoolMaster.Despawn ((popCol.gameObject));

@@ -9,6 +9,7 @@ public class PfxPushCollisionDetect : MonoBehaviour
 	private bool spawnedCombo;
 
 	private float colRadius;
+	private float pushTime = -1f;
 
 	void Awake() {
 		col = gameObject.GetComponent<CircleCollider2D>();
@@ -32,6 +33,9 @@ public class PfxPushCollisionDetect : MonoBehaviour
 
 	void PushPopplings (float expForce, Vector3 expPosition, float expRadius)
 	{
+		// once a physics step, however many popplers overlap the wave
+		if (pushTime == Time.time) return;
+		pushTime = Time.time;
 		float parentRadius = col.radius * Management.instance.GetLevelManager ().gameCanvas.transform.localScale.x;
 		Vector2 pushVec = new Vector2 (expPosition.x, expPosition.y);
 		Collider2D[] colliders;
@@ -112,7 +116,7 @@ public class PfxPushCollisionDetect : MonoBehaviour
 	void OnTriggerEnter2D(Collider2D popCol) 
 	{
 		if (Management.instance.GetLevelManager().comboActive == 1) {
-			if (popCol.gameObject.tag == "Fire" || popCol.gameObject.tag == "PopplerFire" && spawnedCombo == false) {
+			if ((popCol.gameObject.tag == "Fire" || popCol.gameObject.tag == "PopplerFire") && spawnedCombo == false) {
 				spawnedCombo = true;
 				if (popCol.gameObject.tag == "PopplerFire") {
 					PoolMaster.Despawn ((popCol.gameObject));
@@ -131,7 +135,7 @@ public class PfxPushCollisionDetect : MonoBehaviour
 				PoolMaster.Despawn (this.gameObject);
 			}
 
-			if (popCol.gameObject.tag == "ZapPfx" || popCol.gameObject.tag == "PopplerZap" && spawnedCombo == false) {
+			if ((popCol.gameObject.tag == "ZapPfx" || popCol.gameObject.tag == "PopplerZap") && spawnedCombo == false) {
 				spawnedCombo = true;
 				if (popCol.gameObject.tag == "PopplerZap") {
 					PoolMaster.Despawn ((popCol.gameObject));

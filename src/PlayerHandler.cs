@@ -677,14 +677,16 @@ public class PlayerHandler : MonoBehaviour {
                                 hasShownPfxForScore01 = true;
                                 Management.instance.GetScorePfxManager().SpawnSliderStars(1);
                                 bottleImg.sprite = oneStarBottle;
-                        }else if (playerStarScore >= 2 && hasShownPfxForScore02 == false) {
+                        }
+                        if (playerStarScore >= 2 && hasShownPfxForScore02 == false) {
                                 hasShownPfxForScore02 = true;
                                 Management.instance.GetScorePfxManager().SpawnSliderStars(2);
                                 if (hasShownPfxForScore01 == false) {
                                         Management.instance.GetScorePfxManager().SpawnSliderStars(1);
                                 }
                                 bottleImg.sprite = twoStarBottle;
-                        }else if (playerStarScore >= 3 && hasShownPfxForScore03 == false) {
+                        }
+                        if (playerStarScore >= 3 && hasShownPfxForScore03 == false) {
                                 hasShownPfxForScore03 = true;
                                 Management.instance.GetScorePfxManager().SpawnSliderStars(3);
                                 if (hasShownPfxForScore01 == false) {
@@ -715,10 +717,12 @@ public class PlayerHandler : MonoBehaviour {
                 if (playerStarScore >= 1 && hasShownPfxForScore01 == false) {
                         hasShownPfxForScore01 = true;
                         Management.instance.GetScorePfxManager().SpawnSliderStars(1);
-                }else if (playerStarScore >= 2 && hasShownPfxForScore02 == false) {
+                }
+                if (playerStarScore >= 2 && hasShownPfxForScore02 == false) {
                         hasShownPfxForScore02 = true;
                         Management.instance.GetScorePfxManager().SpawnSliderStars(2);
-                }else if (playerStarScore >= 3 && hasShownPfxForScore03 == false) {
+                }
+                if (playerStarScore >= 3 && hasShownPfxForScore03 == false) {
                         hasShownPfxForScore03 = true;
                         Management.instance.GetScorePfxManager().SpawnSliderStars(3);
                 }
@@ -936,7 +940,7 @@ public class PlayerHandler : MonoBehaviour {
                         playerHeartTotal = 0;
                 }
 
-                if (!PlayerPrefs.HasKey("DayOfLastHeartRegeneration")) {
+                if (!PlayerPrefs.HasKey("DayOfLastHeartRegeneration") || playerHeartTotal == startHeartTotal - 1) {
                         System.DateTime currentUTC;
                          currentUTC = new System.DateTime();
                         //each scene must call on system date/time to get accurate real world time
@@ -1144,11 +1148,11 @@ public class PlayerHandler : MonoBehaviour {
 
          public int GetPlayerHighestLevelReached(){
                  int currentScore;
-                 int currentLevelHold = 0;
+                 int currentLevelHold = Management.instance.GetLevelManager().GetLevelCount() - 1;
                  for (int i = 0; i < Management.instance.GetLevelManager().GetLevelCount(); i++){
                          currentScore = PlayerPrefs.GetInt("LevelScore" + i, 0);
                          if (currentScore == 0){
-                                 currentLevelHold = i - 1;
+                                 currentLevelHold = Mathf.Max(i - 1, 0);
                                  break;
                          }
                  }
@@ -1443,6 +1447,7 @@ public class PlayerHandler : MonoBehaviour {
 
         // Schedule and add the next notification
         void SchedualNotificationForHearts() {
+                if (playerHeartTotal >= startHeartTotal) return;
 
                 long heartMessageTime = (long)((startHeartTotal - (playerHeartTotal + 1))*addHeartTime + timeHolder);
 

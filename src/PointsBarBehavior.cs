@@ -23,9 +23,9 @@ public class PointsBarBehavior : MonoBehaviour
 	}
 	System.Collections.IEnumerator PointsBarMove ()
 	{
-		float step = speedToMove * Time.deltaTime;
                 while (transform.localPosition != multiPointsBarPos)
 		{
+			float step = speedToMove * Time.deltaTime;
 			transform.localPosition = Vector3.MoveTowards (transform.localPosition, multiPointsBarPos, step);
 			yield return null;
 		}

@@ -7,6 +7,7 @@ public class PopHandler : MonoBehaviour
     {
         #region ReturnCorrectPopfx
         string type = string.Empty;
+        if (script == null) return null;
         if (script.Size == PopplerManager.PopplerSize.Regular)
         {
             if (script.Type == PopplerManager.PopplerType.Green)

@@ -139,11 +139,11 @@ public class PopplerBehavior : MonoBehaviour
         }
         else if(directionStart == "Right")
         {
-            angle = 90;
+            angle = -90;
         }
         else if(directionStart == "RightDown")
         {
-            angle = 135;
+            angle = -135;
         }
         else if(directionStart == "LeftDown")
         {
@@ -358,6 +358,7 @@ public class PopplerBehavior : MonoBehaviour
         {
             transform.localScale = initScale;
             transform.localRotation = Quaternion.identity;
+            isPulled = false;
         }
     }
 
@@ -494,7 +495,7 @@ public class PopplerBehavior : MonoBehaviour
     {
         if(gameObject.activeSelf)
         {
-            StartCoroutine(Zapped(0.5f));
+            StartCoroutine(Zapped(time));
         }
     }
 

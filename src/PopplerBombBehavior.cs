@@ -161,6 +161,7 @@ public class PopplerBombBehavior : MonoBehaviour
         Vector3 rightPos = new Vector3(initPos.x+0.05f, initPos.y, initPos.z);
 
         float elapsedTime = 0;
+        float startTime = Time.time;
         int count = 0;
 
         while (elapsedTime < 0.5f)
@@ -168,7 +169,7 @@ public class PopplerBombBehavior : MonoBehaviour
             isShaking = true;
             Management.instance.GetPlayerManager().isPopping = true;
 
-            elapsedTime += Time.deltaTime;
+            elapsedTime = Time.time - startTime;
 
             if(count == 0)
             {

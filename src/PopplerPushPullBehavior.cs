@@ -43,6 +43,7 @@ public class PopplerPushPullBehavior : MonoBehaviour {
 		regVelocity = Vector3.zero;
 		
 		col = gameObject.GetComponent<CircleCollider2D>();
+		col.enabled = true;
 	}
 	
 	void SetDirection()

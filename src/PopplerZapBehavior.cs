@@ -56,6 +56,10 @@ public class PopplerZapBehavior : MonoBehaviour {
 		
 		gameObject.GetComponent<SpriteRenderer>().sprite = origSprite;
 		isPulled = false;
+		GetComponent<Collider2D>().enabled = true;
+		transform.localRotation = Quaternion.identity;
+		if(initScale != Vector3.zero)
+			transform.localScale = initScale;
 	}
 	
 	void SetDirection()

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class PropSpawnHandler : MonoBehaviour
 {
@@ -77,17 +78,17 @@ public class PropSpawnHandler : MonoBehaviour
                         zrot = i++;
                         animationSpeed = i++;
                         propCount = i++;
-                        spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos]), float.Parse(tempMultiString[ypos]), 0);
-                        spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot]), float.Parse(tempMultiString[yrot]), float.Parse(tempMultiString[zrot]));
+                        spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos], CultureInfo.InvariantCulture), float.Parse(tempMultiString[ypos], CultureInfo.InvariantCulture), 0);
+                        spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[yrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[zrot], CultureInfo.InvariantCulture));
 
                         // Check to see if the other leaf prop has a rotation or a PropAnimationSpeedController attached to it.
                         if (spawned.name.Contains("Rotate"))
                         {
-                            spawned.GetComponent<PropRotationBehavior>().SetSpeed(float.Parse(tempMultiString[animationSpeed]));
+                            spawned.GetComponent<PropRotationBehavior>().SetSpeed(float.Parse(tempMultiString[animationSpeed], CultureInfo.InvariantCulture));
                         }
                         else
                         {
-                            spawned.GetComponent<PropAnimationSpeedController>().SetSpeed(float.Parse(tempMultiString[animationSpeed]));
+                            spawned.GetComponent<PropAnimationSpeedController>().SetSpeed(float.Parse(tempMultiString[animationSpeed], CultureInfo.InvariantCulture));
                         }
 
 
@@ -140,8 +141,8 @@ public class PropSpawnHandler : MonoBehaviour
             zrot = index++;
             noOfPop = index++;
             csvType = index++;
-            spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos]), float.Parse(tempMultiString[ypos]), 0);
-            spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot]), float.Parse(tempMultiString[yrot]), float.Parse(tempMultiString[zrot]));
+            spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos], CultureInfo.InvariantCulture), float.Parse(tempMultiString[ypos], CultureInfo.InvariantCulture), 0);
+            spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[yrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[zrot], CultureInfo.InvariantCulture));
             spawned.GetComponent<IceBlockSpawnsBehavior>().numberOfPopplings = int.Parse(tempMultiString[noOfPop]);
             spawned.GetComponent<IceBlockSpawnsBehavior>().ApplyCSVType(tempMultiString[csvType]);
         }
@@ -156,8 +157,8 @@ public class PropSpawnHandler : MonoBehaviour
             xrot = index++;
             yrot = index++;
             zrot = index++;
-            spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos]), float.Parse(tempMultiString[ypos]), 0);
-            spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot]), float.Parse(tempMultiString[yrot]), float.Parse(tempMultiString[zrot]));
+            spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos], CultureInfo.InvariantCulture), float.Parse(tempMultiString[ypos], CultureInfo.InvariantCulture), 0);
+            spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[yrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[zrot], CultureInfo.InvariantCulture));
         }
         else if (IsItASpawn(prefab))
         {
@@ -171,8 +172,8 @@ public class PropSpawnHandler : MonoBehaviour
                 xrot = index++;
                 yrot = index++;
                 zrot = index++;
-                spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos]), float.Parse(tempMultiString[ypos]), 0);
-                spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot]), float.Parse(tempMultiString[yrot]), float.Parse(tempMultiString[zrot]));
+                spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos], CultureInfo.InvariantCulture), float.Parse(tempMultiString[ypos], CultureInfo.InvariantCulture), 0);
+                spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[yrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[zrot], CultureInfo.InvariantCulture));
             }
             else if (prefab == "SpawnBoxAnything")
             {
@@ -186,9 +187,9 @@ public class PropSpawnHandler : MonoBehaviour
                 zrot = index++;
                 noOfPop = index++;
                 csvType = index++;
-                spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos]), float.Parse(tempMultiString[ypos]), 0);
-                spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot]), float.Parse(tempMultiString[yrot]), float.Parse(tempMultiString[zrot]));
-                spawned.GetComponent<RectTransform>().sizeDelta = new Vector2(float.Parse(tempMultiString[noOfPop]), float.Parse(tempMultiString[csvType]));
+                spawned.transform.localPosition = new Vector3(float.Parse(tempMultiString[xpos], CultureInfo.InvariantCulture), float.Parse(tempMultiString[ypos], CultureInfo.InvariantCulture), 0);
+                spawned.transform.localEulerAngles = new Vector3(float.Parse(tempMultiString[xrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[yrot], CultureInfo.InvariantCulture), float.Parse(tempMultiString[zrot], CultureInfo.InvariantCulture));
+                spawned.GetComponent<RectTransform>().sizeDelta = new Vector2(float.Parse(tempMultiString[noOfPop], CultureInfo.InvariantCulture), float.Parse(tempMultiString[csvType], CultureInfo.InvariantCulture));
             }
         }
 

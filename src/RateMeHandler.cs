@@ -22,6 +22,7 @@ public class RateMeHandler : MonoBehaviour, IRateMeCompatible
         {
             eraseRateMePlayerPrefs = false;
             PlayerPrefs.SetInt("DidUserRateAppYet", 0);
+            didUserRateYet = false;
         }
     }
 

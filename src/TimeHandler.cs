@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 
 public class TimeHandler : MonoBehaviour {
@@ -16,13 +17,13 @@ public class TimeHandler : MonoBehaviour {
 
 	public void StartRecordTimeForRateMe(){
 		startDT= DateTime.UtcNow;
-		PlayerPrefs.SetString ("DTAppStarted", startDT.ToString());
+		PlayerPrefs.SetString ("DTAppStarted", startDT.ToString(CultureInfo.InvariantCulture));
 		Debug.Log ("DT app first started" + startDT.ToString ());
 	}
 
 	public bool CheckIsPost24Behavior(){
 		nowDT = DateTime.UtcNow;
-		DateTime startTime = DateTime.Parse(PlayerPrefs.GetString ("DTAppStarted", nowDT.ToString () ) );
+		DateTime startTime = DateTime.Parse(PlayerPrefs.GetString ("DTAppStarted", nowDT.ToString (CultureInfo.InvariantCulture) ), CultureInfo.InvariantCulture);
 
 
 		elapsedDT = nowDT.Subtract (startTime);

@@ -34,7 +34,7 @@ public class VersionNumberHandler : MonoBehaviour
             fileData = File.ReadAllText(txtFilePath);
         }
 
-        fullVersionString = fileData;
+        fullVersionString = fileData ?? string.Empty;
         string[] dataArray = fullVersionString.Split(new char[] { '_' }, System.StringSplitOptions.RemoveEmptyEntries);
 
         if (dataArray.Length == 2)

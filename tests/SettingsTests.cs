@@ -44,7 +44,7 @@ public class SettingsTests {
 		PlayerLoop.Step ();
 		Assert.True (Game.Logged ("GA event: LevelsPlayed | 0 | Number of Levels Played"));
 		Assert.True (Game.Logged ("GA event: LastLevelPlayed | 0 |"));
-		Assert.True (Game.Logged ("GA event: HighestLevelReachedFirstInApp | -1 |"));
+		Assert.True (Game.Logged ("GA event: HighestLevelReachedFirstInApp | 0 |"));
 		Assert.True (Application.quitRequested);
 	}
 

@@ -146,6 +146,7 @@ namespace UnityEngine {
 		public static float Abs(float f) => Math.Abs(f);
 		public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
 		public static int Clamp(int v, int min, int max) => v < min ? min : v > max ? max : v;
+		public static int Max(int a, int b) => Math.Max(a, b);
 		public static float Clamp01(float v) => v < 0 ? 0 : v > 1 ? 1 : v;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Clamp01(t);
 		public static float Sin(float f) => (float)Math.Sin(f);
