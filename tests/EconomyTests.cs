@@ -173,6 +173,22 @@ public class EconomyTests {
 		Assert.False (GameScene.Clickable (panel.currentBoost.gameObject));
 	}
 
+	// two pull boosts in the cage play their cage animation, also while time is stopped
+	[Fact]
+	public void F9_EveryCagedPullBoostPlaysItsCageAnimationInStoppedTime () {
+		Game.LaunchWith (("LevelScore0", 1), ("LevelScore1", 1), ("LevelScore2", 1), ("CandyScore", 20));
+		Game.Play (3);
+		BoostPurchasePanelBehavior panel = GameScene.boostPurchasePanels[0];
+		Assert.True (GameScene.ClickBoost (0));
+		Assert.Equal ("Pull", panel.boostName);
+		Assert.Equal (2, panel.cageSpawnPosition.transform.childCount);
+		foreach (Transform caged in panel.cageSpawnPosition.transform) {
+			Animator animator = caged.GetComponent<Animator> ();
+			Assert.Equal (AnimatorUpdateMode.UnscaledTime, animator.updateMode);
+			Assert.Equal ("Cage", animator.triggers[animator.triggers.Count - 1]);
+		}
+	}
+
 	[Fact]
 	public void F9_TooLittleCandyOpensTheCandyStore () {
 		Management m = LaunchWith (5);

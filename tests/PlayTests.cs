@@ -1,5 +1,6 @@
 // Play a level (issue 4): start it from the map, tap, chain pops, points, stars, candy, and the level's layout.
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -326,6 +327,11 @@ public class PlayTests {
 		level.ResetLevel ();
 		level.propSpawner.SpawnProps (4);
 		Assert.Equal (pulled, Layout (level, 4));
+
+		// it passes over the animated groups' names it has no prefab for and spawns the rest of the cell
+		csv.SpawnProps (6);
+		Assert.True (csv.mSpawnsSpawned);
+		Assert.Equal (4, level.propsHolder.transform.GetChild (6).childCount);
 	}
 
 	static string Layout (LevelHandler level, int n) {
@@ -357,6 +363,18 @@ public class PlayTests {
 		m = Start (2);
 		At (Child (m.levelHandler.propsHolder, 2, "GlassWallLarge"), 180, -200, 90);
 		At (Child (m.levelHandler.spawnHolder, 2, "SpawnBoxZap"), -100, 100);
+
+		// on a device that writes numbers with a decimal comma the cell's decimal points still read as points
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo ("de-DE");
+		try {
+			m = Game.Launch ();
+			m.levelHandler.propData[0] = "StoneSmall,200.5,-320.25,0,0,12.5";
+			Game.Play (0);
+			At (Child (m.levelHandler.propsHolder, 0, "StoneSmall"), 200.5f, -320.25f, 12.5f);
+		} finally {
+			CultureInfo.CurrentCulture = culture;
+		}
 	}
 
 	[Fact]

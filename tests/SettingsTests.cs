@@ -29,6 +29,10 @@ public class SettingsTests {
 	[Fact]
 	public void A5_PausingSchedulesTheHeartsRefillNotification () {
 		Management m = Game.Launch ();
+		// with full hearts there is nothing to refill
+		PlayerLoop.Pause (true);
+		PlayerLoop.Pause (false);
+		Assert.False (Game.Logged ("Notification 1"));
 		m.playerHandler.SubtractHeart ();
 		m.playerHandler.SubtractHeart ();
 		PlayerLoop.Pause (true);

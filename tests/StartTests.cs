@@ -1,4 +1,6 @@
 using System;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,6 +12,21 @@ public class StartTests {
 		Assert.Equal ("1.0.0", VersionNumberHandler.GetVersion ());
 		Assert.Equal ("main", VersionNumberHandler.GetBranch ());
 		Assert.True (m.gameStateHandler.CheckIfInMapMode ());
+	}
+
+	// on Android the file is downloaded; a download that fails still leads to the game
+	[Fact]
+	public void A1_AVersionFileThatFailsToDownloadOnAndroidStillLoadsTheGame () {
+		string folder = Application.streamingAssetsPath;
+		Application.platform = RuntimePlatform.Android;
+		Application.streamingAssetsPath = Path.Combine (folder, "missing");
+		typeof (VersionNumberHandler).GetField ("fileData", BindingFlags.NonPublic | BindingFlags.Static).SetValue (null, null);	// a new app: nothing read yet
+		try {
+			Assert.True (Game.Launch ().gameStateHandler.CheckIfInMapMode ());
+		} finally {
+			Application.platform = RuntimePlatform.LinuxPlayer;
+			Application.streamingAssetsPath = folder;
+		}
 	}
 
 	[Fact]
@@ -56,6 +73,11 @@ public class StartTests {
 		p = Game.Launch (true).playerHandler;
 		Assert.Equal ("3", p.uiMapHeartTotal.text);
 		Assert.Equal (3, PlayerPrefs.GetInt ("HeartScore"));
+
+		// hours at full hearts, then a heart lost: its time starts at the loss, not at the last regeneration
+		ShiftLastHeartRegeneration (-3 * 3600);
+		LoseLevel0 ();
+		Assert.Equal ("2", Game.Launch (true).playerHandler.uiMapHeartTotal.text);
 	}
 
 	// plays level 0 with a tap that misses every poppler, gives up save me, waits for the results

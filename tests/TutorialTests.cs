@@ -35,6 +35,13 @@ public class TutorialTests {
 		Assert.True (PlayerLoop.RunUntil (() => ftue.FTUEOnePop.activeSelf, 5));
 		Assert.False (unit.gameObject.activeSelf);
 		Assert.Equal (0f, Time.timeScale);
+
+		// the ways the chain lesson sends its popplers: down, right, right and down, left and down
+		PopplerBehavior poppler = LastUnit ();
+		foreach ((string way, Vector2 going) in new[] { ("Down", new Vector2 (0, -1)), ("Right", new Vector2 (1, 0)), ("RightDown", new Vector2 (1, -1)), ("LeftDown", new Vector2 (-1, -1)) }) {
+			poppler.SetFTUEDirection (way);
+			Assert.True (Vector2.Dot (going.normalized, poppler.GetComponent<Rigidbody2D> ().velocity.normalized) > 0.999f, way);
+		}
 		Assert.Empty (PlayerLoop.exceptions);
 	}
 
@@ -74,6 +81,12 @@ public class TutorialTests {
 		int candy = player.playerCandyTotal, level = m.levelHandler.boost0UnlockLevel;
 		Game.Play (level, tutorial: true);
 		Assert.True (player.FTUEBoost.activeInHierarchy && !GameScene.Clickable (ftue.tapToContinueButton.gameObject));
+		// a gift candy flies at its one speed, frame after frame
+		Transform gift = m.scorePfxHandler.candyHolder.GetComponentInChildren<CandyBehavior> ().transform;
+		PlayerLoop.Run (0.5f);
+		Vector3 at = gift.position;
+		PlayerLoop.Step ();
+		Assert.Equal (0.25f * Time.deltaTime, Vector3.Distance (at, gift.position), 5);
 		Assert.True (PlayerLoop.RunUntil (() => GameScene.Clickable (ftue.tapToContinueButton.gameObject), 30));
 		Assert.Equal (candy + 3, player.playerCandyTotal);
 		Assert.Equal ((candy + 3).ToString (), ftue.ftueCandyGift.playerCandy.text);
