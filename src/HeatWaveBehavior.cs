@@ -68,7 +68,7 @@ public class HeatWaveBehavior : MonoBehaviour
                         }
                     }
 
-                    if (child.gameObject.tag == "IceBlock" && child.GetComponent<Image>().enabled) // ice scene
+                    if (child.gameObject.tag == "IceBlock" && child.GetComponent<Image>().enabled && child.gameObject.activeSelf) // ice scene
                     {
                         child.gameObject.SetActive(false);
                         Management.instance.GetPlayerManager().numIcePops++;
@@ -122,7 +122,7 @@ public class HeatWaveBehavior : MonoBehaviour
                 }
             }
 
-            if (propsHolder.gameObject.tag == "IceBlock" && propsHolder.GetComponent<Image>().enabled) // ice scene
+            if (propsHolder.gameObject.tag == "IceBlock" && propsHolder.GetComponent<Image>().enabled && propsHolder.gameObject.activeSelf) // ice scene
             {
                 propsHolder.gameObject.SetActive(false);
                 Management.instance.GetPlayerManager().numIcePops++;
@@ -144,7 +144,7 @@ public class HeatWaveBehavior : MonoBehaviour
                 }
             }
 
-            if (propsHolder.gameObject.tag == "IceBlockEmpty" && propsHolder.GetComponent<Image>().enabled)
+            if (propsHolder.gameObject.tag == "IceBlockEmpty" && propsHolder.GetComponent<Image>().enabled && propsHolder.gameObject.activeSelf)
             {
                 propsHolder.gameObject.SetActive(false);
                 Management.instance.GetPlayerManager().numIcePops++;

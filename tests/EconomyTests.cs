@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using UnityEngine;
 using Xunit;
 
@@ -91,7 +92,7 @@ public class EconomyTests {
 	[Fact]
 	public void F7_AfterADayTheResultsRateMeOffersCandyAndRatingGivesIt () {
 		Management m = Game.Launch ();
-		PlayerPrefs.SetString ("DTAppStarted", DateTime.UtcNow.AddDays (-2).ToString ());
+		PlayerPrefs.SetString ("DTAppStarted", DateTime.UtcNow.AddDays (-2).ToString (CultureInfo.InvariantCulture));
 		Game.Play (0);
 		Game.ToResults ();
 		Assert.True (GameScene.resultsRateMeButton.post24Objects.activeSelf);
