@@ -53,8 +53,7 @@ public class FTUEHandler : MonoBehaviour {
 	}
 
 	public void SpawnOnePoppling(){
-		GameObject go = null;
-		go = PoolMaster.SpawnRandomReference( "Poppling", Vector3.zero, Quaternion.identity );
+		GameObject go = PoolMaster.SpawnRandomReference( "Poppling", Vector3.zero, Quaternion.identity );
 		if( go != null ){
 			go.transform.SetParent(Management.instance.GetLevelManager().unitGO.gameObject.transform, false);
 			go.transform.localPosition = ftueSpawnPos01.anchoredPosition;
@@ -73,8 +72,7 @@ public class FTUEHandler : MonoBehaviour {
 		yield return new WaitForSeconds (1.0f);
 
 		for (int i = 0; i < 4; i++) {
-			GameObject go = null;
-			go = PoolMaster.SpawnRandomReference( "Poppling", Vector3.zero, Quaternion.identity );
+			GameObject go = PoolMaster.SpawnRandomReference( "Poppling", Vector3.zero, Quaternion.identity );
 			if( go != null ){
 				go.transform.SetParent(Management.instance.GetLevelManager().unitGO.gameObject.transform, false);
 			}
@@ -105,8 +103,7 @@ public class FTUEHandler : MonoBehaviour {
 			}
 		}
 		for (int i = 0; i < 10; i++) {
-			GameObject go = null;
-			go = PoolMaster.SpawnRandomReference( "Poppling", Vector3.zero, Quaternion.identity );
+			GameObject go = PoolMaster.SpawnRandomReference( "Poppling", Vector3.zero, Quaternion.identity );
 			if( go != null ){
 				go.transform.SetParent(Management.instance.GetLevelManager().unitGO.gameObject.transform, false);
 				go.transform.localPosition = Vector3.zero;

@@ -351,7 +351,6 @@ public class GameStateHandler : MonoBehaviour
 
     private void UnlockNextLevelCheck(bool didPlayerClickNextLevelButton, bool isLastInGroup)
     {
-        int currentLevel = Management.instance.GetLevelManager().level;
         PlayerHandler playerManager = Management.instance.GetPlayerManager();
         playerManager.userClickedNextLevel = didPlayerClickNextLevelButton;
 

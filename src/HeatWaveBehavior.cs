@@ -170,8 +170,6 @@ public class HeatWaveBehavior : MonoBehaviour
         if (popCol.gameObject.tag == "Poppler")
         {
             popCol.GetComponent<PopplerBehavior>().PopPoppling();
-
-            Vector3 PopplingSpawnPosition = popCol.gameObject.transform.localPosition - this.transform.localPosition;
         }
 
         if (popCol.gameObject.tag == "PopplerMulti")

@@ -210,7 +210,6 @@ public class LightningBehavior : MonoBehaviour {
 		//Distroyable metal block
 		if(popCol.gameObject.tag == "MetalBlock") {
 			MetalBlockBehavior metalScript = popCol.gameObject.GetComponentInChildren<MetalBlockBehavior>();
-			Vector3 propLoc = new Vector3 (popCol.transform.localPosition.x, popCol.transform.localPosition.y , 0);
 
 				if( metalScript.isCharged == false )  {
 					ParticleSystem zapGlow = popCol.gameObject.GetComponentInChildren<ParticleSystem>();

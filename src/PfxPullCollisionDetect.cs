@@ -17,7 +17,6 @@ public class PfxPullCollisionDetect : MonoBehaviour
 	{
 		float parentRadius = col.radius * Management.instance.GetLevelManager ().gameCanvas.transform.localScale.x;
 
-		Vector2 pushVec = new Vector2 (expPosition.x, expPosition.y);
 		Collider2D[] colliders;
 		colliders = Physics2D.OverlapCircleAll(expPosition, parentRadius);
 
@@ -86,7 +85,6 @@ public class PfxPullCollisionDetect : MonoBehaviour
 		}
 
 		if (popCol.gameObject.tag == "Poppler") {
-			Vector3 force = transform.position;
 			popCol.gameObject.GetComponent <PopplerBehavior>().StartPullEffect (0.02f, transform.localPosition, this.gameObject.GetComponent <ParticleSystem>(), true);
 			Management.instance.GetPlayerManager().isPopping = true;
 		}

@@ -37,7 +37,6 @@ public class PfxPushCollisionDetect : MonoBehaviour
 		if (pushTime == Time.time) return;
 		pushTime = Time.time;
 		float parentRadius = col.radius * Management.instance.GetLevelManager ().gameCanvas.transform.localScale.x;
-		Vector2 pushVec = new Vector2 (expPosition.x, expPosition.y);
 		Collider2D[] colliders;
 		colliders = Physics2D.OverlapCircleAll(expPosition, parentRadius);
 
@@ -98,7 +97,6 @@ public class PfxPushCollisionDetect : MonoBehaviour
 
 		if (colliderS.gameObject.tag == "Glass") {
 			colliderS.gameObject.SetActive (false);
-			Vector3 posOne = new Vector3(colliderS.transform.localPosition.x, colliderS.transform.localPosition.y, 0);
 			for (int i=0; i<6;i++){
 				GameObject glassPfx = PoolMaster.SpawnReference("PropPfx", "GlassShard", GetRandomPoint(colliderS.gameObject));
 				if(glassPfx != null) {
@@ -167,7 +165,6 @@ public class PfxPushCollisionDetect : MonoBehaviour
 
 		if (popCol.gameObject.tag == "Glass") {
 			popCol.gameObject.SetActive (false);
-			Vector3 posOne = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
 			for (int i=0; i<6;i++){
 				GameObject glassPfx = PoolMaster.SpawnReference("PropPfx", "GlassShard", GetRandomPoint(popCol.gameObject));
 				if(glassPfx != null) {

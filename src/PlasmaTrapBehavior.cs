@@ -83,8 +83,6 @@ public class PlasmaTrapBehavior : MonoBehaviour {
             if(!popCol.GetComponent<PopplerBehavior>().isFlamed){
                 popCol.GetComponent<PopplerBehavior>().PopPoppling();
 
-                Vector3 diff = popCol.gameObject.transform.localPosition - transform.localPosition;  // Calculate Distance
-
                 popCol.GetComponent<PopplerBehavior>().StartFlamed();
                 popCol.GetComponent<PopplerBehavior>().StartPullEffect(power, this.transform.localPosition, GetComponent<ParticleSystem>(), false);
             }

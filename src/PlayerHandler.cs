@@ -183,7 +183,6 @@ public class PlayerHandler : MonoBehaviour {
                         System.DateTime previousDT = new System.DateTime(year, month, day, hour, minute, second, System.DateTimeKind.Utc);
 
                         System.DateTime currentUTC;
-                        currentUTC = new System.DateTime();
 
                                currentUTC = System.DateTime.UtcNow;
 
@@ -230,7 +229,6 @@ public class PlayerHandler : MonoBehaviour {
 
                         //GA first time player
                          System.DateTime day;
-                         day = new System.DateTime();
                          day = System.DateTime.UtcNow;
                          Client.SendEventHit("AppStartedFirstTime", "StartApp", day.ToString(), -1);
                 }
@@ -445,8 +443,6 @@ public class PlayerHandler : MonoBehaviour {
         }
 
         public int GetPlayCount(){
-                int currentLevel = Management.instance.GetLevelManager().GetCurrentLevel();
-               
                 int count = PlayerPrefs.GetInt("PlayCount",0);
                 return count;
         }
@@ -524,7 +520,6 @@ public class PlayerHandler : MonoBehaviour {
                         int zapPopPoint = Management.instance.GetLevelManager().zapPopPoint;
                         int pushPopPoint = Management.instance.GetLevelManager().pushPopPoint;
                         int pullPopPoint = Management.instance.GetLevelManager().pullPopPoint;
-                        int multiPopPoint = Management.instance.GetLevelManager().multiPopPoint;
                         int miniPopPoint = Management.instance.GetLevelManager().miniPopPoint;
 
 
@@ -566,7 +561,6 @@ public class PlayerHandler : MonoBehaviour {
                 int zapPopPoint = Management.instance.GetLevelManager().zapPopPoint;
                 int pushPopPoint = Management.instance.GetLevelManager().pushPopPoint;
                 int pullPopPoint = Management.instance.GetLevelManager().pullPopPoint;
-                int multiPopPoint = Management.instance.GetLevelManager().multiPopPoint;
                 int miniPopPoint = Management.instance.GetLevelManager().miniPopPoint;
 
 
@@ -853,7 +847,6 @@ public class PlayerHandler : MonoBehaviour {
                  timeHolder = addHeartTime;
                  //we just updated the regeneration datetime, so we need to update our UTC datetime reference in playerprefs for the user
                  System.DateTime currentUTC;
-                  currentUTC = new System.DateTime();
                  //each scene must call on system date/time to get accurate real world time
                  currentUTC = System.DateTime.UtcNow;
 
@@ -942,7 +935,6 @@ public class PlayerHandler : MonoBehaviour {
 
                 if (!PlayerPrefs.HasKey("DayOfLastHeartRegeneration") || playerHeartTotal == startHeartTotal - 1) {
                         System.DateTime currentUTC;
-                         currentUTC = new System.DateTime();
                         //each scene must call on system date/time to get accurate real world time
                          currentUTC = System.DateTime.UtcNow;
                          PlayerPrefs.SetInt("DayOfLastHeartRegeneration", currentUTC.Day);

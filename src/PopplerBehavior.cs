@@ -367,9 +367,7 @@ public class PopplerBehavior : MonoBehaviour
         isPopping = true;
 
         Vector3 StartingScale = transform.localScale;
-        Vector3 maxScale = Vector3.zero;
-
-        maxScale = transform.localScale + new Vector3(4f, 4f, 4f);
+        Vector3 maxScale = transform.localScale + new Vector3(4f, 4f, 4f);
 
         float rate = 5.0f;
         float progress = 0.0f;
@@ -399,9 +397,7 @@ public class PopplerBehavior : MonoBehaviour
         isPopping = true;
 
         Vector3 StartingScale = transform.localScale;
-        Vector3 maxScale = Vector3.zero;
-
-        maxScale = transform.localScale + new Vector3(5f, 5f, 5f);
+        Vector3 maxScale = transform.localScale + new Vector3(5f, 5f, 5f);
 
         float rate = 8.0f;
 
