@@ -30,7 +30,7 @@ public class BoostPurchasePanelBehavior : MonoBehaviour {
 	}
 
 	public void SpawnCageBoosts() {
-		int numToSpawn = int.Parse(currentBoost.boostNumber.ToString());
+		int numToSpawn = currentBoost.boostNumber;
 		string typeToSpawn = boostName.ToString();
 
 		if (typeToSpawn == "Bomb") {

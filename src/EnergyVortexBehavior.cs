@@ -49,14 +49,12 @@ public class EnergyVortexBehavior : MonoBehaviour {
 			{
 				MetalBlockBehavior mbb = child.gameObject.GetComponentInChildren<MetalBlockBehavior>();
 				
+				if(!mbb.isCharged)
 				{
-					if(!mbb.isCharged)
-					{
-						ParticleSystem ps = child.gameObject.GetComponentInChildren<ParticleSystem>();
-						ps.Play();
-						mbb.isCharged = true;
-						mbb.isCountDownBegun = true;
-					}
+					ParticleSystem ps = child.gameObject.GetComponentInChildren<ParticleSystem>();
+					ps.Play();
+					mbb.isCharged = true;
+					mbb.isCountDownBegun = true;
 				}
 			}
 		}

@@ -10,7 +10,7 @@ public class FTUECandyGift : MonoBehaviour {
 	void OnEnable () {
 		Management.instance.GetPlayerManager ().FTUECandyCount = candyAmount;
 		for (int i = 0; i < candyAmount; i++) {
-			GameObject candy = Instantiate (Management.instance.GetScorePfxManager ().candyPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject candy = Instantiate (Management.instance.GetScorePfxManager ().candyPrefab, Vector3.zero, Quaternion.identity);
 			candy.transform.SetParent (Management.instance.GetScorePfxManager ().candyHolder.transform, false);
 			candy.transform.position = transform.position;
 			candy.GetComponent<CandyBehavior> ().isFTUECandy = true;

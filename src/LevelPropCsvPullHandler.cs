@@ -72,7 +72,7 @@ public class LevelPropCsvPullHandler : MonoBehaviour {
 				if (splitCSVFile [j] == "IceBlockSpawns") {		// Handle the Ice_Block_Spawns Props
 					GameObject temp = FindPrefab (splitCSVFile [j]);
 
-					GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity) as GameObject;
+					GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity);
 					tempBlock.transform.SetParent(propHolder.transform.GetChild(levelNum).transform,false);
 					tempBlock.transform.localPosition = new Vector3 (float.Parse(splitCSVFile[j + 1], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 2], CultureInfo.InvariantCulture), 0.0f);
 					tempBlock.transform.localEulerAngles = new Vector3(float.Parse (splitCSVFile[j + 3], CultureInfo.InvariantCulture), float.Parse (splitCSVFile[j + 4], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 5], CultureInfo.InvariantCulture));
@@ -82,8 +82,8 @@ public class LevelPropCsvPullHandler : MonoBehaviour {
 				} else if (!IsItASpawn(splitCSVFile[j]) && FindPrefab (splitCSVFile [j]) != null) {		// Handle Basic Props Like Ice Blocks and Bricks
 					GameObject temp = FindPrefab (splitCSVFile [j]);
 
-					GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity) as GameObject;
-					tempBlock.transform.SetParent(propHolder.transform.GetChild(levelNum).transform.transform,false);
+					GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity);
+					tempBlock.transform.SetParent(propHolder.transform.GetChild(levelNum).transform,false);
 					tempBlock.transform.localPosition = new Vector3 (float.Parse(splitCSVFile[j + 1], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 2], CultureInfo.InvariantCulture), 0.0f);
 					tempBlock.transform.localEulerAngles = new Vector3(float.Parse (splitCSVFile[j + 3], CultureInfo.InvariantCulture), float.Parse (splitCSVFile[j + 4], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 5], CultureInfo.InvariantCulture));
 				}
@@ -96,8 +96,8 @@ public class LevelPropCsvPullHandler : MonoBehaviour {
 					if (splitCSVFile [j] != "SpawnBoxAnything") {
 						GameObject temp = FindPrefab (splitCSVFile [j]);
 
-						GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity) as GameObject;
-						tempBlock.transform.SetParent (mSpawnHolder.transform.GetChild(levelNum).transform.transform, false);
+						GameObject tempBlock = Instantiate (temp, Vector3.zero, Quaternion.identity);
+						tempBlock.transform.SetParent (mSpawnHolder.transform.GetChild(levelNum).transform, false);
 						tempBlock.transform.localPosition = new Vector3 (float.Parse (splitCSVFile [j + 1], CultureInfo.InvariantCulture), float.Parse (splitCSVFile [j + 2], CultureInfo.InvariantCulture), 0.0f);
 						tempBlock.transform.localEulerAngles = new Vector3 (float.Parse (splitCSVFile [j + 3], CultureInfo.InvariantCulture), float.Parse (splitCSVFile [j + 4], CultureInfo.InvariantCulture), float.Parse (splitCSVFile [j + 5], CultureInfo.InvariantCulture));
 					}
@@ -105,8 +105,8 @@ public class LevelPropCsvPullHandler : MonoBehaviour {
                     {
                         GameObject temp = FindPrefab(splitCSVFile[j]);
 
-                        GameObject tempBlock = Instantiate(temp, Vector3.zero, Quaternion.identity) as GameObject;
-                        tempBlock.transform.SetParent(mSpawnHolder.transform.GetChild(levelNum).transform.transform, false);
+                        GameObject tempBlock = Instantiate(temp, Vector3.zero, Quaternion.identity);
+                        tempBlock.transform.SetParent(mSpawnHolder.transform.GetChild(levelNum).transform, false);
                         tempBlock.transform.localPosition = new Vector3(float.Parse(splitCSVFile[j + 1], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 2], CultureInfo.InvariantCulture), 0.0f);
                         tempBlock.transform.localEulerAngles = new Vector3(float.Parse(splitCSVFile[j + 3], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 4], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 5], CultureInfo.InvariantCulture));
 						tempBlock.GetComponent<RectTransform> ().sizeDelta = new Vector2(float.Parse(splitCSVFile[j + 6], CultureInfo.InvariantCulture), float.Parse(splitCSVFile[j + 7], CultureInfo.InvariantCulture));

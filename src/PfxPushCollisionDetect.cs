@@ -117,7 +117,7 @@ public class PfxPushCollisionDetect : MonoBehaviour
 			if ((popCol.gameObject.tag == "Fire" || popCol.gameObject.tag == "PopplerFire") && spawnedCombo == false) {
 				spawnedCombo = true;
 				if (popCol.gameObject.tag == "PopplerFire") {
-					PoolMaster.Despawn ((popCol.gameObject));
+					PoolMaster.Despawn (popCol.gameObject);
 				}
 
 				Vector3 posOne = new Vector3(transform.localPosition.x, transform.localPosition.y, 0);
@@ -136,7 +136,7 @@ public class PfxPushCollisionDetect : MonoBehaviour
 			if ((popCol.gameObject.tag == "ZapPfx" || popCol.gameObject.tag == "PopplerZap") && spawnedCombo == false) {
 				spawnedCombo = true;
 				if (popCol.gameObject.tag == "PopplerZap") {
-					PoolMaster.Despawn ((popCol.gameObject));
+					PoolMaster.Despawn (popCol.gameObject);
 				}
 
 				Vector3 posOne = new Vector3(transform.localPosition.x, transform.localPosition.y, 0);

@@ -69,7 +69,7 @@ public class PropSpawnHandler : MonoBehaviour
                     if (PropName.StartsWith("PropAnimation"))
                     {
                         GameObject temp = FindPrefab(PropName);
-                        GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity) as GameObject;
+                        GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity);
                         spawned.transform.SetParent(propHolder.transform.GetChild(levelNum).transform, false);
                         xpos = i++;
                         ypos = i++;
@@ -132,7 +132,7 @@ public class PropSpawnHandler : MonoBehaviour
         if (prefab == "IceBlockSpawns")
         {
             GameObject temp = FindPrefab(prefab);
-            GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity);
             spawned.transform.SetParent(parent, false);
             xpos = index++;
             ypos = index++;
@@ -150,7 +150,7 @@ public class PropSpawnHandler : MonoBehaviour
         {
 
             GameObject temp = FindPrefab(prefab);
-            GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity) as GameObject;
+            GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity);
             spawned.transform.SetParent(parent, false);
             xpos = index++;
             ypos = index++;
@@ -165,7 +165,7 @@ public class PropSpawnHandler : MonoBehaviour
             if (prefab != "SpawnBoxAnything")
             {
                 GameObject temp = FindPrefab(prefab);
-                GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity);
                 spawned.transform.SetParent(parent, false);
                 xpos = index++;
                 ypos = index++;
@@ -178,7 +178,7 @@ public class PropSpawnHandler : MonoBehaviour
             else if (prefab == "SpawnBoxAnything")
             {
                 GameObject temp = FindPrefab(prefab);
-                GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject spawned = Instantiate(temp, Vector3.zero, Quaternion.identity);
                 spawned.transform.SetParent(parent, false);
                 xpos = index++;
                 ypos = index++;
@@ -211,7 +211,7 @@ public class PropSpawnHandler : MonoBehaviour
     {
         if (name.StartsWith("PropAnimation"))
         {
-            return PropAnimations.Find(item => item.name == name); ;
+            return PropAnimations.Find(item => item.name == name);
         }
         switch (name)
         {

@@ -115,7 +115,7 @@ public class ScorePfxHandler : MonoBehaviour {
 	// candy pops out of the score bar, floats into the level, then flies to the counter
 	public void SpawnCandy (int amount) {
 		for (int i = 0; i < amount; i++) {
-			GameObject candy = Instantiate (candyPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+			GameObject candy = Instantiate (candyPrefab, Vector3.zero, Quaternion.identity);
 			candy.transform.SetParent (candyHolder.transform, false);
 			candy.transform.position = gamePointsPosition.transform.position;
 			candy.GetComponent<CandyBehavior> ().StartMoveToGameSpace ();

@@ -3,8 +3,4 @@ using UnityEngine;
 public class SpawnPropEnableHandler : MonoBehaviour
 {
 	
-	public SpawnPropEnableHandler()
-	{
-		
-	}
 }
