@@ -45,22 +45,22 @@ public class FenceFireCollisionDetect : MonoBehaviour {
 				Management.instance.GetPlayerManager().numIcePops++;
 				
 				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
-				Vector3 posStar = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
+				Vector3 icePos = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
 				int nPop = popCol.gameObject.GetComponent<IceBlockSpawnsBehavior>().numberOfPopplings;
 				string typePop = popCol.gameObject.GetComponent<IceBlockSpawnsBehavior>().popplingTypeString;
 				Management.instance.GetLevelManager().StartCoroutine(Management.instance.GetLevelManager().InstantiateIcePopplers(nPop,popCol.gameObject.GetComponent<RectTransform>().localPosition, typePop));
 				
 				Management.instance.GetSoundManager().PlayIceMelt();
 		
-				GameObject starPfx = PoolMaster.SpawnReference("PropPfx", "IcePfx", posStar);
-				if(starPfx != null)
+				GameObject icePfx = PoolMaster.SpawnReference("PropPfx", "IcePfx", icePos);
+				if(icePfx != null)
 				{
-					starPfx.transform.SetParent(Management.instance.GetLevelManager().popPfxHolder.transform, false);
+					icePfx.transform.SetParent(Management.instance.GetLevelManager().popPfxHolder.transform, false);
 		
-					starPfx.transform.localPosition = posStar;
-					starPfx.GetComponent<ParticleSystem>().Clear();
-					starPfx.GetComponent<ParticleSystem>().Simulate(0f, false, true);
-					starPfx.GetComponent<ParticleSystem>().Play();
+					icePfx.transform.localPosition = icePos;
+					icePfx.GetComponent<ParticleSystem>().Clear();
+					icePfx.GetComponent<ParticleSystem>().Simulate(0f, false, true);
+					icePfx.GetComponent<ParticleSystem>().Play();
 				
 				}
 				
@@ -75,18 +75,18 @@ public class FenceFireCollisionDetect : MonoBehaviour {
 				Management.instance.GetPlayerManager().numIcePops++;
 				
 				Management.instance.GetSoundManager().PlayIceMelt();
-				Vector3 posStar = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
+				Vector3 icePos = new Vector3(popCol.transform.localPosition.x, popCol.transform.localPosition.y, 0);
 				Management.instance.GetScorePfxManager().SpawnPopPoints(popCol.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
 		
-				GameObject starPfx = PoolMaster.SpawnReference("PropPfx", "IcePfx", posStar);
-				if(starPfx != null)
+				GameObject icePfx = PoolMaster.SpawnReference("PropPfx", "IcePfx", icePos);
+				if(icePfx != null)
 				{
-					starPfx.transform.SetParent(Management.instance.GetLevelManager().popPfxHolder.transform, false);
+					icePfx.transform.SetParent(Management.instance.GetLevelManager().popPfxHolder.transform, false);
 		
-					starPfx.transform.localPosition = posStar;
-					starPfx.GetComponent<ParticleSystem>().Clear();
-					starPfx.GetComponent<ParticleSystem>().Simulate(0f, false, true);
-					starPfx.GetComponent<ParticleSystem>().Play();
+					icePfx.transform.localPosition = icePos;
+					icePfx.GetComponent<ParticleSystem>().Clear();
+					icePfx.GetComponent<ParticleSystem>().Simulate(0f, false, true);
+					icePfx.GetComponent<ParticleSystem>().Play();
 				
 				}
 				

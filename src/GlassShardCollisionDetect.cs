@@ -8,8 +8,8 @@ public class GlassShardCollisionDetect : MonoBehaviour {
   public float shardLifeTime = 1f;
   public Sprite[] glassImgs =new  Sprite[4];
   void OnEnable () {
-    var num = UnityEngine.Random.Range(0, 4);
-    GetComponent<Image>().sprite = glassImgs[num];
+    var imgIndex = UnityEngine.Random.Range(0, 4);
+    GetComponent<Image>().sprite = glassImgs[imgIndex];
     StartCoroutine(DelayDespawn());
   }
 

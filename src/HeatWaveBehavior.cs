@@ -46,16 +46,16 @@ public class HeatWaveBehavior : MonoBehaviour
     void IgniteWoodProps()
     {
         int currentLevel = Management.instance.GetLevelManager().GetCurrentLevel();
-        foreach (Transform propsHolder in Management.instance.GetLevelManager().propsHolder.transform.GetChild(currentLevel))
+        foreach (Transform prop in Management.instance.GetLevelManager().propsHolder.transform.GetChild(currentLevel))
         {
-            if (propsHolder.gameObject.tag == "PropAnimation")
+            if (prop.gameObject.tag == "PropAnimation")
             {
-                if (propsHolder.GetComponent<AnimatedPropPfxHandler>() != null)
+                if (prop.GetComponent<AnimatedPropPfxHandler>() != null)
                 {
-                    propsHolder.GetComponent<AnimatedPropPfxHandler>().StopAnimatedPfx();
+                    prop.GetComponent<AnimatedPropPfxHandler>().StopAnimatedPfx();
                 }
 
-                foreach (Transform child in propsHolder)
+                foreach (Transform child in prop)
                 {
                     if (child.gameObject.tag == "Fence" && child.GetComponent<Image>().enabled)
                     {
@@ -111,9 +111,9 @@ public class HeatWaveBehavior : MonoBehaviour
                 }
             }
 
-            if (propsHolder.gameObject.tag == "Fence" && propsHolder.GetComponent<Image>().enabled)
+            if (prop.gameObject.tag == "Fence" && prop.GetComponent<Image>().enabled)
             {
-                FenceBehavior fenceBehavior = propsHolder.gameObject.GetComponent<FenceBehavior>();
+                FenceBehavior fenceBehavior = prop.gameObject.GetComponent<FenceBehavior>();
                 if (!fenceBehavior.isOnFire)
                 {
                     fenceBehavior.fire.GetComponent<ParticleSystem>().Play();
@@ -122,15 +122,15 @@ public class HeatWaveBehavior : MonoBehaviour
                 }
             }
 
-            if (propsHolder.gameObject.tag == "IceBlock" && propsHolder.GetComponent<Image>().enabled && propsHolder.gameObject.activeSelf) // ice scene
+            if (prop.gameObject.tag == "IceBlock" && prop.GetComponent<Image>().enabled && prop.gameObject.activeSelf) // ice scene
             {
-                propsHolder.gameObject.SetActive(false);
+                prop.gameObject.SetActive(false);
                 Management.instance.GetPlayerManager().numIcePops++;
-                Vector3 icePopPosition = new Vector3(propsHolder.transform.localPosition.x, propsHolder.transform.localPosition.y, 0);
-                Management.instance.GetScorePfxManager().SpawnPopPoints(propsHolder.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
-                int numberOfPopplers = propsHolder.gameObject.GetComponent<IceBlockSpawnsBehavior>().numberOfPopplings;
-                string popplerType = propsHolder.gameObject.GetComponent<IceBlockSpawnsBehavior>().popplingTypeString;
-                Management.instance.GetLevelManager().StartCoroutine(Management.instance.GetLevelManager().InstantiateIcePopplers(numberOfPopplers, propsHolder.gameObject.GetComponent<RectTransform>().localPosition, popplerType));
+                Vector3 icePopPosition = new Vector3(prop.transform.localPosition.x, prop.transform.localPosition.y, 0);
+                Management.instance.GetScorePfxManager().SpawnPopPoints(prop.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
+                int numberOfPopplers = prop.gameObject.GetComponent<IceBlockSpawnsBehavior>().numberOfPopplings;
+                string popplerType = prop.gameObject.GetComponent<IceBlockSpawnsBehavior>().popplingTypeString;
+                Management.instance.GetLevelManager().StartCoroutine(Management.instance.GetLevelManager().InstantiateIcePopplers(numberOfPopplers, prop.gameObject.GetComponent<RectTransform>().localPosition, popplerType));
                 Management.instance.GetSoundManager().PlayIceMelt();
                 GameObject icePfx = PoolMaster.SpawnReference("PropPfx", "IcePfx", icePopPosition);
                 if (icePfx != null)
@@ -144,13 +144,13 @@ public class HeatWaveBehavior : MonoBehaviour
                 }
             }
 
-            if (propsHolder.gameObject.tag == "IceBlockEmpty" && propsHolder.GetComponent<Image>().enabled && propsHolder.gameObject.activeSelf)
+            if (prop.gameObject.tag == "IceBlockEmpty" && prop.GetComponent<Image>().enabled && prop.gameObject.activeSelf)
             {
-                propsHolder.gameObject.SetActive(false);
+                prop.gameObject.SetActive(false);
                 Management.instance.GetPlayerManager().numIcePops++;
                 Management.instance.GetSoundManager().PlayIceMelt();
-                Management.instance.GetScorePfxManager().SpawnPopPoints(propsHolder.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
-                Vector3 icePopPosition = new Vector3(propsHolder.transform.localPosition.x, propsHolder.transform.localPosition.y, 0);
+                Management.instance.GetScorePfxManager().SpawnPopPoints(prop.gameObject, Management.instance.GetLevelManager().propPoint, "Prop", false);
+                Vector3 icePopPosition = new Vector3(prop.transform.localPosition.x, prop.transform.localPosition.y, 0);
                 GameObject icePfx = PoolMaster.SpawnReference("PropPfx", "IcePfx", icePopPosition);
                 if (icePfx != null)
                 {

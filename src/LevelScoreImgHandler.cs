@@ -38,8 +38,8 @@ public class LevelScoreImgHandler : MonoBehaviour {
 			if (o.name.Length > 0 && o.name[0] == 'L' && o.name.Length <= 4) { // we find out Level Gameobjects here
 				// parse the level numbers for the index of the array then fill it
 				int i;
-				bool b = int.TryParse (o.name.Substring (1, o.name.Length - 1), out i);
-				if (b && i >= 0 && i < gos.Length)
+				bool isLevelNumber = int.TryParse (o.name.Substring (1, o.name.Length - 1), out i);
+				if (isLevelNumber && i >= 0 && i < gos.Length)
 					gos [i] = o;
 			}
 		}

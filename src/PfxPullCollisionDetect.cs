@@ -90,32 +90,32 @@ public class PfxPullCollisionDetect : MonoBehaviour
 		}
 
 		if( popCol.gameObject.tag == "PopplerFire") {
-			Vector3 force = transform.position;
-			PullPopplings(power, force, parentRadius);
+			Vector3 pullPosition = transform.position;
+			PullPopplings(power, pullPosition, parentRadius);
 			Management.instance.GetPlayerManager().isPopping = true;
 		}
 		
 		if( popCol.gameObject.tag == "PopplerZap") {
-			Vector3 force = transform.position;
-			PullPopplings(power, force, parentRadius);
+			Vector3 pullPosition = transform.position;
+			PullPopplings(power, pullPosition, parentRadius);
 			Management.instance.GetPlayerManager().isPopping = true;
 		}
 
 		if( popCol.gameObject.tag == "PopplerPush") {
-			Vector3 force = transform.position;
-			PullPopplings(power, force, parentRadius);
+			Vector3 pullPosition = transform.position;
+			PullPopplings(power, pullPosition, parentRadius);
 			Management.instance.GetPlayerManager().isPopping = true;
 		}
 
 		if( popCol.gameObject.tag == "PopplerPull") {
-			Vector3 force = transform.position;
-			PullPopplings(power, force, parentRadius);
+			Vector3 pullPosition = transform.position;
+			PullPopplings(power, pullPosition, parentRadius);
 			Management.instance.GetPlayerManager().isPopping = true;
 		}
 
 		if( popCol.gameObject.tag == "PopplerMulti") {
-			Vector3 force = transform.position;
-			PullPopplings(power, force, parentRadius);
+			Vector3 pullPosition = transform.position;
+			PullPopplings(power, pullPosition, parentRadius);
 			Management.instance.GetPlayerManager().isPopping = true;
 		}
 	}

@@ -191,33 +191,33 @@ public class PfxPushCollisionDetect : MonoBehaviour
 	{
 		float parentRadius = col.radius * Management.instance.GetLevelManager().gameCanvas.transform.localScale.x;
 		if( popCol.gameObject.tag == "Poppler") {
-			Vector3 force = transform.position;
-			PushPopplings(power, force, parentRadius);
+			Vector3 pushPosition = transform.position;
+			PushPopplings(power, pushPosition, parentRadius);
 		}
 		
 		if( popCol.gameObject.tag == "PopplerFire") {
-			Vector3 force = transform.position;
-			PushPopplings(power, force, parentRadius);
+			Vector3 pushPosition = transform.position;
+			PushPopplings(power, pushPosition, parentRadius);
 		}
 		
 		if( popCol.gameObject.tag == "PopplerZap") {
-			Vector3 force = transform.position;
-			PushPopplings(power, force, parentRadius);
+			Vector3 pushPosition = transform.position;
+			PushPopplings(power, pushPosition, parentRadius);
 		}
 		
 		if( popCol.gameObject.tag == "PopplerPush") {
-			Vector3 force = transform.position;
-			PushPopplings(power, force, parentRadius);
+			Vector3 pushPosition = transform.position;
+			PushPopplings(power, pushPosition, parentRadius);
 		}
 		
 		if( popCol.gameObject.tag == "PopplerPull") {
-			Vector3 force = transform.position;
-			PushPopplings(power, force, parentRadius);
+			Vector3 pushPosition = transform.position;
+			PushPopplings(power, pushPosition, parentRadius);
 		}
 		
 		if( popCol.gameObject.tag == "PopplerMulti") {
-			Vector3 force = transform.position;
-			PushPopplings(power, force, parentRadius);
+			Vector3 pushPosition = transform.position;
+			PushPopplings(power, pushPosition, parentRadius);
 		}
 	}
 }

@@ -228,9 +228,9 @@ public class PlayerHandler : MonoBehaviour {
                         Debug.Log("This is the first time the game is playing. Setting the hearts to: " + startHeartTotal);
 
                         //GA first time player
-                         System.DateTime day;
-                         day = System.DateTime.UtcNow;
-                         Client.SendEventHit("AppStartedFirstTime", "StartApp", day.ToString(), -1);
+                         System.DateTime currentUTC;
+                         currentUTC = System.DateTime.UtcNow;
+                         Client.SendEventHit("AppStartedFirstTime", "StartApp", currentUTC.ToString(), -1);
                 }
 
                 //set the text for hearts to screen
@@ -579,12 +579,12 @@ public class PlayerHandler : MonoBehaviour {
                 candySlider.maxValue = tempMaxPointTotal;
                 gamePointsSlider.maxValue = tempMaxPointTotal;
 
-                int candyHolder = Management.instance.GetLevelManager().starScore01[currentLevel];
-                int candyHolder2 = Management.instance.GetLevelManager().starScore02[currentLevel];
-                int candyHolder3 = Management.instance.GetLevelManager().starScore03[currentLevel];
-                int candyHolder4 = Management.instance.GetLevelManager().candyScore[currentLevel];
+                int starScore01 = Management.instance.GetLevelManager().starScore01[currentLevel];
+                int starScore02 = Management.instance.GetLevelManager().starScore02[currentLevel];
+                int starScore03 = Management.instance.GetLevelManager().starScore03[currentLevel];
+                int candyScore = Management.instance.GetLevelManager().candyScore[currentLevel];
 
-                if (candyHolder == 0 && candyHolder2 == 0 && candyHolder3 == 0 && candyHolder4 == 0) {
+                if (starScore01 == 0 && starScore02 == 0 && starScore03 == 0 && candyScore == 0) {
 
                         if (Management.instance.GetPlayerManager().GetCandyCollectedOnLevel(currentLevel) == 1){
                                 sliderStar01.value = Mathf.RoundToInt(tempMaxPointTotal * 0.50f);
@@ -598,7 +598,7 @@ public class PlayerHandler : MonoBehaviour {
                                 candySlider.value = tempMaxPointTotal;
                         }
                         
-                } else if (candyHolder != 0 && candyHolder2 == 0 && candyHolder3 == 0 && candyHolder4 == 0) {
+                } else if (starScore01 != 0 && starScore02 == 0 && starScore03 == 0 && candyScore == 0) {
 
                         if (Management.instance.GetPlayerManager().GetCandyCollectedOnLevel(currentLevel) == 1){
                                 sliderStar01.value = Management.instance.GetLevelManager().starScore01[currentLevel];
@@ -611,7 +611,7 @@ public class PlayerHandler : MonoBehaviour {
                                 sliderStar03.value = Mathf.RoundToInt(tempMaxPointTotal * 0.80f);
                                 candySlider.value = tempMaxPointTotal;
                         }
-                } else if (candyHolder != 0 && candyHolder2 != 0 && candyHolder3 != 0 && candyHolder4 == 0) {
+                } else if (starScore01 != 0 && starScore02 != 0 && starScore03 != 0 && candyScore == 0) {
 
                     	
                         if (Management.instance.GetPlayerManager().GetCandyCollectedOnLevel(currentLevel) == 1){
@@ -635,7 +635,7 @@ public class PlayerHandler : MonoBehaviour {
                             	sliderStar02.value = Management.instance.GetLevelManager().starScore02[currentLevel];
                             	sliderStar03.value = Management.instance.GetLevelManager().starScore03[currentLevel];
                         	}
-                } else if (candyHolder != 0 && candyHolder2 != 0 && candyHolder3 != 0 && candyHolder4 != 0) {
+                } else if (starScore01 != 0 && starScore02 != 0 && starScore03 != 0 && candyScore != 0) {
 
                         tempMaxPointTotal = Management.instance.GetLevelManager().candyScore[currentLevel];
                         sliderStar01.maxValue = tempMaxPointTotal;
@@ -758,9 +758,9 @@ public class PlayerHandler : MonoBehaviour {
         }
 
         public void ResetCandyCollected(){
-                int currentLevelNum = Management.instance.GetLevelManager().GetLevelCount();
+                int levelCount = Management.instance.GetLevelManager().GetLevelCount();
 
-                for (int i = 0; i < currentLevelNum; i++){
+                for (int i = 0; i < levelCount; i++){
                         if (PlayerPrefs.HasKey("CandyCollected" + i)){
                                 PlayerPrefs.SetInt("CandyCollected" + i, 0);
                         }
@@ -1159,10 +1159,10 @@ public class PlayerHandler : MonoBehaviour {
 
          void LoadMapStarLevelFromPlayerPrefs() {
 
-                int currentLevelNum = Management.instance.GetLevelManager().GetLevelCount();
+                int levelCount = Management.instance.GetLevelManager().GetLevelCount();
 
                 Text levelNum = null;
-                for (int i = 0; i < currentLevelNum; i++){
+                for (int i = 0; i < levelCount; i++){
                         if (GetPlayerScore(i) == 0) {
                                 if (i == 0) {
                                         Management.instance.GetLevelStarGOManager().levels[i].imgs[0].GetComponent<Button>().interactable = true;

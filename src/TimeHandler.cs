@@ -53,8 +53,8 @@ public class TimeHandler : MonoBehaviour {
 
 	public void GameScreenTimerOff(){
 		startGameScreenTimer = false;
-		float diff = Time.realtimeSinceStartup;
-		diffTime = diff - startTime;
+		float now = Time.realtimeSinceStartup;
+		diffTime = now - startTime;
 
 		//SendEvent:
 		string lvlStr = Management.instance.GetLevelManager ().GetCurrentLevel ().ToString ();
